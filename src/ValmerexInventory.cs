@@ -879,9 +879,9 @@ public class ValmerexInventory : MonoBehaviour {
 			items[valmerexPickupName].uiLabel.text = items[valmerexPickupName].units.ToString();
 
 			if (PlayerPrefs.GetString("ValmerexLanguage").Equals("Russian")) {
-				vp_GlobalEvent<string>.Send("HUDText", "Вы взяли " + valmerexPickupUnits + " " + itemsRu[valmerexPickupName][0]);
+				vp_GlobalEvent<string>.Send("HUDText", "Вы взяли " + tempInt + " " + itemsRu[valmerexPickupName][0]);
 			} else {
-				vp_GlobalEvent<string>.Send("HUDText", "Picked up " + valmerexPickupUnits + " " + valmerexPickupName);
+				vp_GlobalEvent<string>.Send("HUDText", "Picked up " + tempInt + " " + valmerexPickupName);
 			}
 
 			return true;

@@ -1,0 +1,295 @@
+// The player's commands, one a line: what a finger, a device plug-in or the clock would do.
+using System;
+using System.Globalization;
+using Prime31;
+using UnityEngine;
+
+public static class Commands
+{
+	static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
+
+	public static void Run(string line)
+	{
+		if (line == null)
+			return;
+		line = line.Trim();
+		if (line.Length == 0)
+			return;
+		int space = line.IndexOf(' ');
+		string verb = space < 0 ? line : line.Substring(0, space);
+		string rest = space < 0 ? "" : line.Substring(space + 1).Trim();
+		string[] words = rest.Length == 0 ? new string[0] : rest.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		switch (verb)
+		{
+			case "click": Click(rest); break;
+			case "set": Set(rest); break;
+			case "tap":
+				if (words.Length != 2) { Console.WriteLine("?"); return; }
+				Tap(Number(words[0]), Number(words[1]));
+				break;
+			case "drag":
+				if (words.Length != 4) { Console.WriteLine("?"); return; }
+				Drag(Number(words[0]), Number(words[1]), Number(words[2]), Number(words[3]));
+				break;
+			case "use": Use(rest); break;
+			case "send": Send(rest); break;
+			case "alert":
+				if (rest.Length == 0) { Console.WriteLine("?"); return; }
+				if (rest == "cancel")
+				{
+					if (!EtceteraAndroidManager.alertCancelled())
+						Console.WriteLine("no alert showing");
+				}
+				else if (!EtceteraAndroidManager.alertButtonClicked(rest))
+					Console.WriteLine("no alert button: " + rest);
+				Host.Step();
+				break;
+			case "review":
+				bool answered;
+				if (rest == "rate") answered = EtceteraAndroidManager.askForReviewWillOpenMarket();
+				else if (rest == "later") answered = EtceteraAndroidManager.askForReviewRemindMeLater();
+				else if (rest == "never") answered = EtceteraAndroidManager.askForReviewDontAskAgain();
+				else { Console.WriteLine("?"); return; }
+				if (!answered)
+					Console.WriteLine("no review prompt showing");
+				Host.Step();
+				break;
+			case "go":
+				if (words.Length != 3) { Console.WriteLine("?"); return; }
+				Go(new Vector3(Number(words[0]), Number(words[1]), Number(words[2])));
+				break;
+			case "hour":
+				if (words.Length != 1) { Console.WriteLine("?"); return; }
+				Hour(Number(words[0]));
+				break;
+			case "wait":
+				if (words.Length != 1) { Console.WriteLine("?"); return; }
+				Host.Run(Number(words[0]));
+				break;
+			case "show": Show(rest); break;
+			case "prefs": Prefs(); break;
+			case "quit": Application.Quit(); break;
+			default: Console.WriteLine("?"); break;
+		}
+	}
+
+	// A number as typed; not a number gives NaN, which the callers refuse.
+	static float Number(string s)
+	{
+		float f;
+		return float.TryParse(s, NumberStyles.Float, Inv, out f) ? f : float.NaN;
+	}
+
+	static GameObject Find(string path)
+	{
+		GameObject go = path.Length > 0 ? Host.Find(path) : null;
+		if (go == null)
+			Console.WriteLine("no object: " + path);
+		return go;
+	}
+
+	// Splits "PATH REST" where PATH may hold spaces: the longest leading part that names an object.
+	static GameObject SplitPath(string text, out string rest)
+	{
+		rest = null;
+		for (int i = text.Length; i > 0; i--)
+		{
+			if (i < text.Length && text[i] != ' ')
+				continue;
+			string path = text.Substring(0, i).Trim();
+			string after = i < text.Length ? text.Substring(i + 1).Trim() : "";
+			if (after.Length == 0 || path.Length == 0)
+				continue;
+			GameObject go = Host.Find(path);
+			if (go != null)
+			{
+				rest = after;
+				return go;
+			}
+		}
+		Console.WriteLine("no object: " + text);
+		return null;
+	}
+
+	static void Click(string path)
+	{
+		GameObject go = Find(path);
+		if (go == null)
+			return;
+		UIButton button = go.GetComponent<UIButton>();
+		UIToggle toggle = go.GetComponent<UIToggle>();
+		if (button != null)
+			button.Click();
+		else if (toggle != null)
+		{
+			if (toggle.enabled && go.activeInHierarchy)
+				toggle.value = !toggle.value;
+		}
+		else
+			Console.WriteLine("no button or toggle: " + path);
+		Host.Step();
+	}
+
+	static void Set(string text)
+	{
+		string value;
+		GameObject go = SplitPath(text, out value);
+		if (go == null)
+			return;
+		UIInput input = go.GetComponent<UIInput>();
+		UIPopupList popup = go.GetComponent<UIPopupList>();
+		UISlider slider = go.GetComponent<UISlider>();
+		UIToggle toggle = go.GetComponent<UIToggle>();
+		if (input != null)
+		{
+			if (input.enabled)
+				input.value = value;
+		}
+		else if (popup != null)
+		{
+			if (popup.enabled)
+				popup.value = value;
+		}
+		else if (slider != null)
+		{
+			float f = Number(value);
+			if (float.IsNaN(f)) { Console.WriteLine("?"); return; }
+			if (slider.enabled)
+				slider.value = f;
+		}
+		else if (toggle != null)
+		{
+			bool b;
+			if (value == "1" || value == "true") b = true;
+			else if (value == "0" || value == "false") b = false;
+			else { Console.WriteLine("?"); return; }
+			if (toggle.enabled)
+				toggle.value = b;
+		}
+		else
+		{
+			Console.WriteLine("no control: " + go.name);
+			return;
+		}
+		Host.Step();
+	}
+
+	static void Tap(float x, float y)
+	{
+		if (float.IsNaN(x) || float.IsNaN(y)) { Console.WriteLine("?"); return; }
+		Host.Touch(TouchPhase.Began, new Vector2(x, y));
+		Host.Step();
+		Host.Touch(TouchPhase.Ended, new Vector2(x, y));
+		Host.Step();
+	}
+
+	static void Drag(float x1, float y1, float x2, float y2)
+	{
+		if (float.IsNaN(x1) || float.IsNaN(y1) || float.IsNaN(x2) || float.IsNaN(y2)) { Console.WriteLine("?"); return; }
+		Host.Touch(TouchPhase.Began, new Vector2(x1, y1));
+		Host.Step();
+		Host.Touch(TouchPhase.Moved, new Vector2(x2, y2));
+		Host.Step();
+		Host.Touch(TouchPhase.Ended, new Vector2(x2, y2));
+		Host.Step();
+	}
+
+	static void Use(string path)
+	{
+		GameObject go = Find(path);
+		if (go == null)
+			return;
+		vp_Switch sw = go.GetComponent<vp_Switch>();
+		GameObject player = GameObject.Find("AdvancedPlayer");
+		vp_FPPlayerEventHandler handler = player != null ? player.GetComponent<vp_FPPlayerEventHandler>() : null;
+		if (sw == null) { Console.WriteLine("no switch: " + path); return; }
+		if (handler == null) { Console.WriteLine("no player"); return; }
+		sw.TryInteract(handler);
+		Host.Step();
+	}
+
+	static void Send(string text)
+	{
+		string rest;
+		GameObject go = SplitPath(text, out rest);
+		if (go == null)
+			return;
+		int space = rest.IndexOf(' ');
+		string message = space < 0 ? rest : rest.Substring(0, space);
+		string arg = space < 0 ? null : rest.Substring(space + 1).Trim();
+		float f;
+		if (arg == null)
+			go.SendMessage(message);
+		else if (float.TryParse(arg, NumberStyles.Float, Inv, out f))
+			go.SendMessage(message, f);
+		else
+			go.SendMessage(message, arg);
+		Host.Step();
+	}
+
+	static void Go(Vector3 position)
+	{
+		if (float.IsNaN(position.x) || float.IsNaN(position.y) || float.IsNaN(position.z)) { Console.WriteLine("?"); return; }
+		GameObject player = Find("AdvancedPlayer");
+		if (player == null)
+			return;
+		player.transform.position = position;
+		Host.Step();
+	}
+
+	static void Hour(float hour)
+	{
+		if (float.IsNaN(hour)) { Console.WriteLine("?"); return; }
+		GameObject dome = Find("Sky Dome");
+		TOD_Sky sky = dome != null ? dome.GetComponent<TOD_Sky>() : null;
+		if (sky == null)
+		{
+			if (dome != null) Console.WriteLine("no sky");
+			return;
+		}
+		sky.Cycle.Hour = hour;
+		Host.Step();
+	}
+
+	static void Show(string path)
+	{
+		GameObject go = Find(path);
+		if (go == null)
+			return;
+		Console.WriteLine(path + ": " + (go.activeInHierarchy ? "active" : go.activeSelf ? "inactive (parent inactive)" : "inactive"));
+		Describe("", go);
+		Transform t = go.transform;
+		string names = "";
+		for (int i = 0; i < t.childCount; i++)
+		{
+			Transform child = t.GetChild(i);
+			Describe(child.name + ": ", child.gameObject);
+			names += (i > 0 ? ", " : "") + child.name + (child.gameObject.activeSelf ? "" : " (inactive)");
+		}
+		if (t.childCount > 0)
+			Console.WriteLine("  children: " + names);
+	}
+
+	// Prints what the controls on one object hold.
+	static void Describe(string prefix, GameObject go)
+	{
+		foreach (UILabel label in go.GetComponents<UILabel>())
+			Console.WriteLine("  " + prefix + "label \"" + label.text + "\"" + (go.activeInHierarchy ? "" : " (hidden)"));
+		foreach (UIToggle toggle in go.GetComponents<UIToggle>())
+			Console.WriteLine("  " + prefix + "toggle " + (toggle.value ? "on" : "off") + (toggle.enabled ? "" : " (disabled)"));
+		foreach (UIInput input in go.GetComponents<UIInput>())
+			Console.WriteLine("  " + prefix + "input \"" + input.value + "\"" + (input.enabled ? "" : " (disabled)"));
+		foreach (UIPopupList popup in go.GetComponents<UIPopupList>())
+			Console.WriteLine("  " + prefix + "popup \"" + popup.value + "\" of " + string.Join(", ", popup.items));
+		foreach (UISlider slider in go.GetComponents<UISlider>())
+			Console.WriteLine("  " + prefix + "slider " + slider.value.ToString(Inv));
+		foreach (UIButton button in go.GetComponents<UIButton>())
+			Console.WriteLine("  " + prefix + "button " + (button.isEnabled && button.enabled ? "enabled" : "disabled"));
+	}
+
+	static void Prefs()
+	{
+		foreach (string key in PlayerPrefs.AllKeys())
+			Console.WriteLine(key + " = " + PlayerPrefs.GetString(key));
+	}
+}

@@ -1,0 +1,19 @@
+// Stand-in for Prime31's GoogleSkuInfo (namespace Prime31): not the real library.
+// A product's store listing. Billing here lists none, so none is ever made.
+namespace Prime31
+{
+	public class GoogleSkuInfo
+	{
+		public string productId { get; private set; }
+
+		internal GoogleSkuInfo(string productId)
+		{
+			this.productId = productId;
+		}
+
+		public override string ToString()
+		{
+			return "<GoogleSkuInfo> productId: " + productId;
+		}
+	}
+}
