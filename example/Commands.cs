@@ -290,6 +290,6 @@ public static class Commands
 	static void Prefs()
 	{
 		foreach (string key in PlayerPrefs.AllKeys())
-			Console.WriteLine(key + " = " + PlayerPrefs.GetString(key));
+			Console.WriteLine(key + " = " + Convert.ToString(PlayerPrefs.GetValue(key), Inv));
 	}
 }

@@ -533,8 +533,11 @@ namespace UnityEngine
 
 		// ---------- messages ----------
 
+		// Delivered to every MonoBehaviour of an active object, as in Unity.
 		internal static void SendMessage(GameObject go, string methodName, object value, bool hasValue)
 		{
+			if (go.m_Destroyed || !go.activeInHierarchy)
+				return;
 			bool received = false;
 			foreach (Component c in go.m_Components.ToArray()) {
 				MonoBehaviour mb = c as MonoBehaviour;

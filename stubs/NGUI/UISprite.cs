@@ -1,0 +1,21 @@
+// Stand-in for NGUI (UI widgets): UISprite; not the real library, nothing is drawn, it holds what it was given.
+using UnityEngine;
+
+/// <summary>A sprite widget: holds the sprite's name and how much of it is filled (0 to 1).</summary>
+public class UISprite : MonoBehaviour
+{
+	[SerializeField] string mSpriteName = "";
+	[SerializeField] float mFillAmount = 1f;
+
+	public string spriteName
+	{
+		get { return mSpriteName; }
+		set { mSpriteName = value; }
+	}
+
+	public float fillAmount
+	{
+		get { return mFillAmount; }
+		set { mFillAmount = value < 0f ? 0f : (value > 1f ? 1f : value); }
+	}
+}
