@@ -119,11 +119,16 @@ public static class Commands
 		UIButton button = go.GetComponent<UIButton>();
 		UIToggle toggle = go.GetComponent<UIToggle>();
 		if (button != null)
-			button.Click();
+		{
+			if (!button.Click())
+				Console.WriteLine("button not enabled or not active: " + path);
+		}
 		else if (toggle != null)
 		{
 			if (toggle.enabled && go.activeInHierarchy)
 				toggle.value = !toggle.value;
+			else
+				Console.WriteLine("toggle not enabled or not active: " + path);
 		}
 		else
 			Console.WriteLine("no button or toggle: " + path);
@@ -140,37 +145,35 @@ public static class Commands
 		UIPopupList popup = go.GetComponent<UIPopupList>();
 		UISlider slider = go.GetComponent<UISlider>();
 		UIToggle toggle = go.GetComponent<UIToggle>();
-		if (input != null)
-		{
-			if (input.enabled)
-				input.value = value;
-		}
-		else if (popup != null)
-		{
-			if (popup.enabled)
-				popup.value = value;
-		}
-		else if (slider != null)
-		{
-			float f = Number(value);
-			if (float.IsNaN(f)) { Console.WriteLine("?"); return; }
-			if (slider.enabled)
-				slider.value = f;
-		}
-		else if (toggle != null)
-		{
-			bool b;
-			if (value == "1" || value == "true") b = true;
-			else if (value == "0" || value == "false") b = false;
-			else { Console.WriteLine("?"); return; }
-			if (toggle.enabled)
-				toggle.value = b;
-		}
-		else
+		Behaviour control = input != null ? input : popup != null ? popup : slider != null ? slider : (Behaviour)toggle;
+		if (control == null)
 		{
 			Console.WriteLine("no control: " + go.name);
 			return;
 		}
+		float f = 0f;
+		bool b = false;
+		if (control == slider)
+		{
+			f = Number(value);
+			if (float.IsNaN(f)) { Console.WriteLine("?"); return; }
+		}
+		if (control == toggle)
+		{
+			if (value == "1" || value == "true") b = true;
+			else if (value == "0" || value == "false") b = false;
+			else { Console.WriteLine("?"); return; }
+		}
+		if (!control.enabled)
+			Console.WriteLine("control not enabled: " + go.name);
+		else if (control == input)
+			input.value = value;
+		else if (control == popup)
+			popup.value = value;
+		else if (control == slider)
+			slider.value = f;
+		else
+			toggle.value = b;
 		Host.Step();
 	}
 

@@ -28,12 +28,13 @@ public static class MenuLevels
 		SceneKit.Label("DeviceID", root, "").gameObject.AddComponent<GetUID>();
 		SceneKit.Label("DesktopOnly", root, "Press Esc to open the menu").gameObject.AddComponent<HideIn>().Android = true;
 
-		Menu menu = root.AddComponent<Menu>();
-		SceneKit.Button("Continue", root, menu, "Continue");
-		root.AddComponent<AskForReview>();
+		// The language is settled first, so the review prompt that follows is in it.
 		ValmerexLocalization localization = root.AddComponent<ValmerexLocalization>();
 		localization.englishTexts = new GameObject[] { textEnglish, greenlightEnglish };
 		localization.russianTexts = new GameObject[] { textRussian, greenlightRussian };
+		root.AddComponent<AskForReview>();
+		Menu menu = root.AddComponent<Menu>();
+		SceneKit.Button("Continue", root, menu, "Continue");
 	}
 
 	// Levels 1 and 6: one control per Menu.Change* handler, each started from the saved value.

@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// A text field. Before it has started, setting value only records it; in Start onChange runs once
-/// with the recorded text; after that, onChange runs each time the text changes.
+/// A text field. Before it has started, setting value only records it; after that, onChange runs
+/// each time the text changes. Unlike the other controls, and as in NGUI, starting does not run
+/// onChange (the crafting screen relies on it: its units field's handler needs a recipe chosen
+/// first).
 /// </summary>
 public class UIInput : MonoBehaviour
 {
@@ -31,6 +33,5 @@ public class UIInput : MonoBehaviour
 	void Start()
 	{
 		mStarted = true;
-		EventDelegate.Execute(onChange);
 	}
 }

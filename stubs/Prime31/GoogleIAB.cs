@@ -35,5 +35,11 @@ namespace Prime31
 		{
 			purchases.Add(new GooglePurchase(productId, GooglePurchase.GooglePurchaseState.Purchased));
 		}
+
+		/// <summary>For tests only: takes every recorded purchase off record again.</summary>
+		public static void ForgetPurchasesForTest()
+		{
+			purchases.Clear();
+		}
 	}
 }

@@ -702,7 +702,7 @@ namespace UnityEngine
 			List<FieldInfo> list = new List<FieldInfo>();
 			for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !typeof(Delegate).IsAssignableFrom(f.FieldType))
+					if (!f.IsInitOnly && (f.Attributes & FieldAttributes.NotSerialized) == 0 && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !typeof(Delegate).IsAssignableFrom(f.FieldType))
 						list.Add(f);
 			fields = list.ToArray();
 			s_Fields[type] = fields;
@@ -744,10 +744,10 @@ namespace UnityEngine
 					copy.Add(Keep(MapValue(o, map, depth + 1)));
 				return copy;
 			}
-			if (type.IsSerializable && !(v is Delegate)) {
+			if ((type.Attributes & TypeAttributes.Serializable) != 0 && !(v is Delegate)) {
 				object copy = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
 				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-					if (!f.IsNotSerialized)
+					if ((f.Attributes & FieldAttributes.NotSerialized) == 0)
 						f.SetValue(copy, Keep(MapValue(f.GetValue(v), map, depth + 1)));
 				return copy;
 			}
