@@ -125,9 +125,7 @@ public static class Commands
 		}
 		else if (toggle != null)
 		{
-			if (toggle.enabled && go.activeInHierarchy)
-				toggle.value = !toggle.value;
-			else
+			if (!toggle.Click())
 				Console.WriteLine("toggle not enabled or not active: " + path);
 		}
 		else
@@ -207,7 +205,8 @@ public static class Commands
 		vp_FPPlayerEventHandler handler = player != null ? player.GetComponent<vp_FPPlayerEventHandler>() : null;
 		if (sw == null) { Console.WriteLine("no switch: " + path); return; }
 		if (handler == null) { Console.WriteLine("no player"); return; }
-		sw.TryInteract(handler);
+		if (!sw.TryInteract(handler))
+			Console.WriteLine("nothing happens");
 		Host.Step();
 	}
 

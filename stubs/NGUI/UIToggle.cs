@@ -6,7 +6,9 @@ using UnityEngine;
 /// A check box or, with a group number other than 0, one option of a group. Before the toggle has
 /// started, setting value only records it; in Start onChange runs once with the recorded value (as
 /// NGUI does); after that, onChange runs each time the value changes. A toggle set on turns off the
-/// other toggles of its group in the scene (each of those runs its own onChange).
+/// other toggles of its group in the scene (each of those runs its own onChange). Setting value off
+/// is always obeyed (the scripts switch a tab off and on again to refresh it); only Click keeps an
+/// option of a group on, as NGUI does for the player's clicks.
 /// </summary>
 public class UIToggle : MonoBehaviour
 {
@@ -20,6 +22,21 @@ public class UIToggle : MonoBehaviour
 	{
 		get { return mIsActive; }
 		set { Set(value); }
+	}
+
+	/// <summary>
+	/// Host entry: the player clicks the toggle (NGUI's OnClick). Nothing happens when the component
+	/// is disabled or its object inactive; a toggle of a group that is on stays on (choosing another
+	/// option is what turns it off); otherwise the value flips. True when the value changed.
+	/// </summary>
+	public bool Click()
+	{
+		if (!enabled || !gameObject.activeInHierarchy)
+			return false;
+		if (group != 0 && mIsActive)
+			return false;
+		value = !mIsActive;
+		return true;
 	}
 
 	void Start()

@@ -1,4 +1,4 @@
-// Stand-in for the UFPS first-person framework (vp_*): vp_FPPlayerDamageHandler; not the real library, it saves and restores the player's place and health.
+// Stand-in for the UFPS first-person framework (vp_*): vp_FPPlayerDamageHandler; not the real library, it saves the player's place and health.
 using System;
 using System.Globalization;
 using CodeStage.AntiCheat.ObscuredTypes;
@@ -6,30 +6,11 @@ using UnityEngine;
 
 /// <summary>
 /// On the player. Save() writes the player's state under the ObscuredPrefs key "Player" as
-/// "x;y;z;yaw;health" (numbers in invariant format) and saves the prefs. When the player starts and
-/// that key exists, the state is put back: position, yaw and health.
+/// "x;y;z;yaw;health" (numbers in invariant format) and saves the prefs.
 /// </summary>
 public class vp_FPPlayerDamageHandler : MonoBehaviour
 {
 	public bool AllowFallDamage = true;
-
-	void Start()
-	{
-		if (!ObscuredPrefs.HasKey("Player"))
-			return;
-		string[] parts = ObscuredPrefs.GetString("Player").Split(';');
-		float[] v = new float[5];
-		if (parts.Length < 5)
-			return;
-		for (int i = 0; i < 5; i++)
-			if (!float.TryParse(parts[i], NumberStyles.Float, CultureInfo.InvariantCulture, out v[i]))
-				return;
-		transform.position = new Vector3(v[0], v[1], v[2]);
-		transform.rotation = Quaternion.Euler(0f, v[3], 0f);
-		vp_PlayerEventHandler player = Player();
-		if (player != null)
-			player.Health.Set(v[4]);
-	}
 
 	public void Save()
 	{
