@@ -1,5 +1,4 @@
 // Level 4, the game, built in code: the objects, names and wiring the scripts look up. Art is blank: boxes with sizes.
-using System.Collections.Generic;
 using UnityEngine;
 
 public static class GameLevel
@@ -163,6 +162,7 @@ public static class GameLevel
 		SceneKit.Button("MapButton", mainPanel, menu, "ToggleMap");
 		SceneKit.Button("PreviousItem", mainPanel, inventory, "SetPreviousItem");
 		SceneKit.Button("NextItem", mainPanel, inventory, "SetNextItem");
+		SceneKit.Button("RepairButton", mainPanel, menu, "ToggleVehicleRepairWindow");
 		vp_UITouchController touchController = SceneKit.Obj("TouchController", mainPanel).AddComponent<vp_UITouchController>();
 		vp_UITouchLook touchLook = SceneKit.Obj("TouchLookPad", mainPanel).AddComponent<vp_UITouchLook>();
 
@@ -434,7 +434,7 @@ public static class GameLevel
 
 	static GameObject RockPrefab(string name, float size)
 	{
-		GameObject go = Shape(Host.Prefab(name), new Vector3(0f, size / 2f, 0f), new Vector3(size, size * 0.6f, size), Mat("Rock"), true);
+		GameObject go = Shape(Host.Prefab(name), new Vector3(0f, size * 0.3f, 0f), new Vector3(size, size * 0.6f, size), Mat("Rock"), true);
 		go.layer = obstacle;
 		Rock rock = go.AddComponent<Rock>();
 		rock.hitSound = Clip("Rock Hit");
@@ -477,18 +477,18 @@ public static class GameLevel
 		if (item.EndsWith("Foundation")) {
 			go.tag = "Foundation";
 			Shape(go, new Vector3(0f, 0.3f, 0f), new Vector3(4.5f, 0.6f, 4.5f), material, false);
-			Snap(go, new Vector3(0f, 0.62f, 0f), new Vector3(4.5f, 0.04f, 4.5f));
+			Collide(go, new Vector3(0f, 0.62f, 0f), new Vector3(4.5f, 0.04f, 4.5f));
 			Edges(go, 0.3f, 0.6f);
 		} else if (item.EndsWith("Floor")) {
 			go.tag = "Floor";
 			Shape(go, new Vector3(0f, 0.1f, 0f), new Vector3(4.5f, 0.2f, 4.5f), material, false);
-			Snap(go, new Vector3(0f, 0.22f, 0f), new Vector3(4.5f, 0.04f, 4.5f));
+			Collide(go, new Vector3(0f, 0.22f, 0f), new Vector3(4.5f, 0.04f, 4.5f));
 			Edges(go, 0.1f, 0.2f);
 		} else if (item.EndsWith("Wall") || item.EndsWith("Doorway") || item.EndsWith("Window")) {
 			go.tag = "Wall";
 			Shape(go, new Vector3(0f, 2.25f, 0f), new Vector3(4.5f, 4.5f, 0.2f), material, false);
-			Snap(go, new Vector3(0f, 2.2f, 0f), new Vector3(4.5f, 4.4f, 0.2f));
-			Snap(go, new Vector3(0f, 4.5f, 0f), new Vector3(4.5f, 0.2f, 0.2f));
+			Collide(go, new Vector3(0f, 2.2f, 0f), new Vector3(4.5f, 4.4f, 0.2f));
+			Collide(go, new Vector3(0f, 4.5f, 0f), new Vector3(4.5f, 0.2f, 0.2f));
 		} else if (item.EndsWith("Stairway")) {
 			go.tag = "Stair";
 			Shape(go, new Vector3(0f, 2.25f, 0f), new Vector3(4.5f, 4.5f, 4.5f), material, true);
@@ -520,7 +520,7 @@ public static class GameLevel
 	}
 
 	// A box collider of that local centre and size (the snap tests compare size.y exactly).
-	static void Snap(GameObject go, Vector3 center, Vector3 size)
+	static void Collide(GameObject go, Vector3 center, Vector3 size)
 	{
 		BoxCollider box = go.AddComponent<BoxCollider>();
 		box.center = center;
@@ -530,10 +530,10 @@ public static class GameLevel
 	// The four edges of a 4.5 m piece, 0.3 thick, at height y.
 	static void Edges(GameObject go, float y, float height)
 	{
-		Snap(go, new Vector3(0f, y, 2.1f), new Vector3(4.5f, height, 0.3f));
-		Snap(go, new Vector3(0f, y, -2.1f), new Vector3(4.5f, height, 0.3f));
-		Snap(go, new Vector3(2.1f, y, 0f), new Vector3(0.3f, height, 4.5f));
-		Snap(go, new Vector3(-2.1f, y, 0f), new Vector3(0.3f, height, 4.5f));
+		Collide(go, new Vector3(0f, y, 2.1f), new Vector3(4.5f, height, 0.3f));
+		Collide(go, new Vector3(0f, y, -2.1f), new Vector3(4.5f, height, 0.3f));
+		Collide(go, new Vector3(2.1f, y, 0f), new Vector3(0.3f, height, 4.5f));
+		Collide(go, new Vector3(-2.1f, y, 0f), new Vector3(0.3f, height, 4.5f));
 	}
 
 	// The car, a few metres from the player, broken down: its parts as children, its switch aimed at the player.
@@ -594,24 +594,15 @@ public static class GameLevel
 		return go;
 	}
 
-	static Material Mat(string name)
+	// A named asset (material, sound, texture): blank, only its name shows.
+	static T Named<T>(string name) where T : Object, new()
 	{
-		Material material = new Material();
-		material.name = name;
-		return material;
+		T asset = new T();
+		asset.name = name;
+		return asset;
 	}
 
-	static AudioClip Clip(string name)
-	{
-		AudioClip clip = new AudioClip();
-		clip.name = name;
-		return clip;
-	}
-
-	static Texture Tex(string name)
-	{
-		Texture texture = new Texture();
-		texture.name = name;
-		return texture;
-	}
+	static Material Mat(string name) { return Named<Material>(name); }
+	static AudioClip Clip(string name) { return Named<AudioClip>(name); }
+	static Texture Tex(string name) { return Named<Texture>(name); }
 }
