@@ -8,7 +8,18 @@ public static class Commands
 {
 	static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
 
+	// A script's exception is printed and the game goes on, as the engine does.
 	public static void Run(string line)
+	{
+		try {
+			Execute(line);
+		} catch (Exception e) {
+			Exception cause = e is System.Reflection.TargetInvocationException && e.InnerException != null ? e.InnerException : e;
+			Console.WriteLine("Exception: " + cause.GetType().Name + ": " + cause.Message);
+		}
+	}
+
+	static void Execute(string line)
 	{
 		if (line == null)
 			return;
