@@ -17,6 +17,7 @@ public class vp_Activity
 	internal vp_PlayerEventHandler m_Handler;
 	internal Func<bool> m_CanStart;		// the handler's own condition, if any
 	internal Action m_OnStarted;		// the handler's own work once the bound start methods have run
+	internal Action m_OnStopping;		// the handler's own work before the bound stop methods run
 
 	bool m_Active;
 	bool m_AutoStop;
@@ -58,6 +59,8 @@ public class vp_Activity
 			return;
 		m_Active = false;
 		m_AutoStop = false;
+		if (m_OnStopping != null)
+			m_OnStopping();
 		if (m_Handler != null)
 			m_Handler.CallBound("OnStop_" + m_Name, HasArgument, ArgumentObject);
 	}

@@ -4,7 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// The player's UFPS inventory: item instances (a vp_UnitBankInstance for a vp_UnitBankType, else
-/// a vp_ItemInstance) and a count of units for each vp_UnitType. No capacity limits.
+/// a vp_ItemInstance) and a count of units for each vp_UnitType (the spare units, outside any unit
+/// bank). No capacity limits, but a unit bank holds at most its type's Capacity.
 /// </summary>
 public class vp_Inventory : MonoBehaviour
 {
@@ -60,6 +61,25 @@ public class vp_Inventory : MonoBehaviour
 		if (type == null || count <= 0 || amount <= 0)
 			return false;
 		m_Units[type] = count > amount ? count - amount : 0;
+		return true;
+	}
+
+	/// <summary>
+	/// Fills that unit bank from the units held of its type's Unit, up to its type's Capacity (UFPS).
+	/// False when it is full or there are no units to move.
+	/// </summary>
+	public bool TryReload(vp_UnitBankInstance bank)
+	{
+		vp_UnitBankType type = bank != null ? bank.Type as vp_UnitBankType : null;
+		if (type == null)
+			return false;
+		int room = type.Capacity - bank.Count;
+		int spare = GetUnitCount(type.Unit);
+		int amount = room < spare ? room : spare;
+		if (amount <= 0)
+			return false;
+		TryRemoveUnits(type.Unit, amount);
+		bank.Count += amount;
 		return true;
 	}
 

@@ -11,9 +11,11 @@ public class vp_UnitType : vp_ItemType
 {
 }
 
-/// <summary>A kind of item that holds units (a weapon with a clip, e.g. the Revolver).</summary>
+/// <summary>A kind of item that holds units (a weapon with a clip, e.g. the Revolver): up to Capacity units of type Unit.</summary>
 public class vp_UnitBankType : vp_ItemType
 {
+	public vp_UnitType Unit;
+	public int Capacity;
 }
 
 /// <summary>One item held in a vp_Inventory.</summary>

@@ -37,7 +37,10 @@ public class vp_PlayerEventHandler : MonoBehaviour
 	// The player's position is its transform's.
 	public vp_Value<Vector3> Position;
 
-	// The wielded weapon's object name ("" when none); the host sets the two counts.
+	// The wielded weapon's object name ("" when none). When its vp_ItemIdentifier's type is a
+	// vp_UnitBankType (the Revolver), the ammo count is the units loaded in its unit bank in the
+	// player's vp_Inventory and the clip count the spare units of the bank type's Unit held there;
+	// otherwise both are 0 (UFPS).
 	public vp_Value<string> CurrentWeaponName;
 	public vp_Value<int> CurrentWeaponAmmoCount;
 	public vp_Value<int> CurrentWeaponClipCount;
@@ -75,10 +78,19 @@ public class vp_PlayerEventHandler : MonoBehaviour
 			delegate(Vector3 v) { transform.position = v; });
 
 		CurrentWeaponName = new vp_Value<string>("");
-		CurrentWeaponAmmoCount = new vp_Value<int>(0);
-		CurrentWeaponClipCount = new vp_Value<int>(0);
+		CurrentWeaponAmmoCount = new vp_Value<int>(
+			delegate() { vp_UnitBankInstance bank = CurrentBank(); return bank != null ? bank.Count : 0; },
+			delegate(int v) { vp_UnitBankInstance bank = CurrentBank(); if (bank != null) bank.Count = v; });
+		CurrentWeaponClipCount = new vp_Value<int>(
+			delegate() { vp_UnitBankType type = CurrentBankType(); return type != null ? Inventory().GetUnitCount(type.Unit) : 0; },
+			delegate(int v) { });		// read-only in UFPS
 
+		// A reload needs a wielded weapon with spare units for it (UFPS: CanStart_Reload of the weapon
+		// handler). When it stops, the inventory fills the weapon's unit bank from the spare units,
+		// before the components' OnStop_Reload run.
 		Reload = Bind(new vp_Activity("Reload"));
+		Reload.m_CanStart = delegate() { return !string.IsNullOrEmpty(CurrentWeaponName.Get()) && CurrentWeaponClipCount.Get() > 0; };
+		Reload.m_OnStopping = delegate() { vp_UnitBankInstance bank = CurrentBank(); if (bank != null) Inventory().TryReload(bank); };
 		Run = Bind(new vp_Activity("Run"));
 		Climb = Bind(new vp_Activity("Climb"));
 
@@ -150,6 +162,34 @@ public class vp_PlayerEventHandler : MonoBehaviour
 		}
 		list.Sort(delegate(vp_Weapon a, vp_Weapon b) { return string.CompareOrdinal(a.name, b.name); });
 		return list;
+	}
+
+	vp_Inventory Inventory()
+	{
+		return GetComponent<vp_Inventory>();
+	}
+
+	// The wielded weapon's item type when it is a unit bank type, else null.
+	vp_UnitBankType CurrentBankType()
+	{
+		if (m_CurrentWeapon == null)
+			return null;
+		vp_ItemIdentifier identifier = m_CurrentWeapon.GetComponent<vp_ItemIdentifier>();
+		return identifier != null ? identifier.GetItemType() as vp_UnitBankType : null;
+	}
+
+	// The unit bank of the wielded weapon's type held in the player's inventory (UFPS: the current
+	// weapon's instance), or null.
+	vp_UnitBankInstance CurrentBank()
+	{
+		vp_UnitBankType type = CurrentBankType();
+		vp_Inventory inventory = Inventory();
+		if (type == null || inventory == null)
+			return null;
+		foreach (vp_ItemInstance item in inventory.ItemInstances)
+			if ((object)item.Type == (object)type && item is vp_UnitBankInstance)
+				return (vp_UnitBankInstance)item;
+		return null;
 	}
 
 	// Wields that weapon (none: null) and puts the others away. A reload under way ends first, so the
