@@ -64,7 +64,7 @@ public static class GameLevel
 		vp_UnitType revolverAmmo = new vp_UnitType();
 		revolverAmmo.name = "Revolver Ammo";
 		foreach (string item in Weapons)
-			Weapon(item, fpsCamera);
+			Weapon(item, fpsCamera, revolverAmmo);
 
 		// The UI: a camera at z = -10 that sees UI Root's plane z = 0 one unit per pixel.
 		GameObject uiRoot = SceneKit.Obj("UI Root");
@@ -299,7 +299,7 @@ public static class GameLevel
 	}
 
 	// A weapon under the camera: the model with its animation and the item type it stands for.
-	static void Weapon(string item, GameObject fpsCamera)
+	static void Weapon(string item, GameObject fpsCamera, vp_UnitType revolverAmmo)
 	{
 		GameObject go = SceneKit.Obj(item.Replace(" ", string.Empty), fpsCamera);
 		GameObject model = SceneKit.Obj("WeaponModel", go);
@@ -309,6 +309,8 @@ public static class GameLevel
 		type.name = item;
 		go.AddComponent<vp_ItemIdentifier>().Type = type;
 		if (item == "Revolver") {
+			((vp_UnitBankType)type).Unit = revolverAmmo;
+			((vp_UnitBankType)type).Capacity = 6;
 			AnimationClip reload = new AnimationClip();
 			reload.name = "AnimationReload";
 			reload.length = 1.5f;

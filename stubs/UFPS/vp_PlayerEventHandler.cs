@@ -82,7 +82,7 @@ public class vp_PlayerEventHandler : MonoBehaviour
 			delegate() { vp_UnitBankInstance bank = CurrentBank(); return bank != null ? bank.Count : 0; },
 			delegate(int v) { vp_UnitBankInstance bank = CurrentBank(); if (bank != null) bank.Count = v; });
 		CurrentWeaponClipCount = new vp_Value<int>(
-			delegate() { vp_UnitBankType type = CurrentBankType(); return type != null ? Inventory().GetUnitCount(type.Unit) : 0; },
+			delegate() { vp_UnitBankType type = CurrentBankType(); vp_Inventory inventory = Inventory(); return type != null && inventory != null ? inventory.GetUnitCount(type.Unit) : 0; },
 			delegate(int v) { });		// read-only in UFPS
 
 		// A reload needs a wielded weapon with spare units for it (UFPS: CanStart_Reload of the weapon

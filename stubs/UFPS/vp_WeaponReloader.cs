@@ -5,8 +5,8 @@ using UnityEngine;
 /// Sits on a weapon. m_Player is the player's event handler (under the root of the hierarchy),
 /// m_Weapon the weapon on this object. While its weapon is wielded the player's Reload activity
 /// calls OnStart_Reload and OnStop_Reload by name (see vp_PlayerEventHandler). The base methods do
-/// nothing: UFPS plays the reload sound there and refills the clip, and here there is neither sound
-/// nor clip (the host sets the ammo counts on the player).
+/// nothing: UFPS plays the reload sound there, and here there is no sound; the clip is refilled by
+/// the player's event handler as the reload stops, before these methods run.
 /// </summary>
 public class vp_WeaponReloader : MonoBehaviour
 {
