@@ -354,7 +354,7 @@ public static class GameLevel
 		Shape(SceneKit.Obj("WallSouth", house), new Vector3(0f, 3f, -4.9f), new Vector3(10f, 6f, 0.2f), null, true).layer = obstacle;
 		Shape(SceneKit.Obj("WallEast", house), new Vector3(4.9f, 3f, 0f), new Vector3(0.2f, 6f, 10f), null, true).layer = obstacle;
 		Shape(SceneKit.Obj("WallWest", house), new Vector3(-4.9f, 3f, 0f), new Vector3(0.2f, 6f, 10f), null, true).layer = obstacle;
-		house.AddComponent<SnapToTerrain>();
+		house.AddComponent<SnapToTerrain>().randomRotation = false;
 		BuildingWithLoot withLoot = house.AddComponent<BuildingWithLoot>();
 		withLoot.attachedPrefabs = lootPrefabs;
 		withLoot.attachedPrefabsPosition = lootPositions;
@@ -449,7 +449,7 @@ public static class GameLevel
 	{
 		GameObject go = Shape(Host.Prefab(name), new Vector3(0f, size.y / 2f, 0f), size, Mat("Trash"), true);
 		go.layer = trash;
-		go.AddComponent<SnapToTerrain>();
+		go.AddComponent<SnapToTerrain>().randomRotation = false;
 		return go;
 	}
 
