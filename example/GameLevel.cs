@@ -30,7 +30,7 @@ public static class GameLevel
 	{
 		// Layers get their numbers on first use: Terrain 8, Road 9, Obstacle 10, BushesAndGrass 11, Trash 12.
 		terrain = LayerMask.NameToLayer("Terrain");
-		LayerMask.NameToLayer("Road");
+		int road = LayerMask.NameToLayer("Road");
 		obstacle = LayerMask.NameToLayer("Obstacle");
 		bushesAndGrass = LayerMask.NameToLayer("BushesAndGrass");
 		trash = LayerMask.NameToLayer("Trash");
@@ -163,6 +163,7 @@ public static class GameLevel
 		SceneKit.Button("PreviousItem", mainPanel, inventory, "SetPreviousItem");
 		SceneKit.Button("NextItem", mainPanel, inventory, "SetNextItem");
 		SceneKit.Button("RepairButton", mainPanel, menu, "ToggleVehicleRepairWindow");
+		SceneKit.Button("Help", mainPanel, menu, "ToggleHelpWindow");
 		vp_UITouchController touchController = SceneKit.Obj("TouchController", mainPanel).AddComponent<vp_UITouchController>();
 		vp_UITouchLook touchLook = SceneKit.Obj("TouchLookPad", mainPanel).AddComponent<vp_UITouchLook>();
 
@@ -170,7 +171,6 @@ public static class GameLevel
 		SceneKit.Button("Continue", pauseMenu, menu, "TogglePauseMenu");
 		SceneKit.Button("Save", pauseMenu, menu, "Save");
 		SceneKit.Button("QuitToMainMenu", pauseMenu, menu, "QuitToMainMenu");
-		SceneKit.Button("Help", pauseMenu, menu, "ToggleHelpWindow");
 		SceneKit.Button("SaveToCloud", pauseMenu, menu, "SaveToCloud");
 		SceneKit.Button("LoadFromCloud", pauseMenu, menu, "LoadFromCloud");
 		pauseMenu.SetActive(false);
@@ -234,6 +234,9 @@ public static class GameLevel
 		valmerexTerrain.terrainTiles = Tiles(pool);
 
 		GameObject car = Car(player, speedArrow);
+
+		// A road through the start, the car and the pickups: the tiles keep their trees, rocks and houses off roads.
+		Shape(SceneKit.Obj("Road"), new Vector3(67f, -0.45f, 60f), new Vector3(62f, 1f, 16f), Mat("Road"), true).layer = road;
 
 		// Pickups that stay until taken.
 		GameObject pickups = SceneKit.Obj("PICKUPS");
