@@ -324,7 +324,6 @@ namespace UnityEngine
 		{
 			if (s_PendingLevel >= 0)
 				LoadPending();
-			Time.s_FrameCount++;
 			s_FixedTime += dt * Time.timeScale;
 			while (s_FixedTime >= 0.0199f) {
 				s_FixedTime -= 0.02f;

@@ -39,9 +39,7 @@ namespace UnityEngine
 		public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
 		public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
 		public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
-		public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
 		public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
-		public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
 
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
 		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
@@ -291,7 +289,6 @@ namespace UnityEngine
 
 		public Vector3 origin { get { return m_Origin; } }
 		public Vector3 direction { get { return m_Direction; } }
-		public Vector3 GetPoint(float distance) { return m_Origin + m_Direction * distance; }
 	}
 
 	public struct RaycastHit
@@ -344,7 +341,6 @@ namespace UnityEngine
 			return -1;
 		}
 
-		public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? s_Names[layer] ?? string.Empty : string.Empty; }
 	}
 
 	public static class Mathf
@@ -368,8 +364,6 @@ namespace UnityEngine
 		static System.Random s_Random = new System.Random();
 
 		public static int seed { set { s_Random = new System.Random(value); } }
-
-		public static float value { get { return (float)s_Random.NextDouble(); } }
 
 		// Both ends included, as in Unity.
 		public static float Range(float min, float max) { return min + (float)s_Random.NextDouble() * (max - min); }

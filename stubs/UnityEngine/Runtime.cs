@@ -15,12 +15,10 @@ namespace UnityEngine
 	{
 		internal static float s_DeltaTime;
 		internal static float s_Time;
-		internal static int s_FrameCount;
 
 		public static float deltaTime { get { return s_DeltaTime; } }
 		public static float fixedDeltaTime { get { return 0.02f; } }
 		public static float time { get { return s_Time; } }
-		public static int frameCount { get { return s_FrameCount; } }
 		public static float timeScale { get; set; } = 1f;
 	}
 
@@ -77,8 +75,6 @@ namespace UnityEngine
 				return Enum.TryParse(Environment.GetEnvironmentVariable("SYSTEM_LANGUAGE"), true, out l) ? l : SystemLanguage.English;
 			}
 		}
-
-		public static int loadedLevel { get { return Host.Level; } }
 
 		// Takes effect at the end of the frame.
 		public static void LoadLevel(int index) { Engine.s_PendingLevel = index; }
