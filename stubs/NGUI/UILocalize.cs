@@ -1,5 +1,4 @@
 // Stand-in for NGUI (UI widgets): UILocalize and Localization; not the real library, they hold the key and the language and put the text for the key on the label.
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -35,13 +34,12 @@ public class UILocalize : MonoBehaviour
 }
 
 /// <summary>
-/// The current language and the texts of each language. A key with no text in the current language
-/// reads as the key itself (NGUI). The host may give a language's texts with Set.
+/// The current language. No language's texts are loaded here, so a key reads as the key itself, as NGUI
+/// shows a key that has no text.
 /// </summary>
 public static class Localization
 {
 	static string mLanguage = "English";
-	static readonly Dictionary<string, Dictionary<string, string>> mTexts = new Dictionary<string, Dictionary<string, string>>();
 
 	public static string language
 	{
@@ -57,18 +55,8 @@ public static class Localization
 		}
 	}
 
-	/// <summary>Host entry: the texts (key to text) of one language.</summary>
-	public static void Set(string languageName, Dictionary<string, string> dictionary)
-	{
-		mTexts[languageName] = dictionary ?? new Dictionary<string, string>();
-	}
-
 	public static string Get(string key)
 	{
-		Dictionary<string, string> texts;
-		string text;
-		if (key != null && mTexts.TryGetValue(mLanguage, out texts) && texts.TryGetValue(key, out text))
-			return text;
 		return key;
 	}
 }

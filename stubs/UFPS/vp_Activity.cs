@@ -45,14 +45,6 @@ public class vp_Activity
 		return true;
 	}
 
-	public bool TryStop()
-	{
-		if (!m_Active)
-			return false;
-		Stop();
-		return true;
-	}
-
 	public void Stop()
 	{
 		if (!m_Active)
