@@ -1,5 +1,4 @@
 // Small helpers the level builders share: make objects under a parent, add NGUI controls joined to script methods.
-using System.Collections.Generic;
 using UnityEngine;
 
 public static class SceneKit
@@ -26,8 +25,6 @@ public static class SceneKit
 	{
 		GameObject go = Obj(name, parent);
 		UIButton button = go.AddComponent<UIButton>();
-		if (button.onClick == null)
-			button.onClick = new List<EventDelegate>();
 		if (target != null && method != null)
 			button.onClick.Add(Call(target, method, args, button));
 		return button;
@@ -39,8 +36,6 @@ public static class SceneKit
 		GameObject go = Obj(name, parent);
 		UIToggle toggle = go.AddComponent<UIToggle>();
 		toggle.value = value;
-		if (toggle.onChange == null)
-			toggle.onChange = new List<EventDelegate>();
 		if (target != null && method != null)
 			toggle.onChange.Add(Call(target, method, args, toggle));
 		return toggle;
@@ -54,22 +49,8 @@ public static class SceneKit
 		return label;
 	}
 
-	// A blank box: a renderer with local bounds of that size and a box collider of that size, at position (local to parent).
-	public static GameObject Box(string name, GameObject parent, Vector3 position, Vector3 size, string layer = null)
-	{
-		GameObject go = Obj(name, parent);
-		go.transform.localPosition = position;
-		if (layer != null)
-			go.layer = LayerMask.NameToLayer(layer);
-		Renderer renderer = go.AddComponent<Renderer>();
-		renderer.localBounds = new Bounds(Vector3.zero, size);
-		BoxCollider box = go.AddComponent<BoxCollider>();
-		box.size = size;
-		return go;
-	}
-
 	// An EventDelegate to target.method with args, "$self" replaced by self.
-	public static EventDelegate Call(Object target, string method, object[] args, Object self)
+	static EventDelegate Call(Object target, string method, object[] args, Object self)
 	{
 		object[] parameters = new object[args != null ? args.Length : 0];
 		for (int i = 0; i < parameters.Length; i++)
