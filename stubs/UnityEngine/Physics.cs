@@ -114,7 +114,7 @@ namespace UnityEngine
 		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance)
 		{
 			List<RaycastHit> hits = new List<RaycastHit>();
-			foreach (Collider c in Engine.s_Colliders.ToArray()) {
+			foreach (Collider c in Engine.s_Colliders) {
 				RaycastHit h;
 				if (Test(c, ray.origin, 0f, ray.direction.normalized, maxDistance, DefaultRaycastLayers, out h))
 					hits.Add(h);
@@ -128,7 +128,7 @@ namespace UnityEngine
 			hitInfo = new RaycastHit();
 			Vector3 dir = direction.normalized;
 			bool found = false;
-			foreach (Collider c in Engine.s_Colliders.ToArray()) {
+			foreach (Collider c in Engine.s_Colliders) {
 				RaycastHit h;
 				if (Test(c, origin, radius, dir, maxDistance, layerMask, out h) && (!found || h.m_Distance < hitInfo.m_Distance)) {
 					hitInfo = h;
