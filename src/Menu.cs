@@ -680,6 +680,7 @@ public class Menu : MonoBehaviour
     }
     if(positiveButton == "Activate" || positiveButton == "Активировать")
     {
+      vp_TimeUtility.Paused = false;
       Application.LoadLevel(7);
     }
 

@@ -106,7 +106,7 @@ public class MobsSpawner : MonoBehaviour {
 				night = false;
 				for (int i = 0; i < mobsPrefabs.Length; ++i) {
 					if (mobsUnitsDay[i] > mobsUnitsNight[i]) {
-						for (int j = 0;j < mobsUnitsDay[i] - mobsUnitsNight[i]; ++j) {
+						for (int j = mobsList[i].Count;j < mobsUnitsDay[i]; ++j) {
 							GameObject item = Instantiate(mobsPrefabs[i], Vector3.zero, Quaternion.Euler(Vector3.zero)) as GameObject;
 							item.name = item.name.Replace("(Clone)", string.Empty);
 							item.GetComponent<MobsBehavior>().SetTarget(playerTransform);

@@ -271,8 +271,10 @@ public class WorldTests : GameTest
 		Do("alert Cancel", "click UI Root/Controls/PauseMenu/LoadFromCloud");
 		Assert.Contains("ALERT: Attention! | Your copy of the game is not activated! / You cannot download data from Cloud! | [Activate] [Cancel]", Out);
 		Assert.Equal(4, Host.Level);
-		Do("alert Activate");
+		Do("alert Activate", "wait 2");
 		Assert.Equal(7, Host.Level);
+		// The game is unpaused, so the activation screen verifies the device.
+		Assert.Equal("[ff0000]Device not activated[-]", Get<UILabel>("UI Root/Screen1/ActivationStatus").text);
 	}
 
 	// ---------- the rules ----------
@@ -433,6 +435,9 @@ public class WorldTests : GameTest
 		Do("hour 9");
 		Assert.Equal(new[] { 1, 1, 0 }, new[] { Mobs("Wolf").Length, Mobs("ZOMBIE_DOG").Length, Mobs("Jill").Length });
 		Assert.Same(dogs[1], Mobs("ZOMBIE_DOG")[0]);
+		// A second night and day keep the day counts: the deer that stayed the night are not added again.
+		Do("hour 22", "hour 9");
+		Assert.Equal(new[] { 3, 1, 1, 1, 0 }, MobCounts());
 	}
 
 	[Theory]
