@@ -8,6 +8,9 @@ public static class Commands
 {
 	static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
 
+	// What outside code delivers by name besides a weapon's hit (Damage...): the ad plug-in's events and the framework's TryAttempt.
+	static readonly string[] Delivered = { "receivedAdEvent", "failedToReceiveAdEvent", "interstitialReceivedAdEvent", "interstitialFailedToReceiveAdEvent", "TryAttempt" };
+
 	// A script's exception is printed and the game goes on, as the engine does.
 	public static void Run(string line)
 	{
@@ -167,6 +170,7 @@ public static class Commands
 			f = Number(value);
 			if (float.IsNaN(f)) { Console.WriteLine("?"); return; }
 		}
+		if (control == popup && !popup.items.Contains(value)) { Console.WriteLine("?"); return; }
 		if (control == toggle)
 		{
 			if (value == "1" || value == "true") b = true;
@@ -230,6 +234,7 @@ public static class Commands
 		int space = rest.IndexOf(' ');
 		string message = space < 0 ? rest : rest.Substring(0, space);
 		string arg = space < 0 ? null : rest.Substring(space + 1).Trim();
+		if (!message.StartsWith("Damage") && Array.IndexOf(Delivered, message) < 0) { Console.WriteLine("?"); return; }
 		float f;
 		if (arg == null)
 			go.SendMessage(message);

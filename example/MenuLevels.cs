@@ -37,7 +37,7 @@ public static class MenuLevels
 		SceneKit.Button("Continue", root, menu, "Continue");
 	}
 
-	// Levels 1 and 6: one control per Menu.Change* handler, each started from the saved value.
+	// Levels 1 and 6: one control per Menu.Change* handler, each started from the saved value; the extras are on level 8 only.
 	public static void Settings()
 	{
 		GameObject root = SceneKit.Obj("UI Root");
@@ -58,10 +58,6 @@ public static class MenuLevels
 		Toggle("ShowLensFlares", root, menu, true);
 		Toggle("AutoCenterCamera", root, menu, true);
 		Toggle("UseAimAssist", root, menu, true);
-		Toggle("Invulnerability", root, menu, false);
-		Toggle("DurableToolsWeaponsProtection", root, menu, false);
-		Toggle("NonPerishableFood", root, menu, false);
-		Toggle("CreativeMode", root, menu, false);
 		Toggle("ShowMap", root, menu, true);
 		Toggle("ShowClock", root, menu, true);
 		Toggle("SpawnAggressiveAnimals", root, menu, true);

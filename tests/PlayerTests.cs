@@ -421,9 +421,15 @@ public class PlayerTests : GameTest
 	[Fact]
 	public void Crafting_CreativeModeNeedsNoStationNorIngredientsAndIsInstant()
 	{
-		Load(1);
-		PlayerPrefs.SetInt("CreativeMode", 1);
-		Load(4);
+		// As a buyer: the extras restored on level 8, creative mode switched on there.
+		Prime31.GoogleIAB.RecordPurchaseForTest("com.torteren.thesurvivor.unlockgameextras");
+		try {
+			Load(8);
+			Do("click UI Root/RestoreGameExtras", "click UI Root/CreativeMode");
+		} finally {
+			Prime31.GoogleIAB.ForgetPurchasesForTest();
+		}
+		StartGame();
 		Do("click " + MainPanel + "/InventoryButton", "click " + Window + "/Crafting");
 		string recipe = Recipe("Sheet Iron");
 		Assert.Contains("[ffffff]Creative mode[-] [1f241c]on[-]", recipe);
