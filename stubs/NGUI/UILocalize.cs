@@ -1,4 +1,6 @@
 // Stand-in for NGUI (UI widgets): UILocalize and Localization; not the real library, they hold the key and the language and put the text for the key on the label.
+using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 
 /// <summary>
@@ -34,12 +36,15 @@ public class UILocalize : MonoBehaviour
 }
 
 /// <summary>
-/// The current language. No language's texts are loaded here, so a key reads as the key itself, as NGUI
-/// shows a key that has no text.
+/// The current language and the game's texts: the text asset Localization (Resources/Localization.csv beside the
+/// program, loaded once), whose first row is KEY and the language names and each other row a key and its texts.
+/// A key with no text in the current language reads as the key itself, as in NGUI.
 /// </summary>
 public static class Localization
 {
 	static string mLanguage = "English";
+	static string[] mLanguages;
+	static Dictionary<string, string[]> mTexts;
 
 	public static string language
 	{
@@ -57,6 +62,24 @@ public static class Localization
 
 	public static string Get(string key)
 	{
+		if (mTexts == null)
+			Load();
+		int column = System.Array.IndexOf(mLanguages, mLanguage);
+		string[] texts;
+		if (column > 0 && mTexts.TryGetValue(key, out texts))
+			return texts[column];
 		return key;
+	}
+
+	static void Load()
+	{
+		string[] lines = File.ReadAllLines(Path.Combine(System.AppContext.BaseDirectory, "Resources", "Localization.csv"));
+		mLanguages = lines[0].Split(',');
+		mTexts = new Dictionary<string, string[]>();
+		for (int i = 1; i < lines.Length; i++)
+		{
+			string[] fields = lines[i].Split(',');
+			mTexts[fields[0]] = fields;
+		}
 	}
 }
