@@ -283,22 +283,49 @@ public static class Commands
 			Console.WriteLine("  children: " + names);
 	}
 
-	// Prints what the controls on one object hold.
+	// Prints one line for each part of one object that holds a control's value or shows or plays something.
 	static void Describe(string prefix, GameObject go)
 	{
-		foreach (UILabel label in go.GetComponents<UILabel>())
-			Console.WriteLine("  " + prefix + "label \"" + label.text + "\"" + (go.activeInHierarchy ? "" : " (hidden)"));
-		foreach (UIToggle toggle in go.GetComponents<UIToggle>())
-			Console.WriteLine("  " + prefix + "toggle " + (toggle.value ? "on" : "off") + (toggle.enabled ? "" : " (disabled)"));
-		foreach (UIInput input in go.GetComponents<UIInput>())
-			Console.WriteLine("  " + prefix + "input \"" + input.value + "\"" + (input.enabled ? "" : " (disabled)"));
-		foreach (UIPopupList popup in go.GetComponents<UIPopupList>())
-			Console.WriteLine("  " + prefix + "popup \"" + popup.value + "\" of " + string.Join(", ", popup.items));
-		foreach (UISlider slider in go.GetComponents<UISlider>())
-			Console.WriteLine("  " + prefix + "slider " + slider.value.ToString(Inv));
-		foreach (UIButton button in go.GetComponents<UIButton>())
-			Console.WriteLine("  " + prefix + "button " + (button.isEnabled && button.enabled ? "enabled" : "disabled"));
+		foreach (Component c in go.GetComponents<Component>())
+		{
+			string text = Describe(c);
+			if (text != null)
+				Console.WriteLine("  " + prefix + text);
+		}
 	}
+
+	static string Describe(Component c)
+	{
+		switch (c)
+		{
+			case UILabel label: return "label " + Quote(label.text) + Flag(!label.gameObject.activeInHierarchy, "hidden");
+			case UIToggle toggle: return "toggle " + OnOff(toggle.value) + Flag(!toggle.enabled, "disabled");
+			case UIInput input: return "input " + Quote(input.value) + Flag(!input.enabled, "disabled");
+			case UIPopupList popup: return "popup " + Quote(popup.value) + " of " + string.Join(", ", popup.items);
+			case UISlider slider: return "slider " + N(slider.value);
+			case UIButton button: return "button " + (button.isEnabled && button.enabled ? "enabled" : "disabled");
+			case UISprite sprite: return sprite.fillAmount < 1f ? "fill " + N(sprite.fillAmount) : null;
+			case Renderer renderer: return "renderer " + Name(renderer.sharedMaterial) + Flag(!renderer.enabled, "hidden");
+			case Camera cam:
+				return "camera far " + N(cam.farClipPlane) + ", rect " + cam.pixelRect + ", at " + cam.transform.position
+					+ (cam == Camera.main ? ", fog " + OnOff(RenderSettings.fog) : "") + Flag(!cam.enabled, "disabled");
+			case Light light: return "light shadows " + light.shadows;
+			case AudioSource audio: return "audio " + Name(audio.clip) + (audio.isPlaying ? " playing" : "");
+			case Animation animation: return "animation " + (animation.lastCrossFaded != null ? Quote(animation.lastCrossFaded) : "none");
+			case vp_PlayerEventHandler p:
+				return "condition Health " + N(p.Health.Get()) + ", Stamina " + N(p.Stamina.Get()) + ", Mind " + N(p.Mind.Get())
+					+ ", Thirst " + N(p.Thirst.Get()) + ", Hunger " + N(p.Hunger.Get()) + ", Radiation " + N(p.Radiation.Get())
+					+ ", Armor " + N(p.Armor.Get()) + ", Bleeding " + OnOff(p.Bleeding.Get()) + ", ComfortCold " + OnOff(p.ComfortCold.Get())
+					+ ", Protection " + string.Join(" ", p.Protection.Get());
+		}
+		return null;
+	}
+
+	static string Quote(string s) { return "\"" + s + "\""; }
+	static string Name(UnityEngine.Object o) { return o != null ? Quote(o.name) : "none"; }
+	static string OnOff(bool b) { return b ? "on" : "off"; }
+	static string Flag(bool set, string word) { return set ? " (" + word + ")" : ""; }
+	static string N(float f) { return f.ToString("0.###", Inv); }
 
 	static void Prefs()
 	{

@@ -201,15 +201,13 @@ public class PlayerTests : GameTest
 		StartGame();
 		Do("go 52 1 56", "go 55 1 56", "go 58 1 56");
 		int meat = Units("Cooked Meat"), bandages = Units("Sterile Bandage"), pills = Units("Anti-Rad. Pills");
-		Player.Hunger.Set(50f);
 		Player.Bleeding.Set(true);
 		Player.Radiation.Set(30f);
-		Player.Thirst.Set(50f);
 
 		TapHotbar("Cooked Meat");
 		Assert.True(Active(Helpers + "FoodHelper"));
 		Do("click " + Helpers + "FoodHelper");
-		Assert.Equal(60f, Player.Hunger.Get());
+		Assert.Equal(110f, Player.Hunger.Get());
 		Assert.Equal(meat - 1, Units("Cooked Meat"));
 		TapHotbar("Sterile Bandage");
 		Assert.False(Active(Helpers + "FoodHelper"));
@@ -224,7 +222,7 @@ public class PlayerTests : GameTest
 		Give("Water Well", 1);
 		GameObject well = Build("Water Well");
 		Do("use " + Tile + well.name);
-		Assert.Equal(60f, Player.Thirst.Get());
+		Assert.Equal(110f, Player.Thirst.Get());
 	}
 
 	[Fact]

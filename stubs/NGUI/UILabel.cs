@@ -1,11 +1,10 @@
 // Stand-in for NGUI (UI widgets): UILabel; not the real library, nothing is drawn, it holds what it was given.
 using UnityEngine;
 
-/// <summary>A text widget: holds its text and colour.</summary>
+/// <summary>A text widget: holds its text; its colour is not kept.</summary>
 public class UILabel : MonoBehaviour
 {
 	[SerializeField] string mText = "";
-	[SerializeField] Color mColor = Color.white;
 
 	public string text
 	{
@@ -13,9 +12,5 @@ public class UILabel : MonoBehaviour
 		set { mText = value ?? ""; }
 	}
 
-	public Color color
-	{
-		get { return mColor; }
-		set { mColor = value; }
-	}
+	public Color color { set { } }
 }

@@ -1,17 +1,12 @@
 // Stand-in for NGUI (UI widgets): UISprite; not the real library, nothing is drawn, it holds what it was given.
 using UnityEngine;
 
-/// <summary>A sprite widget: holds the sprite's name and how much of it is filled (0 to 1).</summary>
+/// <summary>A sprite widget: holds how much of it is filled (0 to 1); its sprite's name is not kept.</summary>
 public class UISprite : MonoBehaviour
 {
-	[SerializeField] string mSpriteName = "";
 	[SerializeField] float mFillAmount = 1f;
 
-	public string spriteName
-	{
-		get { return mSpriteName; }
-		set { mSpriteName = value; }
-	}
+	public string spriteName { set { } }
 
 	public float fillAmount
 	{

@@ -22,7 +22,7 @@ using UnityEngine;
 /// </summary>
 public class vp_PlayerEventHandler : MonoBehaviour
 {
-	// The player's condition. Health, Stamina, Mind, Thirst and Hunger stay within 0..100.
+	// The player's condition.
 	public vp_Value<float> Health;
 	public vp_Value<float> Stamina;
 	public vp_Value<float> Mind;
@@ -51,8 +51,6 @@ public class vp_PlayerEventHandler : MonoBehaviour
 	public vp_Activity<int> SetWeapon;
 	public vp_Attempt<string> SetWeaponByName;
 
-	const float MaxCondition = 100f;
-
 	readonly List<vp_Activity> m_Activities = new List<vp_Activity>();
 	vp_FPCamera m_FPCamera;
 	vp_Weapon m_CurrentWeapon;
@@ -62,11 +60,11 @@ public class vp_PlayerEventHandler : MonoBehaviour
 
 	public vp_PlayerEventHandler()
 	{
-		Health = Condition(100f);
-		Stamina = Condition(100f);
-		Mind = Condition(100f);
-		Thirst = Condition(100f);
-		Hunger = Condition(100f);
+		Health = new vp_Value<float>(100f);
+		Stamina = new vp_Value<float>(100f);
+		Mind = new vp_Value<float>(100f);
+		Thirst = new vp_Value<float>(100f);
+		Hunger = new vp_Value<float>(100f);
 		Radiation = new vp_Value<float>(0f);
 		Armor = new vp_Value<float>(0f);
 		Bleeding = new vp_Value<bool>(false);
@@ -110,14 +108,6 @@ public class vp_PlayerEventHandler : MonoBehaviour
 					return SetWeapon.TryStart(i + 1);
 			return false;
 		});
-	}
-
-	static vp_Value<float> Condition(float start)
-	{
-		float stored = start;
-		return new vp_Value<float>(
-			delegate() { return stored; },
-			delegate(float v) { stored = v < 0f ? 0f : (v > MaxCondition ? MaxCondition : v); });
 	}
 
 	T Bind<T>(T activity) where T : vp_Activity

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (renderers, cameras, lights, sound, animation): not Unity itself; nothing is drawn or
-// heard, each part keeps what it was told so that a run can show it.
+// heard, each part keeps what the scripts read back or a run shows (the start's `show`); the rest is not kept.
 using System;
 using System.Collections.Generic;
 
@@ -20,7 +20,6 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		[SerializeField] Vector2 m_MainTextureOffset;
 		[SerializeField] List<int> m_TextureIds = new List<int>();
 		[SerializeField] List<Texture> m_Textures = new List<Texture>();
 
@@ -29,12 +28,11 @@ namespace UnityEngine
 		public Material(Material source)
 		{
 			name = source.name;
-			m_MainTextureOffset = source.m_MainTextureOffset;
 			m_TextureIds = new List<int>(source.m_TextureIds);
 			m_Textures = new List<Texture>(source.m_Textures);
 		}
 
-		public Vector2 mainTextureOffset { get { return m_MainTextureOffset; } set { m_MainTextureOffset = value; } }
+		public Vector2 mainTextureOffset { set { } }
 
 		public Texture GetTexture(int nameID)
 		{
@@ -101,7 +99,7 @@ namespace UnityEngine
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 
 		// Host-only: the box of the blank art in local space.
-		public Bounds localBounds { get { return m_LocalBounds; } set { m_LocalBounds = value; } }
+		public Bounds localBounds { set { m_LocalBounds = value; } }
 
 		public Bounds bounds
 		{
@@ -150,8 +148,8 @@ namespace UnityEngine
 
 		public Rect pixelRect { get { return m_PixelRect.width > 0 ? m_PixelRect : new Rect(0, 0, Screen.width, Screen.height); } set { m_PixelRect = value; } }
 		public float farClipPlane { get { return m_FarClipPlane; } set { m_FarClipPlane = value; } }
-		public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
-		public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
+		public bool orthographic { set { m_Orthographic = value; } }
+		public float orthographicSize { set { m_OrthographicSize = value; } }
 		public float fieldOfView { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
 
 		// The enabled camera tagged MainCamera.
@@ -218,11 +216,10 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		[SerializeField] AudioClip m_Clip;
-		[SerializeField] float m_Pitch = 1f;
 		[SerializeField] float m_MaxDistance = 500f;
 
 		public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
-		public float pitch { get { return m_Pitch; } set { m_Pitch = value; } }
+		public float pitch { set { } }
 		public float maxDistance { get { return m_MaxDistance; } set { m_MaxDistance = value; } }
 
 		// What it was told to play, last.
@@ -248,9 +245,7 @@ namespace UnityEngine
 
 	public class Animation : Behaviour
 	{
-		[SerializeField] WrapMode m_WrapMode;
-
-		public WrapMode wrapMode { get { return m_WrapMode; } set { m_WrapMode = value; } }
+		public WrapMode wrapMode { set { } }
 
 		// The clip it was last told to cross-fade to.
 		public string lastCrossFaded;
