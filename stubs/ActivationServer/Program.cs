@@ -76,20 +76,13 @@ namespace ActivationServer
 		private static async Task Answer(HttpContext context)
 		{
 			HttpRequest request = context.Request;
-			bool getOrPost = HttpMethods.IsGet(request.Method) || HttpMethods.IsPost(request.Method);
-			if (!getOrPost || request.Path != ScriptPath)
+			if (!HttpMethods.IsGet(request.Method) || request.Path != ScriptPath)
 			{
 				context.Response.StatusCode = StatusCodes.Status404NotFound;
 				return;
 			}
 
 			string operation = request.Query["operation"];
-			if (HttpMethods.IsPost(request.Method) && request.HasFormContentType)
-			{
-				IFormCollection form = await request.ReadFormAsync();
-				if (form.ContainsKey("operation"))
-					operation = form["operation"];
-			}
 
 			string answer;
 			if (operation == "verification" || operation == "deactivation")

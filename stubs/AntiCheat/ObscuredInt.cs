@@ -46,16 +46,5 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		{
 			return Decrypt().ToString();
 		}
-
-		// Two instances holding the same number are equal, whatever their masks.
-		public override bool Equals(object obj)
-		{
-			return obj is ObscuredInt && ((ObscuredInt)obj).Decrypt() == Decrypt();
-		}
-
-		public override int GetHashCode()
-		{
-			return Decrypt().GetHashCode();
-		}
 	}
 }

@@ -21,17 +21,8 @@ public class UIButton : MonoBehaviour
 		set { mIsEnabled = value; }
 	}
 
-	public Color defaultColor
-	{
-		get { return mDefaultColor; }
-		set { mDefaultColor = value; }
-	}
-
-	public Color disabledColor
-	{
-		get { return mDisabledColor; }
-		set { mDisabledColor = value; }
-	}
+	public Color defaultColor { get { return mDefaultColor; } }
+	public Color disabledColor { get { return mDisabledColor; } }
 
 	/// <summary>Host entry: the player clicks the button. True when onClick ran.</summary>
 	public bool Click()

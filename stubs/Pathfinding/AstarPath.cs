@@ -1,7 +1,6 @@
 // Stand-in for the A* Pathfinding Project's AstarPath component (global namespace): not the real library.
 // Holds one grid graph whose centre the game moves. Scan and UpdateGraphs do their plain work: a scan
-// records where each graph was scanned, an update records the area it was asked to refresh, and both
-// are counted, so a run can show them. No paths are searched here.
+// records where each graph was scanned, and both are counted. No paths are searched here.
 using UnityEngine;
 using Pathfinding;
 
@@ -15,9 +14,8 @@ public class AstarPath : MonoBehaviour
 	/// <summary>How many times Scan ran.</summary>
 	public int scanCount;
 
-	/// <summary>How many times UpdateGraphs ran, and the area of the last update.</summary>
+	/// <summary>How many times UpdateGraphs ran.</summary>
 	public int graphUpdateCount;
-	public Bounds lastGraphUpdate;
 
 	void Awake()
 	{
@@ -42,6 +40,5 @@ public class AstarPath : MonoBehaviour
 	public void UpdateGraphs(Bounds bounds)
 	{
 		graphUpdateCount++;
-		lastGraphUpdate = bounds;
 	}
 }

@@ -4,16 +4,5 @@ namespace Prime31
 {
 	public class GoogleSkuInfo
 	{
-		public string productId { get; private set; }
-
-		internal GoogleSkuInfo(string productId)
-		{
-			this.productId = productId;
-		}
-
-		public override string ToString()
-		{
-			return "<GoogleSkuInfo> productId: " + productId;
-		}
 	}
 }

@@ -2,13 +2,11 @@
 using UnityEngine;
 
 /// <summary>
-/// The on-screen message line. While enabled it listens to the global event "HUDText": it keeps the
-/// last message in LastText and prints "HUD: &lt;text&gt;".
+/// The on-screen message line. While enabled it listens to the global event "HUDText" and prints
+/// "HUD: &lt;text&gt;".
 /// </summary>
 public class vp_SimpleHUDMobile : MonoBehaviour
 {
-	public string LastText = "";
-
 	protected virtual void OnEnable()
 	{
 		vp_GlobalEvent<string>.Register("HUDText", OnHUDText);
@@ -26,7 +24,6 @@ public class vp_SimpleHUDMobile : MonoBehaviour
 			vp_GlobalEvent<string>.Unregister("HUDText", OnHUDText);
 			return;
 		}
-		LastText = text;
 		Debug.Log("HUD: " + text);
 	}
 }

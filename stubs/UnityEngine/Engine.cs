@@ -619,13 +619,11 @@ namespace UnityEngine
 
 		// ---------- cloning ----------
 
-		internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
+		internal static Object Clone(Object original, Vector3 position, Quaternion rotation)
 		{
 			if (original == null)
 				throw new ArgumentException("The Object you want to instantiate is null.");
-			GameObject source = original is Component ? ((Component)original).m_GameObject : original as GameObject;
-			if (source == null)
-				return CloneAsset(original);
+			GameObject source = (GameObject)original;
 			Dictionary<object, object> map = new Dictionary<object, object>(ReferenceComparer.Instance);
 			GameObject copy = CopyTree(source, null, map);
 			copy.name = source.name + "(Clone)";
@@ -633,17 +631,12 @@ namespace UnityEngine
 				if (pair.Key is Component && !(pair.Key is Transform))
 					CopyFields(pair.Key, pair.Value, map);
 			Transform t = copy.m_Transform;
-			if (position.HasValue) {
-				t.m_LocalPosition = position.Value;
-				t.m_LocalRotation = rotation.Value;
-			} else {
-				t.m_LocalPosition = source.m_Transform.position;
-				t.m_LocalRotation = source.m_Transform.rotation;
-			}
+			t.m_LocalPosition = position;
+			t.m_LocalRotation = rotation;
 			t.m_LocalScale = source.m_Transform.m_LocalScale;
 			if (!s_Building && copy.activeSelf)
 				ActiveChanged(copy, true);
-			return original is Component ? (Object)map[original] : copy;
+			return copy;
 		}
 
 		static GameObject CopyTree(GameObject source, GameObject parent, Dictionary<object, object> map)
@@ -682,14 +675,6 @@ namespace UnityEngine
 			s_Building = true;
 			go.SetActive(value);
 			s_Building = b;
-		}
-
-		static Object CloneAsset(Object original)
-		{
-			Object copy = (Object)Activator.CreateInstance(original.GetType(), true);
-			CopyFields(original, copy, new Dictionary<object, object>(ReferenceComparer.Instance));
-			copy.name = original.name + "(Clone)";
-			return copy;
 		}
 
 		// Public and [SerializeField] fields, as Unity serializes them.

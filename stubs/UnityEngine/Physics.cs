@@ -68,9 +68,8 @@ namespace UnityEngine
 		[SerializeField] bool m_IsKinematic;
 
 		public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; } }
-		public int wakeUps;
 
-		public void WakeUp() { wakeUps++; }
+		public void WakeUp() { }
 	}
 
 	public static class Physics

@@ -150,7 +150,6 @@ namespace UnityEngine
 		public float farClipPlane { get { return m_FarClipPlane; } set { m_FarClipPlane = value; } }
 		public bool orthographic { set { m_Orthographic = value; } }
 		public float orthographicSize { set { m_OrthographicSize = value; } }
-		public float fieldOfView { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
 
 		// The enabled camera tagged MainCamera.
 		public static Camera main

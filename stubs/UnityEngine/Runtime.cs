@@ -17,8 +17,6 @@ namespace UnityEngine
 		internal static float s_Time;
 
 		public static float deltaTime { get { return s_DeltaTime; } }
-		public static float fixedDeltaTime { get { return 0.02f; } }
-		public static float time { get { return s_Time; } }
 		public static float timeScale { get; set; } = 1f;
 	}
 
@@ -33,7 +31,6 @@ namespace UnityEngine
 
 		public TouchPhase phase { get { return m_Phase; } }
 		public Vector2 position { get { return m_Position; } }
-		public int fingerId { get { return 0; } }
 	}
 
 	public static class Input
@@ -245,7 +242,6 @@ namespace UnityEngine
 		internal bool m_IsDone;
 
 		public bool isDone { get { return m_IsDone; } }
-		public float progress { get { return m_IsDone ? 1f : 0f; } }
 	}
 
 	public class WWWForm
