@@ -324,9 +324,9 @@ public class PlayerTests : GameTest
 		Assert.Equal(0f, trunk.vertices[0].y);
 
 		Do("send " + path + " DamageIronHatchet 1", "send " + path + " DamageIronHatchet 1", "send " + path + " DamageIronHatchet 1");
-		Vector3 upright = Find("Falling Spruce(Clone)/Trunk").transform.up;
+		Vector3 upright = Find("Falling Spruce(Clone)/Trunk").transform.rotation * Vector3.up;
 		Do("wait 0.2");
-		Assert.InRange(Vector3.Angle(upright, Find("Falling Spruce(Clone)/Trunk").transform.up), 20f, 60f);
+		Assert.InRange(Vector3.Angle(upright, Find("Falling Spruce(Clone)/Trunk").transform.rotation * Vector3.up), 20f, 60f);
 		Do("wait 0.4");
 		Assert.True(Host.Find("Falling Spruce(Clone)") == null);
 		GameObject drop = Find("Pickup Wood(Clone)");

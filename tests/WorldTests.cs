@@ -131,7 +131,7 @@ public class WorldTests : GameTest
 		Do("go 100 1 80");
 		Assert.Equal(new Vector3(100f, 150f, 80f), map.transform.position);
 		Assert.True(Vector3.Angle(map.transform.forward, Vector3.down) < 0.1f);
-		Assert.True(Vector3.Angle(map.transform.up, Vector3.right) < 0.1f);
+		Assert.True(Vector3.Angle(map.transform.rotation * Vector3.up, Vector3.right) < 0.1f);
 		Assert.Equal(new Vector3(100f, 100f, 80f), Find("PlayerMarker").transform.position);
 		Transform arrow = Find("PlayerMarker/Arrow").transform;
 		Assert.Equal(new Vector3(15f, 15f, 15f), arrow.localScale);
@@ -144,7 +144,7 @@ public class WorldTests : GameTest
 		PlayerPrefs.SetInt("ShowLensFlares", 0);
 		StartGame();
 		Assert.Equal("Terrain Detail", Get<Renderer>(Tile).sharedMaterial.name);
-		foreach (Transform rock in Find(Tile + "/Rocks").transform)
+		foreach (Transform rock in Children(Tile + "/Rocks"))
 			Assert.Equal("Rock Normal", rock.GetComponent<Renderer>().sharedMaterial.name);
 		Assert.True(RenderSettings.fog);
 		Assert.False(Find("Sky Dome/LensFlare").activeSelf);
@@ -233,7 +233,7 @@ public class WorldTests : GameTest
 		Assert.Equal(loot.pickupName, loot.name);
 		Assert.Equal(0f, loot.GetComponent<Renderer>().bounds.min.y, 3);
 		Assert.Equal(0f, house.GetComponent<Renderer>().bounds.min.y, 3);
-		foreach (Transform trash in Find(Tile + "/Trash").transform)
+		foreach (Transform trash in Children(Tile + "/Trash"))
 			Assert.Equal(0f, trash.GetComponent<Renderer>().bounds.min.y, 3);
 	}
 
@@ -490,7 +490,13 @@ public class WorldTests : GameTest
 	// The numbers of the tiles now instantiated, in order.
 	static string[] TileNumbers()
 	{
-		return Find(Tiles).transform.Cast<Transform>().Select(t => t.name.Replace("Terrain_", "")).OrderBy(n => n).ToArray();
+		return Children(Tiles).Select(t => t.name.Replace("Terrain_", "")).OrderBy(n => n).ToArray();
+	}
+
+	static IEnumerable<Transform> Children(string path)
+	{
+		Transform t = Find(path).transform;
+		return Enumerable.Range(0, t.childCount).Select(t.GetChild);
 	}
 
 	static GridGraph Graph() { return (GridGraph)AstarPath.active.astarData.graphs[0]; }

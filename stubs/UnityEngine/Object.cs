@@ -256,7 +256,7 @@ namespace UnityEngine
 		public static GameObject Find(string name) { return Engine.Find(name, false); }
 	}
 
-	public sealed class Transform : Component, IEnumerable
+	public sealed class Transform : Component
 	{
 		[SerializeField] internal Vector3 m_LocalPosition = Vector3.zero;
 		[SerializeField] internal Quaternion m_LocalRotation = Quaternion.identity;
@@ -286,7 +286,6 @@ namespace UnityEngine
 
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
@@ -362,7 +361,5 @@ namespace UnityEngine
 			}
 			return t;
 		}
-
-		public IEnumerator GetEnumerator() { return new List<Transform>(m_Children).GetEnumerator(); }
 	}
 }
