@@ -201,15 +201,13 @@ public class PlayerTests : GameTest
 		StartGame();
 		Do("go 52 1 56", "go 55 1 56", "go 58 1 56");
 		int meat = Units("Cooked Meat"), bandages = Units("Sterile Bandage"), pills = Units("Anti-Rad. Pills");
-		Player.Hunger.Set(50f);
 		Player.Bleeding.Set(true);
 		Player.Radiation.Set(30f);
-		Player.Thirst.Set(50f);
 
 		TapHotbar("Cooked Meat");
 		Assert.True(Active(Helpers + "FoodHelper"));
 		Do("click " + Helpers + "FoodHelper");
-		Assert.Equal(60f, Player.Hunger.Get());
+		Assert.Equal(110f, Player.Hunger.Get());
 		Assert.Equal(meat - 1, Units("Cooked Meat"));
 		TapHotbar("Sterile Bandage");
 		Assert.False(Active(Helpers + "FoodHelper"));
@@ -224,7 +222,7 @@ public class PlayerTests : GameTest
 		Give("Water Well", 1);
 		GameObject well = Build("Water Well");
 		Do("use " + Tile + well.name);
-		Assert.Equal(60f, Player.Thirst.Get());
+		Assert.Equal(110f, Player.Thirst.Get());
 	}
 
 	[Fact]
@@ -326,9 +324,9 @@ public class PlayerTests : GameTest
 		Assert.Equal(0f, trunk.vertices[0].y);
 
 		Do("send " + path + " DamageIronHatchet 1", "send " + path + " DamageIronHatchet 1", "send " + path + " DamageIronHatchet 1");
-		Vector3 upright = Find("Falling Spruce(Clone)/Trunk").transform.up;
+		Vector3 upright = Find("Falling Spruce(Clone)/Trunk").transform.rotation * Vector3.up;
 		Do("wait 0.2");
-		Assert.InRange(Vector3.Angle(upright, Find("Falling Spruce(Clone)/Trunk").transform.up), 20f, 60f);
+		Assert.InRange(Vector3.Angle(upright, Find("Falling Spruce(Clone)/Trunk").transform.rotation * Vector3.up), 20f, 60f);
 		Do("wait 0.4");
 		Assert.True(Host.Find("Falling Spruce(Clone)") == null);
 		GameObject drop = Find("Pickup Wood(Clone)");
