@@ -79,7 +79,8 @@ public class PlayerTests : GameTest
 		StartGame();
 		Do("go 40 1 56", "go 64 1 56", "use Car", "send " + Tile + "Rocks/0 DamageStonePickaxe 1");
 		string wood = IconCount("Wood"), wheels = IconCount("14' Wheel");
-		Do("click " + MainPanel + "/PauseButton", "click " + PauseMenu + "/Save");
+		Get<vp_FPPlayerEventHandler>("AdvancedPlayer").Health.Set(42f);
+		Do("go 80 1 70", "click " + MainPanel + "/PauseButton", "click " + PauseMenu + "/Save");
 		Assert.Contains("ALERT: Attention! | Game successfully saved! | [OK]", Out);
 		Do("alert OK", "click " + MainPanel + "/PauseButton", "click " + PauseMenu + "/QuitToMainMenu", "alert Quit to main menu");
 		Assert.Equal(2, Host.Level);
@@ -90,6 +91,8 @@ public class PlayerTests : GameTest
 		Assert.Equal(98f, Get<Rock>(Tile + "Rocks/0").currentHealth);
 		Assert.True(Active("Car/FrontLeftWheel"));
 		Assert.False(Active("Car/FrontRightWheel"));
+		Assert.Equal(new Vector3(80f, 1f, 70f), Find("AdvancedPlayer").transform.position);
+		Assert.Equal(42f, Get<vp_FPPlayerEventHandler>("AdvancedPlayer").Health.Get());
 	}
 
 	[Fact]

@@ -1,4 +1,4 @@
-// Stand-in for the UFPS first-person framework (vp_*): vp_FPPlayerDamageHandler; not the real library, it saves the player's place and health.
+// Stand-in for the UFPS first-person framework (vp_*): vp_FPPlayerDamageHandler; not the real library, it saves and restores the player's place and health.
 using System;
 using System.Globalization;
 using CodeStage.AntiCheat.ObscuredTypes;
@@ -6,11 +6,27 @@ using UnityEngine;
 
 /// <summary>
 /// On the player. Save() writes the player's state under the ObscuredPrefs key "Player" as
-/// "x;y;z;yaw;health" (numbers in invariant format) and saves the prefs.
+/// "x;y;z;yaw;health" (numbers in invariant format) and saves the prefs. When the level starts and
+/// "Player" is there, the player is put back at that place and turn with that health.
 /// </summary>
 public class vp_FPPlayerDamageHandler : MonoBehaviour
 {
 	public bool AllowFallDamage = true;
+
+	void Start()
+	{
+		if (!ObscuredPrefs.HasKey("Player"))
+			return;
+		string[] state = ObscuredPrefs.GetString("Player").Split(';');
+		float[] v = new float[5];
+		for (int i = 0; i < 5; i++)
+			v[i] = float.Parse(state[i], CultureInfo.InvariantCulture);
+		transform.position = new Vector3(v[0], v[1], v[2]);
+		transform.eulerAngles = new Vector3(0f, v[3], 0f);
+		vp_PlayerEventHandler player = Player();
+		if (player != null)
+			player.Health.Set(v[4]);
+	}
 
 	public void Save()
 	{
