@@ -549,7 +549,14 @@ public class Menu : MonoBehaviour
       else
         EtceteraAndroid.showAlert("Attention!", "Save data not found in Cloud!", "OK");
     }
-    if(www.isDone && www.error == null && !www.text.Equals("0"))
+    if(www.isDone && www.error == null && !www.text.Equals("0") && www.text.Split(new char[] {'@'}).Length != 9)
+    {
+      if(PlayerPrefs.GetString("ValmerexLanguage").Equals("Russian"))
+        EtceteraAndroid.showAlert("Внимание!", "Ошибка!", "OK");
+      else
+        EtceteraAndroid.showAlert("Attention!", "Error!", "OK");
+    }
+    if(www.isDone && www.error == null && www.text.Split(new char[] {'@'}).Length == 9)
     {
       ObscuredPrefs.DeleteKey("Player");
       ObscuredPrefs.DeleteKey("Inventory");

@@ -44,8 +44,8 @@ public class MobsSpawner : MonoBehaviour {
 		for (int i = 0;i < mobsList.Length; ++i) {
 			mobsList[i] = new List<GameObject>();
 		}
-		// At start, night is 20:00 to before 8:00, and only that phase's count is spawned.
-		if (todSky.Cycle.Hour >= 20 || todSky.Cycle.Hour < 8) {
+		// At start, night is 21:00 to before 8:00, as in Update, and only that phase's count is spawned.
+		if (todSky.Cycle.Hour >= 21 || todSky.Cycle.Hour < 8) {
 			day = false;
 			night = true;
 			for (int i = 0; i < mobsPrefabs.Length; ++i) {

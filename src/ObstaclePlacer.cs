@@ -173,8 +173,8 @@ public class  ObstaclePlacer : MonoBehaviour
 				{
 					rnd = Random.Range(0, buildingsPrefabs.Length);
 					// Rerolls until the index differs from the previous pick, so the same building
-					// prefab never appears twice in a row.
-					while (rnd == lastRnd)
+					// prefab never appears twice in a row unless it is the only one.
+					while (rnd == lastRnd && buildingsPrefabs.Length > 1)
 					{
 						rnd = Random.Range(0, buildingsPrefabs.Length);
 					}
@@ -203,7 +203,7 @@ public class  ObstaclePlacer : MonoBehaviour
 				for (int i = 0; i < rocksUnits; i++)
 				{
 					rnd = Random.Range(0, rocksPrefabs.Length);
-					while (rnd == lastRnd)
+					while (rnd == lastRnd && rocksPrefabs.Length > 1)
 					{
 						rnd = Random.Range(0, rocksPrefabs.Length);
 					}

@@ -20,6 +20,9 @@ public class SnapToTerrain : MonoBehaviour {
 				// Tilts to the ground normal after any quarter-turn yaw.
 				transform.rotation = Quaternion.FromToRotation (Vector3.up, hit.normal) * transform.rotation;
 			}
+		} else {
+			// No surface below: the object stays where it was placed.
+			transform.position = new Vector3(raypos.x, raypos.y - 1.0f, raypos.z);
 		}
 	}
 	

@@ -291,8 +291,11 @@ public class Tree : MonoBehaviour
 		transform.rotation = tempRotation;
 
 		// The graph update runs after the position is restored so the cleared bounds match where
-		// the tree stood.
+		// the tree stood. The collider, off since the killing hit, is on for it: a disabled
+		// collider reports empty bounds.
+		gameObject.collider.enabled = true;
 		UpdateAStarGraph(gameObject);
+		gameObject.collider.enabled = false;
 
 		if(deathSpawnObject)
 		{
@@ -359,8 +362,8 @@ public class Tree : MonoBehaviour
 
 	public float GetCurrentHealth()
 	{
-		// Reports only 0 or 100, so a partly damaged tree is saved as full health.
-		return (currentHealth == 0 ? 0.0f : 100.0f);
+		// Reports only 0 (down) or 100, so a partly damaged tree is saved as full health.
+		return (currentHealth <= 0 ? 0.0f : 100.0f);
 	}
 
 	public void SetCurrentHealth(float currentHealth)

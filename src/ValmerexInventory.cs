@@ -346,6 +346,9 @@ public class ValmerexInventory : MonoBehaviour {
 		itemsRu.Add("Iron Pickaxe", new string[] { "Железная кирка", string.Empty, string.Empty, string.Empty, string.Empty });
 		itemsRu.Add("Revolver", new string[] { "Револьвер", string.Empty, string.Empty, string.Empty, string.Empty });
 		itemsRu.Add("Revolver Ammo", new string[] { "Патроны для револьвера", string.Empty, string.Empty, string.Empty, string.Empty });
+		itemsRu.Add("Bloody Fire Axe", new string[] { "Окровавленный пожарный топор", string.Empty, string.Empty, string.Empty, string.Empty });
+		itemsRu.Add("Bloody Machete", new string[] { "Окровавленное мачете", string.Empty, string.Empty, string.Empty, string.Empty });
+		itemsRu.Add("Bloody Spiked Bat", new string[] { "Окровавленная бита с шипами", string.Empty, string.Empty, string.Empty, string.Empty });
 		itemsRu.Add("Wooden Planks", new string[] { "Доски", string.Empty, string.Empty, string.Empty, string.Empty });
 		itemsRu.Add("Sheet Iron", new string[] { "Листовое железо", string.Empty, string.Empty, string.Empty, string.Empty });
 		itemsRu.Add("Charcoal", new string[] { "Древесный уголь", string.Empty, string.Empty, string.Empty, string.Empty });
@@ -2589,6 +2592,8 @@ public class ValmerexInventory : MonoBehaviour {
 					inventoryList[(int)tempVector.x, (int)tempVector.y] = null;
 					
 					tempTransform = inventory.transform.Find("Items/Raw Meat");
+					if (tempTransform == null)
+						tempTransform = inventoryWindow.transform.Find("InventoryPane/Background/Raw Meat");
 					if (tempTransform != null) {
 						thisItem.uiLabel = null;
 						Destroy(tempTransform.gameObject);
@@ -2618,6 +2623,8 @@ public class ValmerexInventory : MonoBehaviour {
 					inventoryList[(int)tempVector.x, (int)tempVector.y] = null;
 					
 					tempTransform = inventory.transform.Find("Items/Cooked Meat");
+					if (tempTransform == null)
+						tempTransform = inventoryWindow.transform.Find("InventoryPane/Background/Cooked Meat");
 					if (tempTransform != null) {
 						thisItem.uiLabel = null;
 						Destroy(tempTransform.gameObject);
@@ -2745,15 +2752,21 @@ public class ValmerexInventory : MonoBehaviour {
 	private void ShowGhost() {
 		currentPlaceableTransform.gameObject.SetActive(true);
 		// Only one level of children is handled; deeper renderers keep their own material.
+		// This runs every frame: the renderer's own copy that the ghost replaces is destroyed, so
+		// copies don't pile up.
 		if (currentPlaceableTransform.renderer) {
+			Material ownMaterial = currentPlaceableTransform.renderer.material;
 			tempTexture = currentPlaceableTransform.renderer.material.GetTexture(0);
 			currentPlaceableTransform.renderer.material = BuildGhostGreen;
 			currentPlaceableTransform.renderer.material.SetTexture(0, tempTexture);
+			Destroy(ownMaterial);
 		} else {
 			for (int i = 0; i < currentPlaceableTransform.childCount; i++) {
+				Material ownMaterial = currentPlaceableTransform.GetChild(i).renderer.material;
 				tempTexture = currentPlaceableTransform.GetChild(i).renderer.material.GetTexture(0);
 				currentPlaceableTransform.GetChild(i).renderer.material = BuildGhostGreen;
 				currentPlaceableTransform.GetChild(i).renderer.material.SetTexture(0, tempTexture);
+				Destroy(ownMaterial);
 			}
 		}
 	}	

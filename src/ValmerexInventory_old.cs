@@ -242,6 +242,9 @@ public class ValmerexInventory_old : MonoBehaviour
         itemsRu.Add("Iron Pickaxe", new string[] { "Железная кирка", "", "", "", "" });
         itemsRu.Add("Revolver", new string[] { "Револьвер", "", "", "", "" });
         itemsRu.Add("Revolver Ammo", new string[] { "Патроны для револьвера", "", "", "", "" });
+        itemsRu.Add("Bloody Fire Axe", new string[] { "Окровавленный пожарный топор", "", "", "", "" });
+        itemsRu.Add("Bloody Machete", new string[] { "Окровавленное мачете", "", "", "", "" });
+        itemsRu.Add("Bloody Spiked Bat", new string[] { "Окровавленная бита с шипами", "", "", "", "" });
         
         itemsRu.Add("Wooden Planks", new string[] { "Доски", "", "", "", "" });
         itemsRu.Add("Sheet Iron", new string[] { "Листовое железо", "", "", "", "" });
@@ -410,19 +413,25 @@ public class ValmerexInventory_old : MonoBehaviour
         // to the renderer itself or, when it has none, to its direct children. The children must
         // each have a renderer.
         currentPlaceableTransform.gameObject.SetActive(true);
+        // This runs every frame: the renderer's own copy that the ghost replaces is destroyed, so
+        // copies don't pile up.
         if (currentPlaceableTransform.renderer)
         {
+            Material ownMaterial = currentPlaceableTransform.renderer.material;
             Texture texture = currentPlaceableTransform.renderer.material.GetTexture(0);
             currentPlaceableTransform.renderer.material = BuildGhostGreen;
             currentPlaceableTransform.renderer.material.SetTexture(0, texture);
+            Destroy(ownMaterial);
         }
         else
         {
             for (int x = 0; x < currentPlaceableTransform.childCount; x++)
             {
+                Material ownMaterial = currentPlaceableTransform.GetChild(x).renderer.material;
                 Texture texture = currentPlaceableTransform.GetChild(x).renderer.material.GetTexture(0);
                 currentPlaceableTransform.GetChild(x).renderer.material = BuildGhostGreen;
                 currentPlaceableTransform.GetChild(x).renderer.material.SetTexture(0, texture);
+                Destroy(ownMaterial);
             }
         }
     }
@@ -2254,7 +2263,7 @@ public class ValmerexInventory_old : MonoBehaviour
                         oldIJ = new Vector2(int.Parse(str[0]), int.Parse(str[1]));
                         bestIJ = oldIJ;
                         
-                        if (inventoryPane.activeSelf)
+                        if (inventoryPane.activeSelf || storagePane.activeSelf)
                         {
                             array = inventoryList;
                         }
@@ -2445,10 +2454,10 @@ public class ValmerexInventory_old : MonoBehaviour
 
                         if (inventoryPane.activeSelf)
                         {
-                            // The new cell is written before the old one is cleared. When bestIJ
-                            // equals oldIJ, the second write leaves that cell null.
-                            inventoryList[(int)bestIJ.x, (int)bestIJ.y] = currentDrag.name;
+                            // The old cell is cleared before the new one is written, so an item
+                            // that stays in its cell (bestIJ equals oldIJ) keeps it.
                             inventoryList[(int)oldIJ.x, (int)oldIJ.y] = null;
+                            inventoryList[(int)bestIJ.x, (int)bestIJ.y] = currentDrag.name;
                         }
 
                         // An item selected on the hotbar loses its selection when it is moved to a
@@ -2657,6 +2666,11 @@ public class ValmerexInventory_old : MonoBehaviour
                         item.uiLabel = null;
                         Destroy(inventory.transform.Find("Items/" + "Raw Meat").gameObject);
                     }
+                    else if (inventoryWindow.transform.Find("InventoryPane/Background/" + "Raw Meat"))
+                    {
+                        item.uiLabel = null;
+                        Destroy(inventoryWindow.transform.Find("InventoryPane/Background/" + "Raw Meat").gameObject);
+                    }
                     if (currentItem && currentItem.name.Equals("Raw Meat"))
                     {
                         currentItem = null;
@@ -2688,6 +2702,11 @@ public class ValmerexInventory_old : MonoBehaviour
                     {
                         item.uiLabel = null;
                         Destroy(inventory.transform.Find("Items/" + "Cooked Meat").gameObject);
+                    }
+                    else if (inventoryWindow.transform.Find("InventoryPane/Background/" + "Cooked Meat"))
+                    {
+                        item.uiLabel = null;
+                        Destroy(inventoryWindow.transform.Find("InventoryPane/Background/" + "Cooked Meat").gameObject);
                     }
 
                     if (currentItem && currentItem.name.Equals("Cooked Meat"))

@@ -26,7 +26,7 @@ public class ValmerexLensFlare : MonoBehaviour
         }
         else
         {
-            l2.shadows = LightShadows.None;
+            l2.shadows = LightShadows.Soft;
         }
 
         if (!PlayerPrefs.HasKey("ShowFog") || PlayerPrefs.GetInt("ShowFog") == 0)

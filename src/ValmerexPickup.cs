@@ -29,6 +29,9 @@ public class ValmerexPickup : MonoBehaviour {
 				// point rests on the hit surface.
 				transform.position = new Vector3(hit.point.x, hit.point.y + (transform.position.y - renderer.bounds.min.y), hit.point.z);
 				transform.rotation = Quaternion.FromToRotation(Vector3.up, hit.normal)*transform.rotation;
+			} else {
+				// No surface below: the pickup stays where it was placed.
+				transform.position = new Vector3(rayForward.x, rayForward.y - 1, rayForward.z);
 			}
 		}
 	}

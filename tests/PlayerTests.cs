@@ -240,6 +240,10 @@ public class PlayerTests : GameTest
 		TapHotbar("Campfire");		// its ghost stands on the ground 4 m ahead
 		Assert.True(Active(Helpers + "BuildHelper"));
 		Transform ghost = Find("Campfire(Clone)").transform;
+		// The ghost's material copy of one frame is released the next.
+		Material shown = ghost.GetComponent<Renderer>().sharedMaterial;
+		Do("wait 0.1");
+		Assert.True(shown == null);
 		Assert.Equal(0f, ghost.position.y, 3);
 		Assert.InRange(ghost.position.z, 59.5f, 60.5f);
 		Do("click " + Helpers + "BuildHelper");
@@ -332,6 +336,9 @@ public class PlayerTests : GameTest
 		Assert.InRange(Vector3.Angle(upright, Find("Falling Spruce(Clone)/Trunk").transform.rotation * Vector3.up), 20f, 60f);
 		Do("wait 0.4");
 		Assert.True(Host.Find("Falling Spruce(Clone)") == null);
+		// The path graph is cleared where the tree stood.
+		Bounds cleared = AstarPath.active.lastUpdatedBounds;
+		Assert.True(Vector3.Distance(new Vector3(stood.x, 0f, stood.z), new Vector3(cleared.center.x, 0f, cleared.center.z)) < 0.01f);
 		GameObject drop = Find("Pickup Wood(Clone)");
 		int units = Mathf.RoundToInt(tree.transform.localScale.y * 6f);
 		Assert.Equal(units, drop.GetComponent<ValmerexPickup>().pickupUnits);
@@ -466,6 +473,16 @@ public class PlayerTests : GameTest
 		Assert.DoesNotContain("HUD:", Out);
 		Assert.Equal(999, Units("Stone"));
 		Assert.True(Host.Find("PICKUPS/Stone") != null);
+	}
+
+	[Fact]
+	public void Pickups_ARussianDeviceNamesTheFoundWeapons()
+	{
+		PlayerPrefs.SetString("ValmerexLanguage", "Russian");
+		StartGame();
+		Give("Bloody Machete", 1);
+		Assert.Contains("HUD: Вы взяли 1 Окровавленное мачете", Out);
+		Assert.Equal(1, Units("Bloody Machete"));
 	}
 
 	[Fact]

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Pathfinding;
 using UnityEngine;
@@ -147,6 +148,7 @@ public class WorldTests : GameTest
 		foreach (Transform rock in Children(Tile + "/Rocks"))
 			Assert.Equal("Rock Normal", rock.GetComponent<Renderer>().sharedMaterial.name);
 		Assert.True(RenderSettings.fog);
+		Assert.Equal(LightShadows.Soft, Get<Light>("Sky Dome").shadows);
 		Assert.False(Find("Sky Dome/LensFlare").activeSelf);
 	}
 
@@ -189,6 +191,20 @@ public class WorldTests : GameTest
 		Assert.Equal(1f, Condition(Items + "Raw Meat"));
 		Do("wait 1.5");
 		Assert.Equal(0.975f, Condition(Items + "Raw Meat"), 4);
+	}
+
+	[Fact]
+	public void FoodSpoiledAwayInTheBagLeavesNoIcon()
+	{
+		ObscuredPrefs.SetString("Inventory", "0;0;Rock;1;1|1;0;Raw Meat;1;0.025");
+		StartGame();
+		const string bagged = "UI Root/Controls/InventoryWindow/InventoryPane/Background/Raw Meat";
+		Assert.NotNull(Find(bagged));
+		Inventory.DecreaseFood();
+		Do("wait 0.1");
+		Assert.True(Host.Find(bagged) == null);
+		Inventory.DecreaseFood();
+		Assert.Equal(0, Units("Raw Meat"));
 	}
 
 	[Fact]
@@ -325,6 +341,21 @@ public class WorldTests : GameTest
 	}
 
 	[Fact]
+	public void TileWithOneKindOfRockOrHouseStillFills()
+	{
+		StartGame();
+		ObstaclePlacer placer = Get<ValmerexTerrain>(Tiles).terrainTiles.transform.Find("Terrain_018").GetComponent<ObstaclePlacer>();
+		placer.rocksPrefabs = new[] { placer.rocksPrefabs[0] };
+		placer.buildingsUnits = 2;
+		// Walking there makes the tile; a reroll that can't leave the one kind would never return.
+		Thread walk = new Thread(() => Do("go 200 1 64")) { IsBackground = true };
+		walk.Start();
+		Assert.True(walk.Join(10000), "the tile was never made");
+		Assert.Equal(2, PlayerPrefs.GetString("Terrain_018_Rocks").Split('|').Length);
+		Assert.All(PlayerPrefs.GetString("Terrain_018_Rocks").Split('|'), r => Assert.StartsWith("0;", r));
+	}
+
+	[Fact]
 	public void TreesRegenerateWhenForestDensityNoLongerMatches()
 	{
 		StartGame();
@@ -410,11 +441,11 @@ public class WorldTests : GameTest
 	}
 
 	[Fact]
-	public void NightCountsFrom20AtStartButFrom21Later()
+	public void NightCountsFrom21AtStartAndLater()
 	{
 		StartGameAt(7.5f);
 		Assert.Equal(new[] { 1, 2, 1, 3, 2 }, MobCounts());
-		// At 20:30 the start spawns the night set, but the first frame, whose night begins at 21:00, turns it into the day set.
+		// At 20:30 the start spawns the day set, which stays until 21:00.
 		StartGameAt(20.5f);
 		Assert.Equal(new[] { 3, 1, 1, 1, 0 }, MobCounts());
 		Do("hour 20.9");

@@ -1,6 +1,6 @@
 // Stand-in for the A* Pathfinding Project's AstarPath component (global namespace): not the real library.
 // Holds one grid graph whose centre the game moves. Scan and UpdateGraphs do their plain work: a scan
-// records where each graph was scanned, and both are counted. No paths are searched here.
+// records where each graph was scanned, an update keeps its bounds, and both are counted. No paths are searched here.
 using UnityEngine;
 using Pathfinding;
 
@@ -16,6 +16,9 @@ public class AstarPath : MonoBehaviour
 
 	/// <summary>How many times UpdateGraphs ran.</summary>
 	public int graphUpdateCount;
+
+	/// <summary>The bounds the last UpdateGraphs refreshed.</summary>
+	public Bounds lastUpdatedBounds;
 
 	void Awake()
 	{
@@ -40,5 +43,6 @@ public class AstarPath : MonoBehaviour
 	public void UpdateGraphs(Bounds bounds)
 	{
 		graphUpdateCount++;
+		lastUpdatedBounds = bounds;
 	}
 }
