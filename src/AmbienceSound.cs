@@ -13,8 +13,8 @@ public class AmbienceSound : MonoBehaviour
 	private TOD_Sky todSky;
 	private bool isDay;
 	private bool isNight;
-	private bool flag1;
-	private bool flag2;
+	private bool daySoundStarted;
+	private bool nightSoundStarted;
 	private float thunderDelta;
 	private float thunderMaxDelta;
 	private float timeMult = 1;
@@ -51,11 +51,11 @@ public class AmbienceSound : MonoBehaviour
 		{
 			isDay = true;
 			isNight = false;
-			flag2 = false;
+			nightSoundStarted = false;
 
 			// Each branch clears the other's flag, so the clip restarts only when the period
 			// changes; a missing clip still sets the flag.
-			if(!flag1)
+			if(!daySoundStarted)
 			{
 				if(daySound)
 				{
@@ -63,7 +63,7 @@ public class AmbienceSound : MonoBehaviour
 					audioSource.Play();
 				}
 				
-				flag1 = true;
+				daySoundStarted = true;
 			}
 		}
 		
@@ -71,9 +71,9 @@ public class AmbienceSound : MonoBehaviour
 		{
 			isDay = false;
 			isNight = true;
-			flag1 = false;
+			daySoundStarted = false;
 			
-			if(!flag2)
+			if(!nightSoundStarted)
 			{
 				if(nightSound)
 				{
@@ -81,7 +81,7 @@ public class AmbienceSound : MonoBehaviour
 					audioSource.Play();
 				}
 				
-				flag2 = true;
+				nightSoundStarted = true;
 			}
 		}
 	}

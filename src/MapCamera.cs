@@ -5,18 +5,18 @@ public class MapCamera : MonoBehaviour {
 	public Transform playerTransform;
 
 	Camera cam;
-	float sh;
+	float mapSize;
 
 	public void Start () {
 		if (PlayerPrefs.GetInt("ShowMap") == 1) {
 			cam = GetComponent<Camera>();
-			sh = Screen.height / 3.25f;
-			cam.pixelRect = new Rect(Screen.width - sh - sh / 30, Screen.height - sh - sh / 30, sh, sh);
+			mapSize = Screen.height / 3.25f;
+			cam.pixelRect = new Rect(Screen.width - mapSize - mapSize / 30, Screen.height - mapSize - mapSize / 30, mapSize, mapSize);
 			cam.enabled = true;
 		} else {
 			cam = GetComponent<Camera>();
-			sh = Screen.height / 3.25f;
-			cam.pixelRect = new Rect(Screen.width - sh - sh / 30, Screen.height - sh - sh / 30, sh, sh);
+			mapSize = Screen.height / 3.25f;
+			cam.pixelRect = new Rect(Screen.width - mapSize - mapSize / 30, Screen.height - mapSize - mapSize / 30, mapSize, mapSize);
 			cam.enabled = false;
 		}
 	}

@@ -50,12 +50,12 @@ public class MobsSpawner : MonoBehaviour {
 			night = true;
 			for (int i = 0; i < mobsPrefabs.Length; ++i) {
 				for (int j = 0;j < mobsUnitsNight[i]; ++j) {
-					GameObject item = Instantiate(mobsPrefabs[i], Vector3.zero, Quaternion.Euler(Vector3.zero)) as GameObject;
+					GameObject mob = Instantiate(mobsPrefabs[i], Vector3.zero, Quaternion.Euler(Vector3.zero)) as GameObject;
 					// Drops the "(Clone)" suffix so the name matches the prefab name that the
 					// filters check.
-					item.name = item.name.Replace("(Clone)", string.Empty);
-					item.GetComponent<MobsBehavior>().SetTarget(playerTransform);
-					mobsList[i].Add(item);
+					mob.name = mob.name.Replace("(Clone)", string.Empty);
+					mob.GetComponent<MobsBehavior>().SetTarget(playerTransform);
+					mobsList[i].Add(mob);
 				}
 			}
 		}
@@ -64,10 +64,10 @@ public class MobsSpawner : MonoBehaviour {
 			night = false;
 			for (int i = 0; i < mobsPrefabs.Length; ++i) {
 				for (int j = 0;j < mobsUnitsDay[i]; ++j) {
-					GameObject item = Instantiate(mobsPrefabs[i], Vector3.zero, Quaternion.Euler (Vector3.zero)) as GameObject;
-					item.name = item.name.Replace("(Clone)", string.Empty);
-					item.GetComponent<MobsBehavior>().SetTarget(playerTransform);
-					mobsList[i].Add(item);
+					GameObject mob = Instantiate(mobsPrefabs[i], Vector3.zero, Quaternion.Euler (Vector3.zero)) as GameObject;
+					mob.name = mob.name.Replace("(Clone)", string.Empty);
+					mob.GetComponent<MobsBehavior>().SetTarget(playerTransform);
+					mobsList[i].Add(mob);
 				}
 			}
 		}
@@ -91,10 +91,10 @@ public class MobsSpawner : MonoBehaviour {
 					}
 					if (mobsUnitsNight[i] > mobsUnitsDay[i]) {
 						for (int j = 0;j < mobsUnitsNight[i] - mobsUnitsDay[i]; ++j) {
-							GameObject item = Instantiate(mobsPrefabs[i], Vector3.zero, Quaternion.Euler(Vector3.zero)) as GameObject;
-							item.name = item.name.Replace("(Clone)", string.Empty);
-							item.GetComponent<MobsBehavior>().SetTarget(playerTransform);
-							mobsList[i].Add(item);
+							GameObject mob = Instantiate(mobsPrefabs[i], Vector3.zero, Quaternion.Euler(Vector3.zero)) as GameObject;
+							mob.name = mob.name.Replace("(Clone)", string.Empty);
+							mob.GetComponent<MobsBehavior>().SetTarget(playerTransform);
+							mobsList[i].Add(mob);
 						}
 					}
 				}
@@ -107,10 +107,10 @@ public class MobsSpawner : MonoBehaviour {
 				for (int i = 0; i < mobsPrefabs.Length; ++i) {
 					if (mobsUnitsDay[i] > mobsUnitsNight[i]) {
 						for (int j = mobsList[i].Count;j < mobsUnitsDay[i]; ++j) {
-							GameObject item = Instantiate(mobsPrefabs[i], Vector3.zero, Quaternion.Euler(Vector3.zero)) as GameObject;
-							item.name = item.name.Replace("(Clone)", string.Empty);
-							item.GetComponent<MobsBehavior>().SetTarget(playerTransform);
-							mobsList[i].Add(item);
+							GameObject mob = Instantiate(mobsPrefabs[i], Vector3.zero, Quaternion.Euler(Vector3.zero)) as GameObject;
+							mob.name = mob.name.Replace("(Clone)", string.Empty);
+							mob.GetComponent<MobsBehavior>().SetTarget(playerTransform);
+							mobsList[i].Add(mob);
 						}
 					}
 					// At dawn, removes the surplus one at a time, each time taking the mob

@@ -4,9 +4,9 @@ public class ValmerexLensFlare : MonoBehaviour
 {
     private Transform playerTransform;
 
-    private Light l1;
+    private Light flareLight;
 
-    private Light l2;
+    private Light sunLight;
 
     /// <summary>
     /// Starts at 0.5 so the first refresh comes about half a second after start, then once per
@@ -16,17 +16,17 @@ public class ValmerexLensFlare : MonoBehaviour
 
     private void Start()
     {
-        l1 = GetComponent<Light>();
+        flareLight = GetComponent<Light>();
 
-        l2 = transform.parent.GetComponent<Light>();
+        sunLight = transform.parent.GetComponent<Light>();
 
         if (!PlayerPrefs.HasKey("ShowShadows") || PlayerPrefs.GetInt("ShowShadows") == 0)
         {
-            l2.shadows = LightShadows.None;
+            sunLight.shadows = LightShadows.None;
         }
         else
         {
-            l2.shadows = LightShadows.Soft;
+            sunLight.shadows = LightShadows.Soft;
         }
 
         if (!PlayerPrefs.HasKey("ShowFog") || PlayerPrefs.GetInt("ShowFog") == 0)
@@ -55,9 +55,9 @@ public class ValmerexLensFlare : MonoBehaviour
         {
             transform.rotation = Quaternion.LookRotation(playerTransform.position - transform.position);
 
-            l1.color = l2.color;
+            flareLight.color = sunLight.color;
 
-            l1.intensity = l2.intensity;
+            flareLight.intensity = sunLight.intensity;
 
             delta = 0;
         }

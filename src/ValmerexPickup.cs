@@ -22,16 +22,16 @@ public class ValmerexPickup : MonoBehaviour {
 		if (snapToSurfaces) {
 			// Start the ray 1 unit higher so a pickup placed slightly into the ground still finds
 			// the surface below it.
-			Vector3 rayForward = new Vector3(transform.position.x, transform.position.y + 1, transform.position.z);
-			transform.position = rayForward;	
-			if (Physics.Raycast (rayForward, Vector3.down, out hit, 100, (1 << LayerMask.NameToLayer ("Terrain")) | (1 << LayerMask.NameToLayer ("Road")) | (1 << LayerMask.NameToLayer ("Obstacle")))) {
+			Vector3 raypos = new Vector3(transform.position.x, transform.position.y + 1, transform.position.z);
+			transform.position = raypos;	
+			if (Physics.Raycast (raypos, Vector3.down, out hit, 100, (1 << LayerMask.NameToLayer ("Terrain")) | (1 << LayerMask.NameToLayer ("Road")) | (1 << LayerMask.NameToLayer ("Obstacle")))) {
 				// The pivot-to-bottom distance of the renderer is added, so the mesh's lowest
 				// point rests on the hit surface.
 				transform.position = new Vector3(hit.point.x, hit.point.y + (transform.position.y - renderer.bounds.min.y), hit.point.z);
 				transform.rotation = Quaternion.FromToRotation(Vector3.up, hit.normal)*transform.rotation;
 			} else {
 				// No surface below: the pickup stays where it was placed.
-				transform.position = new Vector3(rayForward.x, rayForward.y - 1, rayForward.z);
+				transform.position = new Vector3(raypos.x, raypos.y - 1, raypos.z);
 			}
 		}
 	}

@@ -41,22 +41,22 @@ public class VehicleTelemetry : MonoBehaviour {
 	public GameObject rearRightWheelCollider;
 	
 	private RaycastHit hit;
-	private bool once = false;
+	private bool kinematicChanged = false;
 
 	void Start() {
 		if (ObscuredPrefs.HasKey("Car")) {
 			// 13 fields: 0-2 position, 3-5 Euler angles, 6 petrol, 7-12 flags as "1"/"0". Only yaw
 			// is restored, so the car loads upright.
-			string[] position = ObscuredPrefs.GetString("Car").Split(';');
-			transform.position = new Vector3(float.Parse(position[0]), float.Parse(position[1]), float.Parse(position[2]));
-			transform.rotation = Quaternion.Euler(0, float.Parse(position[4]), 0);
-			petrol = float.Parse(position[6]);
-			carBattery = position[7].Equals("1") ? true : false;
-			steeringWheel = position[8].Equals("1") ? true : false;
-			frontLeftWheel = position[9].Equals("1") ? true : false;
-			frontRightWheel = position[10].Equals("1") ? true : false;
-			rearLeftWheel = position[11].Equals("1") ? true : false;
-			rearRightWheel = position[12].Equals("1") ? true : false;
+			string[] fields = ObscuredPrefs.GetString("Car").Split(';');
+			transform.position = new Vector3(float.Parse(fields[0]), float.Parse(fields[1]), float.Parse(fields[2]));
+			transform.rotation = Quaternion.Euler(0, float.Parse(fields[4]), 0);
+			petrol = float.Parse(fields[6]);
+			carBattery = fields[7].Equals("1");
+			steeringWheel = fields[8].Equals("1");
+			frontLeftWheel = fields[9].Equals("1");
+			frontRightWheel = fields[10].Equals("1");
+			rearLeftWheel = fields[11].Equals("1");
+			rearRightWheel = fields[12].Equals("1");
 		}
 		UpdateState();
 	}
@@ -68,33 +68,33 @@ public class VehicleTelemetry : MonoBehaviour {
 		// Skip physics changes while the game is paused.
 		if (Time.timeScale == 0.0f) return;
 		
-		Vector3 rayForward = transform.position;
+		Vector3 raypos = transform.position;
 		// The ray starts 10 above the car and reaches 100, so ground from 10 above to 90 below
 		// counts.
-		rayForward.y += 10;
+		raypos.y += 10;
 
 		// With no terrain or obstacle below, for example when the tile is not loaded, the car is
-		// frozen kinematic so it does not fall. `once` marks a change of state so WakeUp is called
-		// only on the transition.
-		if (!Physics.Raycast(rayForward, Vector3.down, out hit, 100, (1 << LayerMask.NameToLayer ("Terrain")) | (1 << LayerMask.NameToLayer ("Obstacle")))) {
+		// frozen kinematic so it does not fall. `kinematicChanged` marks a change of state so WakeUp
+		// is called only on the transition.
+		if (!Physics.Raycast(raypos, Vector3.down, out hit, 100, (1 << LayerMask.NameToLayer ("Terrain")) | (1 << LayerMask.NameToLayer ("Obstacle")))) {
 			if (!rigidbody.isKinematic) {
-				once = true;
+				kinematicChanged = true;
 			}
 			rigidbody.isKinematic = true;
-			if (once) {
+			if (kinematicChanged) {
 				rigidbody.WakeUp();
-				once = false;
+				kinematicChanged = false;
 			}
 			
 		}
 		else {
 			if (rigidbody.isKinematic) {
-				once = true;
+				kinematicChanged = true;
 			}
 			rigidbody.isKinematic = false;
-			if (once) {
+			if (kinematicChanged) {
 				rigidbody.WakeUp();
-				once = false;
+				kinematicChanged = false;
 			}
 		}
 	}
