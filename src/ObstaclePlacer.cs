@@ -229,16 +229,16 @@ public class  ObstaclePlacer : MonoBehaviour
 				string save = PlayerPrefs.GetString(this.gameObject.name.Replace("(Clone)", string.Empty) + "_Trees");
 				string[] strTrees = save.Split('|');
 				
-				int treesCout = 0;
+				int treesCount = 0;
 				for (int i = 0; i < treesPrefabs.Length; i ++)
 				{
 					if (treesPrefabs[i] != null)
-						treesCout = treesCout + Mathf.RoundToInt((float)((float)treesUnits[i] * densityMultiplier));
+						treesCount = treesCount + Mathf.RoundToInt(treesUnits[i] * densityMultiplier);
 				}
 
 				// The expected count skips null prefabs, just as the spawn loop does, so the two
 				// counts stay comparable.
-				if (strTrees.Length == treesCout)
+				if (strTrees.Length == treesCount)
 					LoadTrees();
 				else
 				{
@@ -246,7 +246,7 @@ public class  ObstaclePlacer : MonoBehaviour
 					for (int i = 0; i < treesPrefabs.Length; i++)
 					{
 						if (treesPrefabs[i] != null)					
-							SpawnTrees(treesPrefabs[i], Mathf.RoundToInt((float)treesUnits[i] * densityMultiplier), i);
+							SpawnTrees(treesPrefabs[i], Mathf.RoundToInt(treesUnits[i] * densityMultiplier), i);
 					}
 
 					SaveTrees();
@@ -258,7 +258,7 @@ public class  ObstaclePlacer : MonoBehaviour
 				for (int i = 0; i < treesPrefabs.Length; i ++)
 				{
 					if (treesPrefabs[i] != null)
-						SpawnTrees(treesPrefabs[i], Mathf.RoundToInt((float)treesUnits[i] * densityMultiplier), i);
+						SpawnTrees(treesPrefabs[i], Mathf.RoundToInt(treesUnits[i] * densityMultiplier), i);
 				}
 				SaveTrees();
 			}
@@ -325,7 +325,7 @@ public class  ObstaclePlacer : MonoBehaviour
 	/// </summary>
 	private void SpawnTrash(GameObject go, int index)
 	{
-		int playerCilDist = 0;;
+		int attempts = 0;
 		Vector3 pos = transform.renderer.bounds.center + new Vector3(Random.Range(-15, 16) * 4, 100, Random.Range(-15, 16) * 4);
 		LayerMask lm = (1 << LayerMask.NameToLayer("Obstacle") | 1 << LayerMask.NameToLayer("Road") | 1 << LayerMask.NameToLayer("BushesAndGrass") | 1 << LayerMask.NameToLayer("Trash"));
 		// Rerolls while the 5-unit sphere hits an obstacle, road, bush, grass or trash. After 667
@@ -333,11 +333,11 @@ public class  ObstaclePlacer : MonoBehaviour
 		while (Physics.SphereCast(pos, 5.0f, Vector3.down, out hit, 250, lm) == true)
 		{
 			pos = transform.renderer.bounds.center + new Vector3(Random.Range(-15, 16) * 4, 100, Random.Range(-15, 16) * 4);
-			playerCilDist++;
-			if (playerCilDist > 666)
+			attempts++;
+			if (attempts > 666)
 			{
 				print("Trash");
-				playerCilDist = 0;
+				attempts = 0;
 				break;
 			}
 		}
@@ -346,7 +346,7 @@ public class  ObstaclePlacer : MonoBehaviour
 		pos.y = 40;
 		if (Physics.Raycast(pos, Vector3.down, out hit, 100, (1 << LayerMask.NameToLayer ("Terrain"))))
 		{
-			GameObject g = Instantiate(go, new Vector3(hit.point.x, hit.point.y, hit.point.z), Quaternion.Euler(Vector3.zero)) as GameObject;
+			GameObject g = Instantiate(go, hit.point, Quaternion.Euler(Vector3.zero)) as GameObject;
 			// Picks a yaw of 0, 90, 180 or 270 degrees, then tilts the object to match the slope
 			// of the ground.
 			g.transform.rotation = Quaternion.Euler(0.0f, Random.Range(0, 4) * 90, 0.0f);
@@ -387,12 +387,11 @@ public class  ObstaclePlacer : MonoBehaviour
 		foreach (string str in strTrash)
 		{
 			string[] strValues = str.Split(';');
-			GameObject g = null;
 			
 			// The first field is an index into trashPrefabs. Reordering that array changes which
 			// prefab each saved record loads.
-			g = Instantiate(trashPrefabs[int.Parse(strValues[0])], new Vector3(float.Parse(strValues[1]), float.Parse(strValues[2]), float.Parse(strValues[3])),
-			                Quaternion.Euler(Vector3.zero)) as GameObject;
+			GameObject g = Instantiate(trashPrefabs[int.Parse(strValues[0])], new Vector3(float.Parse(strValues[1]), float.Parse(strValues[2]), float.Parse(strValues[3])),
+			                           Quaternion.Euler(Vector3.zero)) as GameObject;
 			
 			g.transform.rotation = Quaternion.Euler(float.Parse(strValues[4]), float.Parse(strValues[5]), float.Parse(strValues[6]));
 			g.transform.parent = trashParent.transform;
@@ -408,17 +407,17 @@ public class  ObstaclePlacer : MonoBehaviour
 	private void SpawnBushesAndGrass(GameObject go, int index)
 	{
 
-		int playerCilDist = 0;;
+		int attempts = 0;
 		Vector3 pos = transform.renderer.bounds.center + new Vector3(Random.Range(-15, 16) * 4, 100, Random.Range(-15, 16) * 4);
 		LayerMask lm = (1 << LayerMask.NameToLayer("Obstacle") | 1 << LayerMask.NameToLayer("Road") | 1 << LayerMask.NameToLayer("BushesAndGrass") | 1 << LayerMask.NameToLayer("Trash"));
 		while (Physics.SphereCast(pos, 5.0f, Vector3.down, out hit, 250, lm) == true)
 		{
 			pos = transform.renderer.bounds.center + new Vector3(Random.Range(-15, 16) * 4, 100, Random.Range(-15, 16) * 4);
-			playerCilDist++;
-			if (playerCilDist > 666)
+			attempts++;
+			if (attempts > 666)
 			{
 				print("Bushes And Grass");
-				playerCilDist = 0;
+				attempts = 0;
 				break;
 			}
 		}
@@ -471,15 +470,14 @@ public class  ObstaclePlacer : MonoBehaviour
 	private void LoadBushesAndGrass()
 	{
 		string save = PlayerPrefs.GetString(this.gameObject.name.Replace("(Clone)", string.Empty) + "_BushesAndGrass");
-		string[] strTrash = save.Split('|');
+		string[] strBushesAndGrass = save.Split('|');
 		
-		foreach (string str in strTrash)
+		foreach (string str in strBushesAndGrass)
 		{
 			string[] strValues = str.Split(';');
-			GameObject g = null;
 			
-			g = Instantiate(bushesAndGrassPrefabs[int.Parse(strValues[0])], new Vector3(float.Parse(strValues[1]), float.Parse(strValues[2]), float.Parse(strValues[3])),
-			                Quaternion.Euler(Vector3.zero)) as GameObject;
+			GameObject g = Instantiate(bushesAndGrassPrefabs[int.Parse(strValues[0])], new Vector3(float.Parse(strValues[1]), float.Parse(strValues[2]), float.Parse(strValues[3])),
+			                           Quaternion.Euler(Vector3.zero)) as GameObject;
 			
 			g.transform.rotation = Quaternion.Euler(float.Parse(strValues[4]), float.Parse(strValues[5]), float.Parse(strValues[6]));
 			g.transform.parent = bushesAndGrassParent.transform;
@@ -511,34 +509,33 @@ public class  ObstaclePlacer : MonoBehaviour
 		bool spawnBrush = PlayerPrefs.GetInt("ShowTrashBushesGrass") == 1;
 		for (int i = 0; i < quantity; i++)
 		{
-			int playerCilDist = 0;
+			int attempts = 0;
 
 			Vector3 pos = transform.renderer.bounds.center + new Vector3(Random.Range(-15, 16) * 4, 100, Random.Range(-15, 16) * 4);
 			LayerMask lm = (1 << LayerMask.NameToLayer("Obstacle") | 1 << LayerMask.NameToLayer("Road"));
 			while (Physics.SphereCast(pos, 10, Vector3.down, out hit, 250, lm) == true)
 			{
 				pos = transform.renderer.bounds.center + new Vector3(Random.Range(-15, 16) * 4, 100, Random.Range(-15, 16) * 4);
-				playerCilDist++;
-				if (playerCilDist > 666)
+				attempts++;
+				if (attempts > 666)
 				{
 					print("Tree");
-					playerCilDist=0;
+					attempts=0;
 					break;
 				}
 			}
 			pos.y = 40;
 			if(Physics.Raycast(pos, Vector3.down, out hit, 100, (1 << LayerMask.NameToLayer ("Terrain"))))
 			{
-				pos = new Vector3(hit.point.x, hit.point.y, hit.point.z);
+				pos = hit.point;
 			}
 
 			GameObject g = Instantiate(go, pos, Quaternion.Euler(Vector3.zero)) as GameObject;
 			g.transform.rotation = Quaternion.Euler(0.0f, Random.Range(0, 4) * 90, 0.0f);
-			float scale = 1.0f;
 			// The integer Random.Range excludes its upper bound, so the scale is one of 3.5, 3.6,
 			// ... 4.0.
-			scale = Random.Range(35, 41) / 10.0f;
-			g.transform.localScale = new Vector3(scale * 1.0f, scale, scale * 1.0f);
+			float scale = Random.Range(35, 41) / 10.0f;
+			g.transform.localScale = new Vector3(scale, scale, scale);
 			g.transform.parent = treesParent.transform;
 			if (radiationArea != null)
 			{
@@ -556,16 +553,15 @@ public class  ObstaclePlacer : MonoBehaviour
 
 			if (placeBushesAndGrass && spawnBrush)
 			{
-				int rnd = Random.Range(0,3);
 				// Random.Range(0,3) always returns at least 0, so every tree gets a grass circle
 				// when the flags allow it.
-				if (rnd >= -1)
+				if (Random.Range(0, 3) >= -1)
 				{
 					pos = g.transform.position;
 					pos.y = 40;
 					if (Physics.Raycast(pos, Vector3.down, out hit, 150, 1 << LayerMask.NameToLayer ("Terrain")))
 					{
-						g = Instantiate(grassCirclePrefab, new Vector3(hit.point.x, hit.point.y, hit.point.z), Quaternion.Euler(Vector3.zero)) as GameObject;
+						g = Instantiate(grassCirclePrefab, hit.point, Quaternion.Euler(Vector3.zero)) as GameObject;
 						g.transform.parent = bushesAndGrassParent.transform;
 					}
 					
@@ -573,9 +569,9 @@ public class  ObstaclePlacer : MonoBehaviour
 					{
 						if (Vector3.Distance(transform.renderer.bounds.center, pos) <= 54.0f)
 						{
-							Renderer[] grassGameObjects = g.GetComponentsInChildren<Renderer>();
-							foreach (Renderer go1 in grassGameObjects)
-								go1.material = rustGrassCircleMaterial;
+							Renderer[] grassRenderers = g.GetComponentsInChildren<Renderer>();
+							foreach (Renderer grassRenderer in grassRenderers)
+								grassRenderer.material = rustGrassCircleMaterial;
 						}
 					}
 				}
@@ -629,19 +625,18 @@ public class  ObstaclePlacer : MonoBehaviour
 		foreach (string str in strTrees)
 		{
 			string[] strValues = str.Split(';');
-			GameObject g = null;
 
-			g = Instantiate(treesPrefabs[int.Parse(strValues[0])], new Vector3(float.Parse(strValues[1]), float.Parse(strValues[2]), float.Parse(strValues[3])),
-			                Quaternion.Euler(Vector3.zero)) as GameObject;
+			GameObject g = Instantiate(treesPrefabs[int.Parse(strValues[0])], new Vector3(float.Parse(strValues[1]), float.Parse(strValues[2]), float.Parse(strValues[3])),
+			                           Quaternion.Euler(Vector3.zero)) as GameObject;
 			
 			g.transform.rotation = Quaternion.Euler(0.0f, float.Parse(strValues[4]), 0.0f);
 			float scale = float.Parse(strValues[5]);
-			g.transform.localScale = new Vector3(scale * 1.0f, scale, scale * 1.0f);
+			g.transform.localScale = new Vector3(scale, scale, scale);
 			g.transform.parent = treesParent.transform;
 			g.name = strValues[0];
 
 			g.GetComponent<Tree>().SetCurrentHealth(float.Parse(strValues[6]));
-			g.GetComponent<Tree>().SetRespawnState((strValues[7].Equals("1") == true) ? true : false);
+			g.GetComponent<Tree>().SetRespawnState(strValues[7].Equals("1"));
 			g.GetComponent<Tree>().SetRespawnDelta(float.Parse(strValues[8]));
 			g.GetComponent<Tree>().SetObstaclePlacer(this);
 
@@ -667,7 +662,7 @@ public class  ObstaclePlacer : MonoBehaviour
 				pos.y = 40;
 				if (Physics.Raycast(pos, Vector3.down, out hit, 150, 1 << LayerMask.NameToLayer ("Terrain")))
 				{
-					g = Instantiate(grassCirclePrefab, new Vector3(hit.point.x, hit.point.y, hit.point.z), Quaternion.Euler(Vector3.zero)) as GameObject;
+					g = Instantiate(grassCirclePrefab, hit.point, Quaternion.Euler(Vector3.zero)) as GameObject;
 					g.transform.parent = bushesAndGrassParent.transform;
 				}
 				
@@ -675,9 +670,9 @@ public class  ObstaclePlacer : MonoBehaviour
 				{
 					if (Vector3.Distance(transform.renderer.bounds.center, pos) <= 54.0f)
 					{
-						Renderer[] grassGameObjects = g.GetComponentsInChildren<Renderer>();
-						foreach (Renderer go1 in grassGameObjects)
-							go1.material = rustGrassCircleMaterial;
+						Renderer[] grassRenderers = g.GetComponentsInChildren<Renderer>();
+						foreach (Renderer grassRenderer in grassRenderers)
+							grassRenderer.material = rustGrassCircleMaterial;
 					}
 				}
 			}
@@ -691,17 +686,17 @@ public class  ObstaclePlacer : MonoBehaviour
 	/// </summary>
 	private void SpawnRocks(GameObject go, int index)
 	{
-		int playerCilDist = 0;;
+		int attempts = 0;
 		Vector3 pos = transform.renderer.bounds.center + new Vector3(Random.Range(-12, 13) * 4, 100, Random.Range(-12, 13) * 4);
 		LayerMask lm = (1 << LayerMask.NameToLayer("Obstacle") | 1 << LayerMask.NameToLayer("Road"));
 		while (Physics.SphereCast(pos, 30, Vector3.down, out hit, 250, lm) == true)
 		{
 			pos = transform.renderer.bounds.center + new Vector3(Random.Range(-12, 13) * 4, 100, Random.Range(-12, 13) * 4);
-			playerCilDist++;
-			if (playerCilDist > 666)
+			attempts++;
+			if (attempts > 666)
 			{
 				print("Rock");
-				playerCilDist = 0;
+				attempts = 0;
 				return;
 			}
 		}
@@ -748,10 +743,9 @@ public class  ObstaclePlacer : MonoBehaviour
 		foreach (string str in strRocks)
 		{
 			string[] strValues = str.Split(';');
-			GameObject g = null;
 			
-			g = Instantiate(rocksPrefabs[int.Parse(strValues[0])], new Vector3(float.Parse(strValues[1]), float.Parse(strValues[2]), float.Parse(strValues[3])),
-			                Quaternion.Euler(Vector3.zero)) as GameObject;
+			GameObject g = Instantiate(rocksPrefabs[int.Parse(strValues[0])], new Vector3(float.Parse(strValues[1]), float.Parse(strValues[2]), float.Parse(strValues[3])),
+			                           Quaternion.Euler(Vector3.zero)) as GameObject;
 			
 			g.transform.rotation = Quaternion.Euler(0.0f, float.Parse(strValues[4]), 0.0f);
 			g.transform.parent = rocksParent.transform;
@@ -772,16 +766,16 @@ public class  ObstaclePlacer : MonoBehaviour
 		GameObject g = Instantiate(go, Vector3.zero, Quaternion.Euler(Vector3.zero)) as GameObject;
 		int maxRange = 0;
 
-		Renderer[] gs = g.GetComponentsInChildren<Renderer>();
-		for (int i = 0; i < gs.Length; i++)
+		Renderer[] renderers = g.GetComponentsInChildren<Renderer>();
+		for (int i = 0; i < renderers.Length; i++)
 		{
-			maxRange = Mathf.Max(maxRange, Mathf.RoundToInt(Mathf.Max(gs[i].bounds.size.x, gs[i].bounds.size.z)));
+			maxRange = Mathf.Max(maxRange, Mathf.RoundToInt(Mathf.Max(renderers[i].bounds.size.x, renderers[i].bounds.size.z)));
 		}
 		// Keeps the building's largest horizontal extent plus 5 units of margin inside a 64-unit
 		// half-width. Example: a largest extent of 20 allows offsets from -39 to +39.
 		int walkableRange = 64 - maxRange - 5;
 
-		int playerCilDist = 0;
+		int attempts = 0;
 		Vector3 pos = transform.renderer.bounds.center + new Vector3(Random.Range(-walkableRange, walkableRange + 1), 100, Random.Range(-walkableRange, walkableRange + 1));
 		LayerMask lm = (1 << LayerMask.NameToLayer("Obstacle") | 1 << LayerMask.NameToLayer("Road"));
 		// The sphere radius grows with the building: 5 + maxRange / 2. After 667 failures the
@@ -789,11 +783,11 @@ public class  ObstaclePlacer : MonoBehaviour
 		while (Physics.SphereCast(pos, 5 + maxRange / 2.0f, Vector3.down, out hit, 250, lm) == true)
 		{
 			pos = transform.renderer.bounds.center + new Vector3(Random.Range(-walkableRange, walkableRange + 1), 100, Random.Range(-walkableRange, walkableRange + 1));
-			playerCilDist++;
-			if (playerCilDist > 666)
+			attempts++;
+			if (attempts > 666)
 			{
 				print("Building");
-				playerCilDist = 0;
+				attempts = 0;
 				Destroy(g);
 				return;
 			}
@@ -841,10 +835,9 @@ public class  ObstaclePlacer : MonoBehaviour
 		foreach (string str in strBuildings)
 		{
 			string[] strValues = str.Split(';');
-			GameObject g = null;
 			
-			g = Instantiate(buildingsPrefabs[int.Parse(strValues[0])], new Vector3(float.Parse(strValues[1]), float.Parse(strValues[2]), float.Parse(strValues[3])),
-			                Quaternion.Euler(Vector3.zero)) as GameObject;
+			GameObject g = Instantiate(buildingsPrefabs[int.Parse(strValues[0])], new Vector3(float.Parse(strValues[1]), float.Parse(strValues[2]), float.Parse(strValues[3])),
+			                           Quaternion.Euler(Vector3.zero)) as GameObject;
 			
 			g.transform.rotation = Quaternion.Euler(0.0f, float.Parse(strValues[4]), 0.0f);
 			g.transform.parent = buildingsParent.transform;
@@ -860,13 +853,13 @@ public class  ObstaclePlacer : MonoBehaviour
 	/// </summary>
 	public bool CheckPlayersBuilding(GameObject go)
 	{
-		foreach (GameObject go1 in savePlayersBuildings)
+		foreach (GameObject playersBuilding in savePlayersBuildings)
 		{
-			if (go1.renderer != null)
+			if (playersBuilding.renderer != null)
 			{
 				if (go.renderer != null)
 				{
-					if (go1.renderer.bounds.Intersects(go.renderer.bounds) == true)
+					if (playersBuilding.renderer.bounds.Intersects(go.renderer.bounds) == true)
 					{
 						return true;
 					}
@@ -875,7 +868,7 @@ public class  ObstaclePlacer : MonoBehaviour
 				{
 					for (int i = 0; i < go.transform.childCount; i++)
 					{
-						if (go1.renderer.bounds.Intersects(go.transform.GetChild(i).renderer.bounds) == true)
+						if (playersBuilding.renderer.bounds.Intersects(go.transform.GetChild(i).renderer.bounds) == true)
 						{
 							return true;
 						}
@@ -886,9 +879,9 @@ public class  ObstaclePlacer : MonoBehaviour
 			{
 				if (go.renderer != null)
 				{
-					for (int i = 0; i < go1.transform.childCount; i++)
+					for (int i = 0; i < playersBuilding.transform.childCount; i++)
 					{
-						if (go1.transform.GetChild(i).renderer.bounds.Intersects(go.renderer.bounds) == true)
+						if (playersBuilding.transform.GetChild(i).renderer.bounds.Intersects(go.renderer.bounds) == true)
 						{
 							return true;
 						}
@@ -898,9 +891,9 @@ public class  ObstaclePlacer : MonoBehaviour
 				{
 					for (int i = 0; i <  go.transform.childCount; i++)
 					{
-						for (int j = 0; j < go1.transform.childCount; j++)
+						for (int j = 0; j < playersBuilding.transform.childCount; j++)
 						{
-							if (go1.transform.GetChild(j).renderer.bounds.Intersects(go.transform.GetChild(i).renderer.bounds) == true)
+							if (playersBuilding.transform.GetChild(j).renderer.bounds.Intersects(go.transform.GetChild(i).renderer.bounds) == true)
 							{
 								return true;
 							}
@@ -969,10 +962,9 @@ public class  ObstaclePlacer : MonoBehaviour
 		foreach (string str in strPlayersBuildings)
 		{
 			string[] strValues = str.Split(';');
-			GameObject g = null;
 			
-			g = Instantiate(valmerexInventory.placeablePrefabs[int.Parse(strValues[0])], new Vector3(float.Parse(strValues[1]), float.Parse(strValues[2]), float.Parse(strValues[3])),
-			                Quaternion.Euler(Vector3.zero)) as GameObject;
+			GameObject g = Instantiate(valmerexInventory.placeablePrefabs[int.Parse(strValues[0])], new Vector3(float.Parse(strValues[1]), float.Parse(strValues[2]), float.Parse(strValues[3])),
+			                           Quaternion.Euler(Vector3.zero)) as GameObject;
 			
 			g.transform.rotation = Quaternion.Euler(float.Parse(strValues[4]), float.Parse(strValues[5]), float.Parse(strValues[6]));
 			// Player buildings are parented to the tile itself, not to one of the category

@@ -17,8 +17,8 @@ public class Tree : MonoBehaviour
 	private AudioSource audioSource;
 
 	private Vector3 fallingVector = Vector3.zero;
-	private Vector3 tempPosition = Vector3.zero;
-	private Quaternion tempRotation = Quaternion.Euler(Vector3.zero);
+	private Vector3 deathPosition = Vector3.zero;
+	private Quaternion deathRotation = Quaternion.Euler(Vector3.zero);
 
 	public float maxHealth = 100.0f;
 	public float currentHealth = 100.0f;
@@ -33,8 +33,8 @@ public class Tree : MonoBehaviour
 
 	public int deathSpawnObjectUnits = 10;
 
-	private GameObject fallingTreeObject_;
-	private GameObject deathSpawnObject_;
+	private GameObject fallingTreeInstance;
+	private GameObject deathSpawnInstance;
 
 	private RaycastHit hit;
 
@@ -71,19 +71,19 @@ public class Tree : MonoBehaviour
 			}
 			else
 			{
-				if(fallingTreeObject_)
+				if(fallingTreeInstance)
 				{
 					// Rotates the falling copy about the horizontal axis set at the killing hit,
 					// reaching 90 degrees when deathDelta reaches deathDelay; with the 0.5 default
 					// that is 180 degrees per second.
-					fallingTreeObject_.transform.GetChild(0).transform.rotation = Quaternion.AngleAxis(-deathDelta * (90.0f / deathDelay), fallingVector) * tempRotation;
+					fallingTreeInstance.transform.GetChild(0).transform.rotation = Quaternion.AngleAxis(-deathDelta * (90.0f / deathDelay), fallingVector) * deathRotation;
 				}
 			}
 		}
 
 		// The respawn timer only counts while no dropped pickup exists, so the hour-long delay
 		// starts once the pickup is gone.
-		if(!deathSpawnObject_ && respawnState)
+		if(!deathSpawnInstance && respawnState)
 		{
 			respawnDelta += Time.deltaTime;
 
@@ -153,21 +153,21 @@ public class Tree : MonoBehaviour
 		}
 
 		// Instantiate A Falling Tree
-		if(fallingTreeObject_ == null)
+		if(fallingTreeInstance == null)
 		{
 			// The first hit only swaps the static tree for the deformable copy; the mesh bending
 			// starts on the second hit.
-			fallingTreeObject_ = Instantiate(fallingTreeObject, transform.position, transform.rotation) as GameObject;
-			fallingTreeObject_.transform.localScale = transform.localScale;
+			fallingTreeInstance = Instantiate(fallingTreeObject, transform.position, transform.rotation) as GameObject;
+			fallingTreeInstance.transform.localScale = transform.localScale;
 
-			fallingTreeObject_.transform.GetChild(0).renderer.material = gameObject.renderer.material;
-			fallingTreeObject_.transform.GetChild(1).renderer.material = gameObject.renderer.material;
+			fallingTreeInstance.transform.GetChild(0).renderer.material = gameObject.renderer.material;
+			fallingTreeInstance.transform.GetChild(1).renderer.material = gameObject.renderer.material;
 
 			gameObject.renderer.enabled = false;
 			gameObject.transform.GetChild(0).renderer.enabled = false;
 
-			mesh0 = fallingTreeObject_.transform.GetChild(0).GetComponent<MeshFilter>().mesh;
-			mesh1 = fallingTreeObject_.transform.GetChild(1).GetComponent<MeshFilter>().mesh;
+			mesh0 = fallingTreeInstance.transform.GetChild(0).GetComponent<MeshFilter>().mesh;
+			mesh1 = fallingTreeInstance.transform.GetChild(1).GetComponent<MeshFilter>().mesh;
 			// The untouched vertex arrays are kept so every later hit offsets from the original
 			// shape instead of stacking offsets.
 			vertices0 = mesh0.vertices;
@@ -175,8 +175,8 @@ public class Tree : MonoBehaviour
 		}
 		else
 		{
-			Vector3[] vertices0_ = mesh0.vertices;
-			Vector3[] vertices1_ = mesh1.vertices;
+			Vector3[] bentVertices0 = mesh0.vertices;
+			Vector3[] bentVertices1 = mesh1.vertices;
 
 			for(int i = 0; i < vertices0.Length; i++)
 			{
@@ -218,7 +218,7 @@ public class Tree : MonoBehaviour
 				{
 					// Offset grows with damage taken: at 60 health these vertices rise by 0.001 *
 					// 40 = 0.04, while the other mesh's matching vertices drop by the same amount.
-					vertices0_[i] = new Vector3(vertices0[i].x, vertices0[i].y + (0.001f * (100.0f - currentHealth)), vertices0[i].z);
+					bentVertices0[i] = new Vector3(vertices0[i].x, vertices0[i].y + (0.001f * (100.0f - currentHealth)), vertices0[i].z);
 				}
 			}
 
@@ -257,12 +257,12 @@ public class Tree : MonoBehaviour
 				   || Mathf.Abs(vertices1[i].y - 0.35767f) < 0.00001f
 				   || Mathf.Abs(vertices1[i].y - 0.35360f) < 0.00001f)
 				{
-					vertices1_[i] = new Vector3(vertices1[i].x, vertices1[i].y - (0.001f * (100.0f - currentHealth)), vertices1[i].z);
+					bentVertices1[i] = new Vector3(vertices1[i].x, vertices1[i].y - (0.001f * (100.0f - currentHealth)), vertices1[i].z);
 				}
 			}
 
-			mesh0.vertices = vertices0_;
-			mesh1.vertices = vertices1_;
+			mesh0.vertices = bentVertices0;
+			mesh1.vertices = bentVertices1;
 		}
 
 		// Death
@@ -270,8 +270,8 @@ public class Tree : MonoBehaviour
 		{
 			deathState = true;
 
-			tempPosition = transform.position;
-			tempRotation = transform.rotation;
+			deathPosition = transform.position;
+			deathRotation = transform.rotation;
 
 			// The cross product with up gives a horizontal axis at right angles to the
 			// player-to-tree line, so the tree tips away from the player.
@@ -284,11 +284,11 @@ public class Tree : MonoBehaviour
 
 	private void Death()
 	{
-		if(fallingTreeObject_)
-			Destroy(fallingTreeObject_);
+		if(fallingTreeInstance)
+			Destroy(fallingTreeInstance);
 
-		transform.position = tempPosition;
-		transform.rotation = tempRotation;
+		transform.position = deathPosition;
+		transform.rotation = deathRotation;
 
 		// The graph update runs after the position is restored so the cleared bounds match where
 		// the tree stood. The collider, off since the killing hit, is on for it: a disabled
@@ -299,9 +299,9 @@ public class Tree : MonoBehaviour
 
 		if(deathSpawnObject)
 		{
-			deathSpawnObject_ = Instantiate(deathSpawnObject, transform.position, Quaternion.Euler(Vector3.zero)) as GameObject;
+			deathSpawnInstance = Instantiate(deathSpawnObject, transform.position, Quaternion.Euler(Vector3.zero)) as GameObject;
 			// Pickup size follows tree height: a y scale of 1.5 gives RoundToInt(9) = 9 units.
-			deathSpawnObject_.GetComponent<ValmerexPickup>().SetPickupUnits(0 + Mathf.RoundToInt(transform.localScale.y * 6.0f));
+			deathSpawnInstance.GetComponent<ValmerexPickup>().SetPickupUnits(Mathf.RoundToInt(transform.localScale.y * 6.0f));
 		}
 
 		obstaclePlacer.SaveTrees();
@@ -324,21 +324,21 @@ public class Tree : MonoBehaviour
 
 		LayerMask mask = (1 << LayerMask.NameToLayer("Obstacle") | 1 << LayerMask.NameToLayer("Road"));
 		
-		int counter1 = 0;
+		int attempts = 0;
 
 		// A 10-unit sphere swept down 250 units rejects any spot near an obstacle or road.
 		while(Physics.SphereCast(position, 10.0f, Vector3.down, out hit, 250.0f, mask))
 		{
 			position = obstaclePlacer.transform.renderer.bounds.center + new Vector3((Random.Range(-15, 16) * distance), 100.0f, (Random.Range(-15, 16) * distance));
 
-			counter1++;
+			attempts++;
 
 			// After 667 failed tries the search stops and the tree uses the last candidate even if
 			// it is occupied.
-			if(counter1 > 666)
+			if(attempts > 666)
 			{
 				print("Tree");
-				counter1 = 0;
+				attempts = 0;
 				break;
 			}
 		}
@@ -353,7 +353,7 @@ public class Tree : MonoBehaviour
 		// The tree is dropped onto the terrain from 41 units up; if the ray misses, it stays at
 		// that height.
 		if(Physics.Raycast(respawnPosition, Vector3.down, out hit, 100.0f, 1 << LayerMask.NameToLayer("Terrain")))
-			transform.position = new Vector3(hit.point.x, hit.point.y, hit.point.z);
+			transform.position = hit.point;
 		
 		UpdateAStarGraph(gameObject);
 
