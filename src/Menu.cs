@@ -571,64 +571,64 @@ public class Menu : MonoBehaviour
         PlayerPrefs.DeleteKey("Terrain_" + i.ToString("000") + "_Trash");
         PlayerPrefs.DeleteKey("Terrain_" + i.ToString("000") + "_RadiationArea");
       }
-      string[] split = www.text.Split(new char[] {'@'});
-      ObscuredPrefs.SetString("Player", split[0]);
-      ObscuredPrefs.SetString("Inventory", split[1]);
+      string[] sections = www.text.Split(new char[] {'@'});
+      ObscuredPrefs.SetString("Player", sections[0]);
+      ObscuredPrefs.SetString("Inventory", sections[1]);
 
-      string[] split1 = split[2].Split(new char[] {'!'});
-      for(int i = 1; i < split1.Length; i++)
+      string[] tileRecords = sections[2].Split(new char[] {'!'});
+      for(int i = 1; i < tileRecords.Length; i++)
       {
-        string[] split2 = split1[i].Split(new char[] {'#'});
-        if(split2[1].Length > 0)
-          PlayerPrefs.SetString("Terrain_" + split2[0] + "_PlayersBuildings", split2[1]);
+        string[] tileIdAndData = tileRecords[i].Split(new char[] {'#'});
+        if(tileIdAndData[1].Length > 0)
+          PlayerPrefs.SetString("Terrain_" + tileIdAndData[0] + "_PlayersBuildings", tileIdAndData[1]);
       }
 
-      split1 = split[3].Split(new char[] {'!'});
-      for(int i = 1; i < split1.Length; i++)
+      tileRecords = sections[3].Split(new char[] {'!'});
+      for(int i = 1; i < tileRecords.Length; i++)
       {
-        string[] split2 = split1[i].Split(new char[] {'#'});
-        if(split2[1].Length > 0)
-          PlayerPrefs.SetString("Terrain_" + split2[0] + "_Buildings", split2[1]);
+        string[] tileIdAndData = tileRecords[i].Split(new char[] {'#'});
+        if(tileIdAndData[1].Length > 0)
+          PlayerPrefs.SetString("Terrain_" + tileIdAndData[0] + "_Buildings", tileIdAndData[1]);
       }     
 
-      split1 = split[4].Split(new char[] {'!'});
-      for(int i = 1; i < split1.Length; i++)
+      tileRecords = sections[4].Split(new char[] {'!'});
+      for(int i = 1; i < tileRecords.Length; i++)
       {
-        string[] split2 = split1[i].Split(new char[] {'#'});
-        if(split2[1].Length > 0)
-          PlayerPrefs.SetString("Terrain_" + split2[0] + "_Rocks", split2[1]);
+        string[] tileIdAndData = tileRecords[i].Split(new char[] {'#'});
+        if(tileIdAndData[1].Length > 0)
+          PlayerPrefs.SetString("Terrain_" + tileIdAndData[0] + "_Rocks", tileIdAndData[1]);
       } 
 
-      split1 = split[5].Split(new char[] {'!'});
-      for(int i = 1; i < split1.Length; i++)
+      tileRecords = sections[5].Split(new char[] {'!'});
+      for(int i = 1; i < tileRecords.Length; i++)
       {
-        string[] split2 = split1[i].Split(new char[] {'#'});
-        if(split2[1].Length > 0)
-          PlayerPrefs.SetString("Terrain_" + split2[0] + "_Trees", split2[1]);
+        string[] tileIdAndData = tileRecords[i].Split(new char[] {'#'});
+        if(tileIdAndData[1].Length > 0)
+          PlayerPrefs.SetString("Terrain_" + tileIdAndData[0] + "_Trees", tileIdAndData[1]);
       }
 
-      split1 = split[6].Split(new char[] {'!'});
-      for(int i = 1; i < split1.Length; i++)
+      tileRecords = sections[6].Split(new char[] {'!'});
+      for(int i = 1; i < tileRecords.Length; i++)
       {
-        string[] split2 = split1[i].Split(new char[] {'#'});
-        if(split2[1].Length > 0)
-          PlayerPrefs.SetString("Terrain_" + split2[0] + "_BushesAndGrass", split2[1]);
+        string[] tileIdAndData = tileRecords[i].Split(new char[] {'#'});
+        if(tileIdAndData[1].Length > 0)
+          PlayerPrefs.SetString("Terrain_" + tileIdAndData[0] + "_BushesAndGrass", tileIdAndData[1]);
       }
 
-      split1 = split[7].Split(new char[] {'!'});
-      for(int i = 1; i < split1.Length; i++)
+      tileRecords = sections[7].Split(new char[] {'!'});
+      for(int i = 1; i < tileRecords.Length; i++)
       {
-        string[] split2 = split1[i].Split(new char[] {'#'});
-        if(split2[1].Length > 0)
-          PlayerPrefs.SetString("Terrain_" + split2[0] + "_Trash", split2[1]);
+        string[] tileIdAndData = tileRecords[i].Split(new char[] {'#'});
+        if(tileIdAndData[1].Length > 0)
+          PlayerPrefs.SetString("Terrain_" + tileIdAndData[0] + "_Trash", tileIdAndData[1]);
       } 
 
-      split1 = split[8].Split(new char[] {'!'});
-      for(int i = 1; i < split1.Length; i++)
+      tileRecords = sections[8].Split(new char[] {'!'});
+      for(int i = 1; i < tileRecords.Length; i++)
       {
-        string[] split2 = split1[i].Split(new char[] {'#'});
-        if(split2[1].Length > 0)
-          PlayerPrefs.SetInt("Terrain_" + split2[0] + "_RadiationArea", int.Parse(split2[1]));
+        string[] tileIdAndData = tileRecords[i].Split(new char[] {'#'});
+        if(tileIdAndData[1].Length > 0)
+          PlayerPrefs.SetInt("Terrain_" + tileIdAndData[0] + "_RadiationArea", int.Parse(tileIdAndData[1]));
       }
 
       PlayerPrefs.Save();
