@@ -112,9 +112,9 @@ public class ValmerexInventory : MonoBehaviour {
 	private UIButton craftButton;
 	
 	private string craftItemName = string.Empty;
-	private string craftItemName2 = string.Empty;
+	private string jobItemName = string.Empty;
 	private int craftUnits = 1;
-	private int craftUnits2 = 1;
+	private int jobUnits = 1;
 
 	private GameObject jobGroup;
 	private UISprite jobGroupSprite;
@@ -130,11 +130,11 @@ public class ValmerexInventory : MonoBehaviour {
 	private float rootScale = 1f;
 	private bool activeJob = false;
 
-	private GameObject tempGameObject;
-	private UILabel tempUiLabel;
-	private Transform tempTransform;
-	private Texture tempTexture;
-	private bool tempBool;
+	private GameObject builtObject;
+	private UILabel itemLabel;
+	private Transform iconTransform;
+	private Texture ghostTexture;
+	private bool weaponDrawn;
 
 	public SortedDictionary<string, Item> getItems() {
 		return items;
@@ -414,9 +414,9 @@ public class ValmerexInventory : MonoBehaviour {
 					GameObject item = Instantiate(itemPrefab, Vector3.zero, Quaternion.Euler(Vector3.zero)) as GameObject;
 					item.name = keyValuePair.Key;
 					item.transform.GetComponent<UISprite>().spriteName = keyValuePair.Key;
-					tempUiLabel = item.transform.GetChild(0).GetComponent<UILabel>();
-					tempUiLabel.text = keyValuePair.Value.units.ToString();
-					keyValuePair.Value.uiLabel = tempUiLabel;
+					itemLabel = item.transform.GetChild(0).GetComponent<UILabel>();
+					itemLabel.text = keyValuePair.Value.units.ToString();
+					keyValuePair.Value.uiLabel = itemLabel;
 					keyValuePair.Value.uiSprite = item.transform.GetChild(1).GetComponent<UISprite>();
 
 					if (keyValuePair.Value.capacity == 1) {
@@ -445,43 +445,43 @@ public class ValmerexInventory : MonoBehaviour {
 			for (int i = 0; i < inventoryList.GetLength(0); i++) {
 				for (int j = 0; j < inventoryList.GetLength(1); j++) {
 					if (inventoryList[i, j] != null) {
-						tempUiLabel = items[inventoryList[i, j]].uiLabel;
+						itemLabel = items[inventoryList[i, j]].uiLabel;
 
 						if (i == 0) {
 							// Hotbar x = (-128 + 51·j)·rootScale and y = 31·rootScale - 1. With
 							// rootScale 1, column 5 is at x 127.
-							tempUiLabel.transform.parent.position = new Vector3(-128f * rootScale + 51f * rootScale * j,
+							itemLabel.transform.parent.position = new Vector3(-128f * rootScale + 51f * rootScale * j,
 								31f * rootScale - 1f, 0f);
-							tempUiLabel.transform.parent.parent = inventory.transform.Find("Items");
-							tempUiLabel.transform.parent.localScale = Vector3.one;
+							itemLabel.transform.parent.parent = inventory.transform.Find("Items");
+							itemLabel.transform.parent.localScale = Vector3.one;
 							// The count label's name stores the slot as "row;column". The drag
 							// code parses it back to find where an icon came from, so it must be
 							// set whenever an icon moves.
-							tempUiLabel.name = i + ";" + j;
+							itemLabel.name = i + ";" + j;
 						}
 					
 						if (i > 0 && i <= 15) {	
 							// Bag x = (-222.5 + 89·j)·rootScale, and y steps 89 down per row
 							// within the tab. Row 7 (second row of tab 2) gives y = (178 -
 							// 89·1)·rootScale = 89·rootScale.
-							tempUiLabel.transform.parent.position = new Vector3(-222.5f * rootScale + 89f * rootScale * j,
+							itemLabel.transform.parent.position = new Vector3(-222.5f * rootScale + 89f * rootScale * j,
 								178f * rootScale - 89f * rootScale * (i - 1), 0f);
-							tempUiLabel.transform.parent.parent = inventoryWindow.transform.Find("InventoryPane/Background");
-							tempUiLabel.transform.parent.localScale = new Vector3(1.8f, 1.8f, 1f);
-							tempUiLabel.name = i + ";" + j;
+							itemLabel.transform.parent.parent = inventoryWindow.transform.Find("InventoryPane/Background");
+							itemLabel.transform.parent.localScale = new Vector3(1.8f, 1.8f, 1f);
+							itemLabel.name = i + ";" + j;
 
 							if (i <= 5) {
-								tempUiLabel.transform.parent.position = new Vector3(-222.5f * rootScale + 89f * rootScale * j,
+								itemLabel.transform.parent.position = new Vector3(-222.5f * rootScale + 89f * rootScale * j,
 									178f * rootScale - 89f * rootScale * (i - 1), 0f);
 							}
 						
 							if (i > 5 && i <= 10) {
-								tempUiLabel.transform.parent.position = new Vector3(-222.5f * rootScale + 89f * rootScale * j,
+								itemLabel.transform.parent.position = new Vector3(-222.5f * rootScale + 89f * rootScale * j,
 									178f * rootScale - 89f * rootScale * (i - 1 - 5), 0f);
 							}
 						
 							if (i > 10) {
-								tempUiLabel.transform.parent.position = new Vector3(-222.5f * rootScale + 89f * rootScale * j,
+								itemLabel.transform.parent.position = new Vector3(-222.5f * rootScale + 89f * rootScale * j,
 									178f * rootScale - 89f * rootScale * (i - 1 - 10), 0f);
 							}
 
@@ -490,34 +490,34 @@ public class ValmerexInventory : MonoBehaviour {
 							if (category == 1 && i > 5 ||
 								category == 2 && (i <= 5 || i > 10) ||
 								category == 3 && i <= 10) {
-								tempUiLabel.transform.parent.gameObject.SetActive(false);
+								itemLabel.transform.parent.gameObject.SetActive(false);
 							} else {
-								tempUiLabel.transform.parent.gameObject.SetActive(true);
+								itemLabel.transform.parent.gameObject.SetActive(true);
 							}
 						}
 
 						if (i == 16) {
-							tempUiLabel.transform.parent.parent = inventoryWindow.transform.Find("ProtectionPane/Background");
-							tempUiLabel.transform.parent.localScale = new Vector3(1.8f, 1.8f, 1f);
-							tempUiLabel.name = i + ";" + j;
+							itemLabel.transform.parent.parent = inventoryWindow.transform.Find("ProtectionPane/Background");
+							itemLabel.transform.parent.localScale = new Vector3(1.8f, 1.8f, 1f);
+							itemLabel.name = i + ";" + j;
 
 							if (j == 0) {
-								tempUiLabel.transform.parent.position = new Vector3(-130.5f * rootScale,
+								itemLabel.transform.parent.position = new Vector3(-130.5f * rootScale,
 									177.5f * rootScale, 0f);
 							}
 
 							if (j == 1) {
-								tempUiLabel.transform.parent.position = new Vector3(-130.5f * rootScale,
+								itemLabel.transform.parent.position = new Vector3(-130.5f * rootScale,
 									88.5f * rootScale, 0f);
 							}
 
 							if (j == 2) {
-								tempUiLabel.transform.parent.position = new Vector3(-130.5f * rootScale,
+								itemLabel.transform.parent.position = new Vector3(-130.5f * rootScale,
 									-25.5f * rootScale, 0f);
 							}
 
 							if (j == 3) {
-								tempUiLabel.transform.parent.position = new Vector3(-130.5f * rootScale,
+								itemLabel.transform.parent.position = new Vector3(-130.5f * rootScale,
 									-176.5f * rootScale, 0f);
 							}
 						}
@@ -629,9 +629,9 @@ public class ValmerexInventory : MonoBehaviour {
 				GameObject newItem = Instantiate(itemPrefab, Vector3.zero, Quaternion.Euler(Vector3.zero)) as GameObject;
 				newItem.name = valmerexPickupName;
 				newItem.transform.GetComponent<UISprite>().spriteName = valmerexPickupName;
-				tempUiLabel = newItem.transform.GetChild(0).GetComponent<UILabel>();
-				tempUiLabel.text = thisItem.units.ToString();
-				thisItem.uiLabel = tempUiLabel;
+				itemLabel = newItem.transform.GetChild(0).GetComponent<UILabel>();
+				itemLabel.text = thisItem.units.ToString();
+				thisItem.uiLabel = itemLabel;
 				thisItem.uiSprite = newItem.transform.GetChild(1).GetComponent<UISprite>();
 
 				if (thisItem.capacity == 1) {
@@ -641,14 +641,14 @@ public class ValmerexInventory : MonoBehaviour {
 				for (int i = 0; i < inventoryList.GetLength(0); i++) {
 					for (int j = 0; j < inventoryList.GetLength(1); j++) {
 						if (inventoryList[i, j] != null) {
-							tempUiLabel = items[inventoryList[i, j]].uiLabel;
+							itemLabel = items[inventoryList[i, j]].uiLabel;
 
 							if (i == 0) {
-								tempUiLabel.transform.parent.position = new Vector3(-128f * rootScale + 51f * rootScale * j,
+								itemLabel.transform.parent.position = new Vector3(-128f * rootScale + 51f * rootScale * j,
 									31f * rootScale - 1f, 0f);
-								tempUiLabel.transform.parent.parent = inventory.transform.Find("Items");
-								tempUiLabel.transform.parent.localScale = new Vector3(1f, 1f, 1f);
-								tempUiLabel.name = i + ";" + j;
+								itemLabel.transform.parent.parent = inventory.transform.Find("Items");
+								itemLabel.transform.parent.localScale = new Vector3(1f, 1f, 1f);
+								itemLabel.name = i + ";" + j;
 							
 								if (inventoryList[i, j].Equals(valmerexPickupName)) {
 									foreach (vp_ItemIdentifier weaponItem in m_WeaponItems) {
@@ -662,7 +662,7 @@ public class ValmerexInventory : MonoBehaviour {
 											tempVector = new Vector3(-128f * rootScale + 51f * rootScale * j,
 												31f * rootScale - 1f, 0f);
 											cursor.transform.position = tempVector;
-											currentItem = tempUiLabel.transform.parent.gameObject;
+											currentItem = itemLabel.transform.parent.gameObject;
 											cursor.SetActive(true);
 											break;
 										}
@@ -671,33 +671,33 @@ public class ValmerexInventory : MonoBehaviour {
 							}
 
 							if (i > 0 && i <= 15) {	
-								tempUiLabel.transform.parent.position = new Vector3(-222.5f * rootScale + 89f * rootScale * j,
+								itemLabel.transform.parent.position = new Vector3(-222.5f * rootScale + 89f * rootScale * j,
 									178f * rootScale - 89f * rootScale * (i - 1), 0f);
-								tempUiLabel.transform.parent.parent = inventoryWindow.transform.Find("InventoryPane/Background");
-								tempUiLabel.transform.parent.localScale = new Vector3(1.8f, 1.8f, 1f);
-								tempUiLabel.name = i + ";" + j;
+								itemLabel.transform.parent.parent = inventoryWindow.transform.Find("InventoryPane/Background");
+								itemLabel.transform.parent.localScale = new Vector3(1.8f, 1.8f, 1f);
+								itemLabel.name = i + ";" + j;
 
 								if (i <= 5) {
-									tempUiLabel.transform.parent.position = new Vector3(-222.5f * rootScale + 89f * rootScale * j,
+									itemLabel.transform.parent.position = new Vector3(-222.5f * rootScale + 89f * rootScale * j,
 										178f * rootScale - 89f * rootScale * (i - 1), 0f);
 								}
 							
 								if (i > 5 && i <= 10) {
-									tempUiLabel.transform.parent.position = new Vector3(-222.5f * rootScale + 89f * rootScale * j,
+									itemLabel.transform.parent.position = new Vector3(-222.5f * rootScale + 89f * rootScale * j,
 										178f * rootScale - 89f * rootScale * (i - 1 - 5), 0f);
 								}
 							
 								if (i > 10) {
-									tempUiLabel.transform.parent.position = new Vector3(-222.5f * rootScale + 89f * rootScale * j,
+									itemLabel.transform.parent.position = new Vector3(-222.5f * rootScale + 89f * rootScale * j,
 										178f * rootScale - 89f * rootScale * (i - 1 - 10), 0f);
 								}
 
 								if (category == 1 && i > 5 ||
 									category == 2 && (i <= 5 || i > 10) ||
 									category == 3 && i <= 10) {
-									tempUiLabel.transform.parent.gameObject.SetActive(false);
+									itemLabel.transform.parent.gameObject.SetActive(false);
 								} else {
-									tempUiLabel.transform.parent.gameObject.SetActive(true);
+									itemLabel.transform.parent.gameObject.SetActive(true);
 								}
 							}
 						}
@@ -729,10 +729,10 @@ public class ValmerexInventory : MonoBehaviour {
 			return true;
 		} else if ((int)items[valmerexPickupName].units < items[valmerexPickupName].capacity) {
 			// For example, with 990 Wood held and capacity 999, a pickup of 20 adds 9.
-			int tempInt = items[valmerexPickupName].capacity - (int)items[valmerexPickupName].units;
+			int unitsAdded = items[valmerexPickupName].capacity - (int)items[valmerexPickupName].units;
 
 			if (valmerexPickupName.Equals("Revolver Ammo")) {
-				m_Inventory.TryGiveUnits(revolverAmmo, tempInt);
+				m_Inventory.TryGiveUnits(revolverAmmo, unitsAdded);
 			}			
 
 			items[valmerexPickupName].units = items[valmerexPickupName].capacity;
@@ -741,9 +741,9 @@ public class ValmerexInventory : MonoBehaviour {
 			Destroy(item);
 
 			if (PlayerPrefs.GetString("ValmerexLanguage").Equals("Russian")) {
-				vp_GlobalEvent<string>.Send("HUDText", "Вы взяли " + tempInt + " " + itemsRu[valmerexPickupName][0]);
+				vp_GlobalEvent<string>.Send("HUDText", "Вы взяли " + unitsAdded + " " + itemsRu[valmerexPickupName][0]);
 			} else {
-				vp_GlobalEvent<string>.Send("HUDText", "Picked up " + tempInt + " " + valmerexPickupName);
+				vp_GlobalEvent<string>.Send("HUDText", "Picked up " + unitsAdded + " " + valmerexPickupName);
 			}
 
 			return true;
@@ -777,9 +777,9 @@ public class ValmerexInventory : MonoBehaviour {
 				GameObject newItem = Instantiate(itemPrefab, Vector3.zero, Quaternion.Euler(Vector3.zero)) as GameObject;
 				newItem.name = valmerexPickupName;
 				newItem.transform.GetComponent<UISprite>().spriteName = valmerexPickupName;
-				tempUiLabel = newItem.transform.GetChild(0).GetComponent<UILabel>();
-				tempUiLabel.text = thisItem.units.ToString();
-				thisItem.uiLabel = tempUiLabel;
+				itemLabel = newItem.transform.GetChild(0).GetComponent<UILabel>();
+				itemLabel.text = thisItem.units.ToString();
+				thisItem.uiLabel = itemLabel;
 				thisItem.uiSprite = newItem.transform.GetChild(1).GetComponent<UISprite>();
 
 				if (thisItem.capacity == 1) {
@@ -789,14 +789,14 @@ public class ValmerexInventory : MonoBehaviour {
 				for (int i = 0; i < inventoryList.GetLength(0); i++) {
 					for (int j = 0; j < inventoryList.GetLength(1); j++) {
 						if (inventoryList[i, j] != null) {
-							tempUiLabel = items[inventoryList[i, j]].uiLabel;
+							itemLabel = items[inventoryList[i, j]].uiLabel;
 
 							if (i == 0) {
-								tempUiLabel.transform.parent.position = new Vector3(-128f * rootScale + 51f * rootScale * j,
+								itemLabel.transform.parent.position = new Vector3(-128f * rootScale + 51f * rootScale * j,
 									31f * rootScale - 1f, 0f);
-								tempUiLabel.transform.parent.parent = inventory.transform.Find("Items");
-								tempUiLabel.transform.parent.localScale = new Vector3(1f, 1f, 1f);
-								tempUiLabel.name = i + ";" + j;
+								itemLabel.transform.parent.parent = inventory.transform.Find("Items");
+								itemLabel.transform.parent.localScale = new Vector3(1f, 1f, 1f);
+								itemLabel.name = i + ";" + j;
 							
 								if (inventoryList[i, j].Equals(valmerexPickupName)) {
 									foreach (vp_ItemIdentifier weaponItem in m_WeaponItems) {
@@ -810,7 +810,7 @@ public class ValmerexInventory : MonoBehaviour {
 											tempVector = new Vector3(-128f * rootScale + 51f * rootScale * j,
 												31f * rootScale - 1f, 0f);
 											cursor.transform.position = tempVector;
-											currentItem = tempUiLabel.transform.parent.gameObject;
+											currentItem = itemLabel.transform.parent.gameObject;
 											cursor.SetActive(true);
 											break;
 										}
@@ -819,33 +819,33 @@ public class ValmerexInventory : MonoBehaviour {
 							}
 
 							if (i > 0 && i <= 15) {	
-								tempUiLabel.transform.parent.position = new Vector3(-222.5f * rootScale + 89f * rootScale * j,
+								itemLabel.transform.parent.position = new Vector3(-222.5f * rootScale + 89f * rootScale * j,
 									178f * rootScale - 89f * rootScale * (i - 1), 0f);
-								tempUiLabel.transform.parent.parent = inventoryWindow.transform.Find("InventoryPane/Background");
-								tempUiLabel.transform.parent.localScale = new Vector3(1.8f, 1.8f, 1f);
-								tempUiLabel.name = i + ";" + j;
+								itemLabel.transform.parent.parent = inventoryWindow.transform.Find("InventoryPane/Background");
+								itemLabel.transform.parent.localScale = new Vector3(1.8f, 1.8f, 1f);
+								itemLabel.name = i + ";" + j;
 
 								if (i <= 5) {
-									tempUiLabel.transform.parent.position = new Vector3(-222.5f * rootScale + 89f * rootScale * j,
+									itemLabel.transform.parent.position = new Vector3(-222.5f * rootScale + 89f * rootScale * j,
 										178f * rootScale - 89f * rootScale * (i - 1), 0f);
 								}
 							
 								if (i > 5 && i <= 10) {
-									tempUiLabel.transform.parent.position = new Vector3(-222.5f * rootScale + 89f * rootScale * j,
+									itemLabel.transform.parent.position = new Vector3(-222.5f * rootScale + 89f * rootScale * j,
 										178f * rootScale - 89f * rootScale * (i - 1 - 5), 0f);
 								}
 							
 								if (i > 10) {
-									tempUiLabel.transform.parent.position = new Vector3(-222.5f * rootScale + 89f * rootScale * j,
+									itemLabel.transform.parent.position = new Vector3(-222.5f * rootScale + 89f * rootScale * j,
 										178f * rootScale - 89f * rootScale * (i - 1 - 10), 0f);
 								}
 
 								if (category == 1 && i > 5 ||
 									category == 2 && (i <= 5 || i > 10) ||
 									category == 3 && i <= 10) {
-									tempUiLabel.transform.parent.gameObject.SetActive(false);
+									itemLabel.transform.parent.gameObject.SetActive(false);
 								} else {
-									tempUiLabel.transform.parent.gameObject.SetActive(true);
+									itemLabel.transform.parent.gameObject.SetActive(true);
 								}
 							}
 						}
@@ -872,19 +872,19 @@ public class ValmerexInventory : MonoBehaviour {
 			
 			return true;
 		} else if ((int)items[valmerexPickupName].units < items[valmerexPickupName].capacity) {
-			int tempInt = items[valmerexPickupName].capacity - (int)items[valmerexPickupName].units;
+			int unitsAdded = items[valmerexPickupName].capacity - (int)items[valmerexPickupName].units;
 
 			if (valmerexPickupName.Equals("Revolver Ammo")) {
-				m_Inventory.TryGiveUnits(revolverAmmo, tempInt);
+				m_Inventory.TryGiveUnits(revolverAmmo, unitsAdded);
 			}			
 
 			items[valmerexPickupName].units = items[valmerexPickupName].capacity;
 			items[valmerexPickupName].uiLabel.text = items[valmerexPickupName].units.ToString();
 
 			if (PlayerPrefs.GetString("ValmerexLanguage").Equals("Russian")) {
-				vp_GlobalEvent<string>.Send("HUDText", "Вы взяли " + tempInt + " " + itemsRu[valmerexPickupName][0]);
+				vp_GlobalEvent<string>.Send("HUDText", "Вы взяли " + unitsAdded + " " + itemsRu[valmerexPickupName][0]);
 			} else {
-				vp_GlobalEvent<string>.Send("HUDText", "Picked up " + tempInt + " " + valmerexPickupName);
+				vp_GlobalEvent<string>.Send("HUDText", "Picked up " + unitsAdded + " " + valmerexPickupName);
 			}
 
 			return true;
@@ -897,30 +897,30 @@ public class ValmerexInventory : MonoBehaviour {
 	/// Sets the count outright. At zero, the slot is freed and the icon is removed from the hotbar
 	/// or the bag, and the selection is dropped if it was that item.
 	/// </summary>
-	public void UpdateItem2(string valmerexPickupName, int valmerexPickupUnits) {			
-		Item thisItem = items[valmerexPickupName];
-		thisItem.units = valmerexPickupUnits;
+	public void UpdateItem2(string itemName, int units) {			
+		Item thisItem = items[itemName];
+		thisItem.units = units;
 		thisItem.uiLabel.text = thisItem.units.ToString();
 
 		if ((int)thisItem.units == 0) {
 			// Freeing the slot before destroying the icon keeps the grid from naming an item with
 			// no icon. This order recurs wherever a stack runs out.
-			tempVector = FindStringInArray(inventoryList, valmerexPickupName);		
+			tempVector = FindStringInArray(inventoryList, itemName);		
 			inventoryList[(int)tempVector.x, (int)tempVector.y] = null;
 			
-			tempTransform = inventory.transform.Find("Items/" + valmerexPickupName);
-			if (tempTransform != null) {
+			iconTransform = inventory.transform.Find("Items/" + itemName);
+			if (iconTransform != null) {
 				thisItem.uiLabel = null;
-				Destroy(tempTransform.gameObject);
+				Destroy(iconTransform.gameObject);
 			} else {
-				tempTransform = inventoryWindow.transform.Find("InventoryPane/Background/" + valmerexPickupName);
-				if (tempTransform != null) {
+				iconTransform = inventoryWindow.transform.Find("InventoryPane/Background/" + itemName);
+				if (iconTransform != null) {
 					thisItem.uiLabel = null;
-					Destroy(tempTransform.gameObject);
+					Destroy(iconTransform.gameObject);
 				}
 			}
 			
-			if (currentItem && currentItem.name.Equals(valmerexPickupName)) {
+			if (currentItem && currentItem.name.Equals(itemName)) {
 				currentItem = null;
 				cursor.SetActive(false);
 			}
@@ -938,15 +938,15 @@ public class ValmerexInventory : MonoBehaviour {
 			for (int i = 0; i < inventoryList.GetLength(0); i++) {
 				for (int j = 0; j < inventoryList.GetLength(1); j++) {
 					if (inventoryList[i, j] != null) {
-						tempUiLabel = items[inventoryList[i, j]].uiLabel;
+						itemLabel = items[inventoryList[i, j]].uiLabel;
 
 						if (i > 0 && i <= 15) {							
 							if (category == 1 && i > 5 ||
 								category == 2 && (i <= 5 || i > 10) ||
 								category == 3 && i <= 10) {
-								tempUiLabel.transform.parent.gameObject.SetActive(false);
+								itemLabel.transform.parent.gameObject.SetActive(false);
 							} else {
-								tempUiLabel.transform.parent.gameObject.SetActive(true);
+								itemLabel.transform.parent.gameObject.SetActive(true);
 							}
 						}
 					}
@@ -960,23 +960,23 @@ public class ValmerexInventory : MonoBehaviour {
 	/// back to category 0. The first entry listed is toggled on so a recipe is always selected.
 	/// </summary>
 	public void ToggleCraftingCategory(UIToggle uiToggle) {
-		int category = 0;
+		int craftingCategory = 0;
 
 		if (uiToggle.value) {
 			if (uiToggle.name.Equals("Miscellaneous")) {
-				category = 0;
+				craftingCategory = 0;
 			}
 
 			if (uiToggle.name.Equals("ToolsWeapons")) {
-				category = 1;
+				craftingCategory = 1;
 			}
 
 			if (uiToggle.name.Equals("Buildings")) {
-				category = 2;
+				craftingCategory = 2;
 			}
 
 			if (uiToggle.name.Equals("Protection")) {
-				category = 3;
+				craftingCategory = 3;
 			}
 
 
@@ -993,15 +993,15 @@ public class ValmerexInventory : MonoBehaviour {
 				// In Russian the list is sorted by the translated name. Otherwise the
 				// SortedDictionary gives English alphabetical order. Only keys present in both
 				// tables are shown.
-				List<KeyValuePair<string, string[]>> myList = itemsRu.ToList();
+				List<KeyValuePair<string, string[]>> listRuSorted = itemsRu.ToList();
 
-				myList.Sort((KeyValuePair<string, string[]> firstPair, KeyValuePair<string, string[]> nextPair) => {
+				listRuSorted.Sort((KeyValuePair<string, string[]> firstPair, KeyValuePair<string, string[]> nextPair) => {
 					return firstPair.Value[0].CompareTo(nextPair.Value[0]);
 				});
 
-				foreach (KeyValuePair<string, string[]> keyValuePair in myList) {
+				foreach (KeyValuePair<string, string[]> keyValuePair in listRuSorted) {
 					if (items.ContainsKey(keyValuePair.Key) && items[keyValuePair.Key].itemsNeeded != null &&
-						items[keyValuePair.Key].category == category) {
+						items[keyValuePair.Key].category == craftingCategory) {
 						GameObject gridItem = Instantiate(craftingGridItemPrefab, Vector3.zero, Quaternion.Euler(Vector3.zero)) as GameObject;
 						gridItem.name = keyValuePair.Key;
 						gridItem.transform.parent = craftingGrid.transform;
@@ -1017,7 +1017,7 @@ public class ValmerexInventory : MonoBehaviour {
 				}
 			} else {
 				foreach (KeyValuePair<string, Item> keyValuePair in items) {
-					if (keyValuePair.Value.itemsNeeded != null && keyValuePair.Value.category == category) {
+					if (keyValuePair.Value.itemsNeeded != null && keyValuePair.Value.category == craftingCategory) {
 						GameObject gridItem = Instantiate(craftingGridItemPrefab, Vector3.zero, Quaternion.Euler(Vector3.zero)) as GameObject;
 						gridItem.name = keyValuePair.Key;
 						gridItem.transform.parent = craftingGrid.transform;
@@ -1051,22 +1051,22 @@ public class ValmerexInventory : MonoBehaviour {
 				craftItemName = uiLabelGet.GetComponent<UILocalize>().key;
 			}
 
-			string tempString = string.Empty;
+			string recipeText = string.Empty;
 			canCraftItem = true;
-			int tempInt;
+			int unitsHave;
 			Item thisItem = items[craftItemName];
 			int countingLines = 0;
 
 			if (lang.Equals("Russian")) {
-				tempString += "[1f241c]В инвентаре:[-] " + thisItem.units + "\n\n";
+				recipeText += "[1f241c]В инвентаре:[-] " + thisItem.units + "\n\n";
 			} else {
-				tempString += "[1f241c]In Inventory:[-] " + thisItem.units + "\n\n";
+				recipeText += "[1f241c]In Inventory:[-] " + thisItem.units + "\n\n";
 			}
 
 			if (lang.Equals("Russian")) {
-				tempString += "[1f241c]Что нужно (Сколько есть)[-]\n";
+				recipeText += "[1f241c]Что нужно (Сколько есть)[-]\n";
 			} else {
-				tempString += "[1f241c]Items Need (Have)[-]\n";
+				recipeText += "[1f241c]Items Need (Have)[-]\n";
 			}
 			// Counts the lines written, so the padding loop can bring the text to six lines and
 			// keep the button's position fixed.
@@ -1076,9 +1076,9 @@ public class ValmerexInventory : MonoBehaviour {
 			// no ingredients.
 			if (creativeMode) {
 				if (lang.Equals("Russian")) {
-					tempString += "[ffffff]Творческий режим[-] [1f241c]вкл.[-]\n";
+					recipeText += "[ffffff]Творческий режим[-] [1f241c]вкл.[-]\n";
 				} else {
-					tempString += "[ffffff]Creative mode[-] [1f241c]on[-]\n";
+					recipeText += "[ffffff]Creative mode[-] [1f241c]on[-]\n";
 				}
 				canCraftItem = true;
 				countingLines++;
@@ -1086,9 +1086,9 @@ public class ValmerexInventory : MonoBehaviour {
 				if (itemsCampfireNeeded.Contains(craftItemName)) {
 					if (!campfire && !furnace) {
 						if (lang.Equals("Russian")) {
-							tempString += "[660000]Костёр или печь[-]\n";
+							recipeText += "[660000]Костёр или печь[-]\n";
 						} else {
-							tempString += "[660000]Campfire Or Furnace[-]\n";
+							recipeText += "[660000]Campfire Or Furnace[-]\n";
 						}
 						canCraftItem = false;
 						countingLines++;
@@ -1096,9 +1096,9 @@ public class ValmerexInventory : MonoBehaviour {
 					
 					if (campfire || furnace) {
 						if (lang.Equals("Russian")) {
-							tempString += "[ffffff]Костёр или печь[-]\n";
+							recipeText += "[ffffff]Костёр или печь[-]\n";
 						} else {
-							tempString += "[ffffff]Campfire Or Furnace[-]\n";
+							recipeText += "[ffffff]Campfire Or Furnace[-]\n";
 						}
 						canCraftItem = canCraftItem && true;
 						countingLines++;
@@ -1106,9 +1106,9 @@ public class ValmerexInventory : MonoBehaviour {
 				} else if (itemsFurnaceNeeded.Contains(craftItemName)) {
 					if (!campfire && !furnace) {
 						if (lang.Equals("Russian")) {
-							tempString += "[660000]Печь[-]\n";
+							recipeText += "[660000]Печь[-]\n";
 						} else {
-							tempString += "[660000]Furnace[-]\n";
+							recipeText += "[660000]Furnace[-]\n";
 						}
 						canCraftItem = false;
 						countingLines++;
@@ -1120,9 +1120,9 @@ public class ValmerexInventory : MonoBehaviour {
 					!itemsFurnaceNeeded.Contains(craftItemName)) {
 					if (!campfire && furnace) {
 						if (lang.Equals("Russian")) {
-							tempString += "[660000]Бивачный костёр[-]\n";
+							recipeText += "[660000]Бивачный костёр[-]\n";
 						} else {
-							tempString += "[660000]Campfire[-]\n";
+							recipeText += "[660000]Campfire[-]\n";
 						}
 						canCraftItem = false;
 						countingLines++;
@@ -1130,9 +1130,9 @@ public class ValmerexInventory : MonoBehaviour {
 					
 					if (campfire && !furnace) {
 						if (lang.Equals("Russian")) {
-							tempString += "[ffffff]Бивачный костёр[-]\n";
+							recipeText += "[ffffff]Бивачный костёр[-]\n";
 						} else {
-							tempString += "[ffffff]Campfire[-]\n";
+							recipeText += "[ffffff]Campfire[-]\n";
 						}
 						canCraftItem = false;
 						countingLines++;
@@ -1144,9 +1144,9 @@ public class ValmerexInventory : MonoBehaviour {
 					!itemsCampfireNeeded.Contains(craftItemName)) {
 					if (campfire && !furnace) {
 						if (lang.Equals("Russian")) {
-							tempString += "[660000]Печь[-]\n";
+							recipeText += "[660000]Печь[-]\n";
 						} else {
-							tempString += "[660000]Furnace[-]\n";
+							recipeText += "[660000]Furnace[-]\n";
 						}
 						canCraftItem = false;
 						countingLines++;
@@ -1154,9 +1154,9 @@ public class ValmerexInventory : MonoBehaviour {
 					
 					if (!campfire && furnace) {
 						if (lang.Equals("Russian")) {
-							tempString += "[ffffff]Печь[-]\n";
+							recipeText += "[ffffff]Печь[-]\n";
 						} else {
-							tempString += "[ffffff]Furnace[-]\n";
+							recipeText += "[ffffff]Furnace[-]\n";
 						}
 						canCraftItem = canCraftItem && true;
 						countingLines++;
@@ -1166,16 +1166,16 @@ public class ValmerexInventory : MonoBehaviour {
 				if (itemsWorkbenchNeeded.Contains(craftItemName)) {
 					if (!workbench) {
 						if (lang.Equals("Russian")) {
-							tempString += "[660000]Верстак[-]\n";
+							recipeText += "[660000]Верстак[-]\n";
 						} else {
-							tempString += "[660000]Workbench[-]\n";
+							recipeText += "[660000]Workbench[-]\n";
 						}
 						canCraftItem = false;
 					} else {
 						if (lang.Equals("Russian")) {
-							tempString += "[ffffff]Верстак[-]\n";
+							recipeText += "[ffffff]Верстак[-]\n";
 						} else {
-							tempString += "[ffffff]Workbench[-]\n";
+							recipeText += "[ffffff]Workbench[-]\n";
 						}
 						canCraftItem = canCraftItem && true;
 					}
@@ -1183,27 +1183,27 @@ public class ValmerexInventory : MonoBehaviour {
 				}
 
 				for (int i = 0; i < thisItem.itemsNeeded.Length; i++) {
-					tempInt = (int)items[thisItem.itemsNeeded[i]].units;
+					unitsHave = (int)items[thisItem.itemsNeeded[i]].units;
 					// The need scales with the batch: for 3 Stone Pickaxes, 3·20 = 60 Stone
 					// against the amount held. Any shortfall turns that line red and blocks
 					// crafting.
-					if (tempInt >= thisItem.unitsNeeded[i] * craftUnits) {
+					if (unitsHave >= thisItem.unitsNeeded[i] * craftUnits) {
 						if (lang.Equals("Russian")) {
-							tempString += "[1f241c]" + craftUnits + "[-]" + "*" + thisItem.unitsNeeded[i] + " " +
-								itemsRu[thisItem.itemsNeeded[i]][0] + " " + "([1f241c]" + tempInt + "[-])\n";
+							recipeText += "[1f241c]" + craftUnits + "[-]" + "*" + thisItem.unitsNeeded[i] + " " +
+								itemsRu[thisItem.itemsNeeded[i]][0] + " " + "([1f241c]" + unitsHave + "[-])\n";
 						} else {
-							tempString += "[1f241c]" + craftUnits + "[-]" + "*" + thisItem.unitsNeeded[i] + " " + thisItem.itemsNeeded[i] + " " +
-								"([1f241c]" + tempInt + "[-])\n";
+							recipeText += "[1f241c]" + craftUnits + "[-]" + "*" + thisItem.unitsNeeded[i] + " " + thisItem.itemsNeeded[i] + " " +
+								"([1f241c]" + unitsHave + "[-])\n";
 						}
 						canCraftItem = canCraftItem && true;
 						countingLines++;
 					} else {
 						if (lang.Equals("Russian")) {
-							tempString += "[1f241c]" + craftUnits + "[-]" + "*" + thisItem.unitsNeeded[i] + " " +
-								itemsRu[thisItem.itemsNeeded[i]][0] + " " + "([660000]" + tempInt + "[-])\n";
+							recipeText += "[1f241c]" + craftUnits + "[-]" + "*" + thisItem.unitsNeeded[i] + " " +
+								itemsRu[thisItem.itemsNeeded[i]][0] + " " + "([660000]" + unitsHave + "[-])\n";
 						} else {
-							tempString += "[1f241c]" + craftUnits + "[-]" + "*" + thisItem.unitsNeeded[i] + " " + thisItem.itemsNeeded[i] + " " +
-								"([660000]" + tempInt + "[-])\n";
+							recipeText += "[1f241c]" + craftUnits + "[-]" + "*" + thisItem.unitsNeeded[i] + " " + thisItem.itemsNeeded[i] + " " +
+								"([660000]" + unitsHave + "[-])\n";
 						}
 						canCraftItem = false;
 						countingLines++;
@@ -1213,19 +1213,19 @@ public class ValmerexInventory : MonoBehaviour {
 
 
 			for (int i = 0; i < 6 - countingLines; i++) {
-				tempString += "\n";
+				recipeText += "\n";
 			}
 
 			// The button also stays off while a job is running, since only one job can run at a
 			// time.
-			craftButton.isEnabled = canCraftItem && !activeJob ? true : false;
+			craftButton.isEnabled = canCraftItem && !activeJob;
 			if (canCraftItem && !activeJob) {
 				craftButton.GetComponentsInChildren<UILabel>(true)[0].color = craftButton.defaultColor;
 			} else {
 				craftButton.GetComponentsInChildren<UILabel>(true)[0].color = craftButton.disabledColor;
 			}
 
-			recipeLabel.text = tempString;
+			recipeLabel.text = recipeText;
 		}
 	}
 
@@ -1235,13 +1235,13 @@ public class ValmerexInventory : MonoBehaviour {
 	/// </summary>
 	public void SetUnits(UIInput unitsInput, UILabel recipeLabel, UIButton craftButton) {
 		if (!unitsInput.value.Equals(string.Empty) && !unitsInput.value.Equals("-")) {
-			int tempInt = int.Parse(unitsInput.value);
-			if (tempInt < 1)
+			int units = int.Parse(unitsInput.value);
+			if (units < 1)
 				craftUnits = 1;
-			if (tempInt > 99)
+			if (units > 99)
 				craftUnits = 99;
-			if (tempInt >= 1 && tempInt <= 99)
-				craftUnits = tempInt;
+			if (units >= 1 && units <= 99)
+				craftUnits = units;
 			unitsInput.value = craftUnits.ToString();
 
 			SetCraftItemName(null, null, recipeLabel, craftButton);
@@ -1273,10 +1273,10 @@ public class ValmerexInventory : MonoBehaviour {
 	/// </summary>
 	public void CraftItem(UILabel recipeLabel, UIButton craftButton, GameObject jobGroup) {
 
-		craftItemName2 = craftItemName;
-		craftUnits2 = craftUnits;
+		jobItemName = craftItemName;
+		jobUnits = craftUnits;
 
-		timeNeeded = items[craftItemName2].timeNeeded;
+		timeNeeded = items[jobItemName].timeNeeded;
 
 		this.recipeLabel = recipeLabel;
 		this.craftButton = craftButton;
@@ -1293,9 +1293,9 @@ public class ValmerexInventory : MonoBehaviour {
 		jobGroupProgress.transform.GetChild(1).GetComponent<UISprite>().spriteName = craftItemName;
 		
 		if (lang.Equals("Russian")) {
-			jobGroupProgress.transform.GetChild(2).GetComponent<UILabel>().text = craftUnits2 + "*" + itemsRu[craftItemName][0];
+			jobGroupProgress.transform.GetChild(2).GetComponent<UILabel>().text = jobUnits + "*" + itemsRu[craftItemName][0];
 		} else {
-			jobGroupProgress.transform.GetChild(2).GetComponent<UILabel>().text = craftUnits2 + "*" + craftItemName;
+			jobGroupProgress.transform.GetChild(2).GetComponent<UILabel>().text = jobUnits + "*" + craftItemName;
 		}
 
 		craftButton.isEnabled = false;
@@ -1340,9 +1340,9 @@ public class ValmerexInventory : MonoBehaviour {
 				GameObject newItem = Instantiate(itemPrefab, Vector3.zero, Quaternion.Euler(Vector3.zero)) as GameObject;
 				newItem.name = itemName;
 				newItem.transform.GetComponent<UISprite>().spriteName = itemName;
-				tempUiLabel = newItem.transform.GetChild(0).GetComponent<UILabel>();
-				tempUiLabel.text = thisItem.units.ToString();
-				thisItem.uiLabel = tempUiLabel;
+				itemLabel = newItem.transform.GetChild(0).GetComponent<UILabel>();
+				itemLabel.text = thisItem.units.ToString();
+				thisItem.uiLabel = itemLabel;
 				thisItem.uiSprite = newItem.transform.GetChild(1).GetComponent<UISprite>();
 
 				if (thisItem.capacity == 1) {
@@ -1352,51 +1352,51 @@ public class ValmerexInventory : MonoBehaviour {
 				for (int i = 0; i < inventoryList.GetLength(0); i++) {
 					for (int j = 0; j < inventoryList.GetLength(1); j++) {
 						if (inventoryList[i, j] != null) {
-							tempUiLabel = items[inventoryList[i, j]].uiLabel;
+							itemLabel = items[inventoryList[i, j]].uiLabel;
 
 							if (i == 0) {
-								tempUiLabel.transform.parent.position = new Vector3(-128f * rootScale + 51f * rootScale * j,
+								itemLabel.transform.parent.position = new Vector3(-128f * rootScale + 51f * rootScale * j,
 									31f * rootScale - 1f, 0f);
-								tempUiLabel.transform.parent.parent = inventory.transform.Find("Items");
-								tempUiLabel.transform.parent.localScale = new Vector3(1f, 1f, 1f);
-								tempUiLabel.name = i + ";" + j;
+								itemLabel.transform.parent.parent = inventory.transform.Find("Items");
+								itemLabel.transform.parent.localScale = new Vector3(1f, 1f, 1f);
+								itemLabel.name = i + ";" + j;
 							}
 						
 							if (i > 0 && i <= 15) {	
-								tempUiLabel.transform.parent.position = new Vector3(-222.5f * rootScale + 89f * rootScale * j,
+								itemLabel.transform.parent.position = new Vector3(-222.5f * rootScale + 89f * rootScale * j,
 									178f * rootScale - 89f * rootScale * (i - 1), 0f);
-								tempUiLabel.transform.parent.parent = inventoryWindow.transform.Find("InventoryPane/Background");
-								tempUiLabel.transform.parent.localScale = new Vector3(1.8f, 1.8f, 1f);
-								tempUiLabel.name = i + ";" + j;
+								itemLabel.transform.parent.parent = inventoryWindow.transform.Find("InventoryPane/Background");
+								itemLabel.transform.parent.localScale = new Vector3(1.8f, 1.8f, 1f);
+								itemLabel.name = i + ";" + j;
 							
 								if (i <= 5) {
-									tempUiLabel.transform.parent.position = new Vector3(-222.5f * rootScale + 89f * rootScale * j,
+									itemLabel.transform.parent.position = new Vector3(-222.5f * rootScale + 89f * rootScale * j,
 										178f * rootScale - 89f * rootScale * (i - 1), 0f);
 								}
 							
 								if (i > 5 && i <= 10) {
-									tempUiLabel.transform.parent.position = new Vector3(-222.5f * rootScale + 89f * rootScale * j,
+									itemLabel.transform.parent.position = new Vector3(-222.5f * rootScale + 89f * rootScale * j,
 										178f * rootScale - 89f * rootScale * (i - 1 - 5), 0f);
 								}
 							
 								if (i > 10) {
-									tempUiLabel.transform.parent.position = new Vector3(-222.5f * rootScale + 89f * rootScale * j,
+									itemLabel.transform.parent.position = new Vector3(-222.5f * rootScale + 89f * rootScale * j,
 										178f * rootScale - 89f * rootScale * (i - 1 - 10), 0f);
 								}
 
 								if (category == 1 && i > 5 ||
 									category == 2 && (i <= 5 || i > 10) ||
 									category == 3 && i <= 10) {
-									tempUiLabel.transform.parent.gameObject.SetActive(false);
+									itemLabel.transform.parent.gameObject.SetActive(false);
 								} else {
-									tempUiLabel.transform.parent.gameObject.SetActive(true);
+									itemLabel.transform.parent.gameObject.SetActive(true);
 								}
 							}
 
 							// Single-capacity items hide their count label wherever they are laid
 							// out.
 							if (items[inventoryList[i, j]].capacity == 1) {
-								tempUiLabel.gameObject.SetActive(false);
+								itemLabel.gameObject.SetActive(false);
 							}
 						}
 					}
@@ -1420,46 +1420,46 @@ public class ValmerexInventory : MonoBehaviour {
 
 
 		
-		Item thisItem2 = items[itemName];
+		Item craftedItem = items[itemName];
 
-		Item needItem = null;
+		Item ingredient = null;
 
 		// Adding is all-or-nothing: if the result would pass capacity, nothing is made and nothing
 		// is spent. For example, Nails at 995 with 10 per unit are refused.
-		if ((int)thisItem2.units + thisItem2.unitsProduced * units <= thisItem2.capacity) {
+		if ((int)craftedItem.units + craftedItem.unitsProduced * units <= craftedItem.capacity) {
 			if (itemName.Equals("Revolver Ammo")) {
-				m_Inventory.TryGiveUnits(revolverAmmo, thisItem2.unitsProduced * units);
+				m_Inventory.TryGiveUnits(revolverAmmo, craftedItem.unitsProduced * units);
 			}
 			
-			thisItem2.units += thisItem2.unitsProduced * units;
-			thisItem2.uiLabel.text = thisItem2.units.ToString();
+			craftedItem.units += craftedItem.unitsProduced * units;
+			craftedItem.uiLabel.text = craftedItem.units.ToString();
 
-			for (int i = 0; i < thisItem2.itemsNeeded.Length; i++) {
-				needItem = items[thisItem2.itemsNeeded[i]];
+			for (int i = 0; i < craftedItem.itemsNeeded.Length; i++) {
+				ingredient = items[craftedItem.itemsNeeded[i]];
 
 				if (!creativeMode) {
 					// Ingredients are checked only when the recipe is shown. A count spent
 					// elsewhere during a timed job is subtracted here without a new check.
-					needItem.units -= thisItem2.unitsNeeded[i] * units;
-					needItem.uiLabel.text = needItem.units.ToString();
+					ingredient.units -= craftedItem.unitsNeeded[i] * units;
+					ingredient.uiLabel.text = ingredient.units.ToString();
 
-					if ((int)needItem.units == 0) {
-						tempVector = FindStringInArray(inventoryList, thisItem2.itemsNeeded[i]);
+					if ((int)ingredient.units == 0) {
+						tempVector = FindStringInArray(inventoryList, craftedItem.itemsNeeded[i]);
 						inventoryList[(int)tempVector.x, (int)tempVector.y] = null;		
 									
-						tempTransform = inventory.transform.Find("Items/" + thisItem2.itemsNeeded[i]);
-						if (tempTransform != null) {
-							needItem.uiLabel = null;
-							Destroy(tempTransform.gameObject);
+						iconTransform = inventory.transform.Find("Items/" + craftedItem.itemsNeeded[i]);
+						if (iconTransform != null) {
+							ingredient.uiLabel = null;
+							Destroy(iconTransform.gameObject);
 						} else {
-							tempTransform = inventoryWindow.transform.Find("InventoryPane/Background/" + thisItem2.itemsNeeded[i]);
-							if (tempTransform != null) {
-								needItem.uiLabel = null;
-								Destroy(tempTransform.gameObject);
+							iconTransform = inventoryWindow.transform.Find("InventoryPane/Background/" + craftedItem.itemsNeeded[i]);
+							if (iconTransform != null) {
+								ingredient.uiLabel = null;
+								Destroy(iconTransform.gameObject);
 							}
 						}
 						
-						if (currentItem && currentItem.name.Equals(thisItem2.itemsNeeded[i])) {
+						if (currentItem && currentItem.name.Equals(craftedItem.itemsNeeded[i])) {
 							currentItem = null;
 							cursor.SetActive(false);
 						}
@@ -1524,15 +1524,15 @@ public class ValmerexInventory : MonoBehaviour {
 				tempVector = FindStringInArray(inventoryList, "Car Battery");		
 				inventoryList[(int)tempVector.x, (int)tempVector.y] = null;
 				
-				tempTransform = inventory.transform.Find("Items/Car Battery");
-				if (tempTransform != null) {
+				iconTransform = inventory.transform.Find("Items/Car Battery");
+				if (iconTransform != null) {
 					thisItem.uiLabel = null;
-					Destroy(tempTransform.gameObject);
+					Destroy(iconTransform.gameObject);
 				} else {
-					tempTransform = inventoryWindow.transform.Find("InventoryPane/Background/Car Battery");
-					if (tempTransform != null) {
+					iconTransform = inventoryWindow.transform.Find("InventoryPane/Background/Car Battery");
+					if (iconTransform != null) {
 						thisItem.uiLabel = null;
-						Destroy(tempTransform.gameObject);
+						Destroy(iconTransform.gameObject);
 					}
 				}
 				
@@ -1559,15 +1559,15 @@ public class ValmerexInventory : MonoBehaviour {
 				tempVector = FindStringInArray(inventoryList, "Steering Wheel");		
 				inventoryList[(int)tempVector.x, (int)tempVector.y] = null;
 				
-				tempTransform = inventory.transform.Find("Items/Steering Wheel");
-				if (tempTransform != null) {
+				iconTransform = inventory.transform.Find("Items/Steering Wheel");
+				if (iconTransform != null) {
 					thisItem.uiLabel = null;
-					Destroy(tempTransform.gameObject);
+					Destroy(iconTransform.gameObject);
 				} else {
-					tempTransform = inventoryWindow.transform.Find("InventoryPane/Background/Steering Wheel");
-					if (tempTransform != null) {
+					iconTransform = inventoryWindow.transform.Find("InventoryPane/Background/Steering Wheel");
+					if (iconTransform != null) {
 						thisItem.uiLabel = null;
-						Destroy(tempTransform.gameObject);
+						Destroy(iconTransform.gameObject);
 					}
 				}
 				
@@ -1598,15 +1598,15 @@ public class ValmerexInventory : MonoBehaviour {
 				tempVector = FindStringInArray(inventoryList, "Petrol");		
 				inventoryList[(int)tempVector.x, (int)tempVector.y] = null;
 				
-				tempTransform = inventory.transform.Find("Items/Petrol");
-				if (tempTransform != null) {
+				iconTransform = inventory.transform.Find("Items/Petrol");
+				if (iconTransform != null) {
 					thisItem.uiLabel = null;
-					Destroy(tempTransform.gameObject);
+					Destroy(iconTransform.gameObject);
 				} else {
-					tempTransform = inventoryWindow.transform.Find("InventoryPane/Background/Petrol");
-					if (tempTransform != null) {
+					iconTransform = inventoryWindow.transform.Find("InventoryPane/Background/Petrol");
+					if (iconTransform != null) {
 						thisItem.uiLabel = null;
-						Destroy(tempTransform.gameObject);
+						Destroy(iconTransform.gameObject);
 					}
 				}
 				
@@ -1665,7 +1665,7 @@ public class ValmerexInventory : MonoBehaviour {
 		VehicleTelemetry vehicleController = car.GetComponent<VehicleTelemetry>();
 		// The car is saved as "x;y;z;rx;ry;rz;petrol;battery;steering;FL;FR;RL;RR", with the parts
 		// written as 1 or 0. The field order must match whatever reads "Car".
-		string str = car.transform.position.x + ";" + car.transform.position.y + ";" + car.transform.position.z + ";" +
+		string carState = car.transform.position.x + ";" + car.transform.position.y + ";" + car.transform.position.z + ";" +
 			car.transform.rotation.eulerAngles.x + ";" + car.transform.rotation.eulerAngles.y + ";" +
 			car.transform.rotation.eulerAngles.z + ";" + vehicleController.petrol + ";" +
 			(vehicleController.carBattery ? "1" : "0") + ";" +
@@ -1674,7 +1674,7 @@ public class ValmerexInventory : MonoBehaviour {
 			(vehicleController.frontRightWheel ? "1" : "0") + ";" +
 			(vehicleController.rearLeftWheel ? "1" : "0") + ";" +
 			(vehicleController.rearRightWheel ? "1" : "0");
-		CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString("Car", str);
+		CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString("Car", carState);
 		CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.Save();
 	}	
 
@@ -1708,21 +1708,21 @@ public class ValmerexInventory : MonoBehaviour {
 					}
 				}
 
-				tempGameObject = Instantiate(g, currentPlaceableTransform.position, currentPlaceableTransform.rotation) as GameObject;
+				builtObject = Instantiate(g, currentPlaceableTransform.position, currentPlaceableTransform.rotation) as GameObject;
 				// The instance is named by its prefab index in placeablePrefabs, so reordering
 				// that array changes which prefab a name refers to.
-				tempGameObject.name = index.ToString();
+				builtObject.name = index.ToString();
 				// The ObstaclePlacer is looked for first on TerrainRoot and then on its parent.
 				// The building is parented to whichever has it, so it belongs to that chunk.
 				if (TerrainRoot.GetComponent<ObstaclePlacer>()) {
-					tempGameObject.transform.parent = TerrainRoot;
-					if (tempGameObject.GetComponent<Building>()) {
-						TerrainRoot.GetComponent<ObstaclePlacer>().AddPlayersBuilding(tempGameObject);
+					builtObject.transform.parent = TerrainRoot;
+					if (builtObject.GetComponent<Building>()) {
+						TerrainRoot.GetComponent<ObstaclePlacer>().AddPlayersBuilding(builtObject);
 					}
 				} else {
-					tempGameObject.transform.parent = TerrainRoot.parent;
-					if (tempGameObject.GetComponent<Building>()) {
-						TerrainRoot.parent.GetComponent<ObstaclePlacer>().AddPlayersBuilding(tempGameObject);
+					builtObject.transform.parent = TerrainRoot.parent;
+					if (builtObject.GetComponent<Building>()) {
+						TerrainRoot.parent.GetComponent<ObstaclePlacer>().AddPlayersBuilding(builtObject);
 					}
 				}
 
@@ -1730,11 +1730,11 @@ public class ValmerexInventory : MonoBehaviour {
 				// child collider. The colliders are enabled here because the ghost copy keeps them
 				// off.
 				Bounds bounds = new Bounds(currentPlaceableTransform.position, Vector3.zero);
-				foreach (Collider buildingCollider in tempGameObject.GetComponentsInChildren<Collider>()) {
+				foreach (Collider buildingCollider in builtObject.GetComponentsInChildren<Collider>()) {
 					buildingCollider.enabled = true;
 					bounds.Encapsulate(buildingCollider.bounds);
 				}
-				foreach (vp_Switch buildingSwitch in tempGameObject.GetComponentsInChildren<vp_Switch>()) {
+				foreach (vp_Switch buildingSwitch in builtObject.GetComponentsInChildren<vp_Switch>()) {
 					buildingSwitch.enabled = true;
 				}
 
@@ -1748,10 +1748,10 @@ public class ValmerexInventory : MonoBehaviour {
 					tempVector = FindStringInArray(inventoryList, currentItem.name);
 					inventoryList[(int)tempVector.x, (int)tempVector.y] = null;
 
-					tempTransform = inventory.transform.Find("Items/" + currentItem.name);
-					if (tempTransform != null) {
+					iconTransform = inventory.transform.Find("Items/" + currentItem.name);
+					if (iconTransform != null) {
 						thisItem.uiLabel = null;
-						Destroy(tempTransform.gameObject);
+						Destroy(iconTransform.gameObject);
 					}
 
 					Destroy(currentPlaceableTransform.gameObject);
@@ -1765,7 +1765,7 @@ public class ValmerexInventory : MonoBehaviour {
 
 				// Only obstacle-layer buildings rebuild the pathfinding graph, and only within the
 				// encapsulated bounds.
-				if (tempGameObject.layer == LayerMask.NameToLayer("Obstacle")) {
+				if (builtObject.layer == LayerMask.NameToLayer("Obstacle")) {
 					AstarPath.active.UpdateGraphs(bounds);
 				}
 				break;
@@ -1795,10 +1795,10 @@ public class ValmerexInventory : MonoBehaviour {
 			tempVector = FindStringInArray(inventoryList, currentItem.name);
 			inventoryList[(int)tempVector.x, (int)tempVector.y] = null;
 
-			tempTransform = inventory.transform.Find("Items/" + currentItem.name);
-			if (tempTransform != null) {
+			iconTransform = inventory.transform.Find("Items/" + currentItem.name);
+			if (iconTransform != null) {
 				thisItem.uiLabel = null;
-				Destroy(tempTransform.gameObject);
+				Destroy(iconTransform.gameObject);
 			}
 
 			foodHelper.SetActive(false);
@@ -1817,10 +1817,10 @@ public class ValmerexInventory : MonoBehaviour {
 			tempVector = FindStringInArray(inventoryList, currentItem.name);
 			inventoryList[(int)tempVector.x, (int)tempVector.y] = null;
 
-			tempTransform = inventory.transform.Find("Items/" + currentItem.name);
-			if (tempTransform != null) {
+			iconTransform = inventory.transform.Find("Items/" + currentItem.name);
+			if (iconTransform != null) {
 				thisItem.uiLabel = null;
-				Destroy(tempTransform.gameObject);
+				Destroy(iconTransform.gameObject);
 			}
 
 			bandageHelper.SetActive(false);
@@ -1842,10 +1842,10 @@ public class ValmerexInventory : MonoBehaviour {
 			tempVector = FindStringInArray(inventoryList, currentItem.name);
 			inventoryList[(int)tempVector.x, (int)tempVector.y] = null;
 
-			tempTransform = inventory.transform.Find("Items/" + currentItem.name);
-			if (tempTransform != null) {
+			iconTransform = inventory.transform.Find("Items/" + currentItem.name);
+			if (iconTransform != null) {
 				thisItem.uiLabel = null;
-				Destroy(tempTransform.gameObject);
+				Destroy(iconTransform.gameObject);
 			}
 
 			antiRadHelper.SetActive(false);
@@ -1863,15 +1863,15 @@ public class ValmerexInventory : MonoBehaviour {
 			tempVector = FindStringInArray(inventoryList, "14' Wheel");
 			inventoryList[(int)tempVector.x, (int)tempVector.y] = null;
 
-			tempTransform = inventory.transform.Find("Items/14' Wheel");
-			if (tempTransform != null) {
+			iconTransform = inventory.transform.Find("Items/14' Wheel");
+			if (iconTransform != null) {
 				thisItem.uiLabel = null;
-				Destroy(tempTransform.gameObject);
+				Destroy(iconTransform.gameObject);
 			} else {
-				tempTransform = inventoryWindow.transform.Find("InventoryPane/Background/14' Wheel");
-				if (tempTransform != null) {
+				iconTransform = inventoryWindow.transform.Find("InventoryPane/Background/14' Wheel");
+				if (iconTransform != null) {
 					thisItem.uiLabel = null;
-					Destroy(tempTransform.gameObject);
+					Destroy(iconTransform.gameObject);
 				}
 			}
 
@@ -1915,7 +1915,7 @@ public class ValmerexInventory : MonoBehaviour {
 		if (activeJob) {
 			if (creativeMode) {
 				// Creative mode makes the whole batch in one frame.
-				CraftItemUnits(craftItemName2, craftUnits2);
+				CraftItemUnits(jobItemName, jobUnits);
 
 				jobDelta = 0f;
 				jobCounter = 0;
@@ -1936,7 +1936,7 @@ public class ValmerexInventory : MonoBehaviour {
 				jobGroupSprite2.fillAmount = jobDelta / timeNeeded;
 				// Overall progress = finished/total + current/(time·total). With 3 units of 10 s,
 				// one done and 5 s in, that is 1/3 + 5/30 = 0.5.
-				jobGroupProgress.value = (float)jobCounter / craftUnits2 + jobDelta / (timeNeeded * craftUnits2);
+				jobGroupProgress.value = (float)jobCounter / jobUnits + jobDelta / (timeNeeded * jobUnits);
 
 				// Each finished unit is added at once and the recipe is refreshed, so the held
 				// counts update during the job.
@@ -1945,11 +1945,11 @@ public class ValmerexInventory : MonoBehaviour {
 					jobGroupSprite2.fillAmount = 0f;
 					jobDelta = 0f;				
 					jobCounter++;
-					CraftItemUnits(craftItemName2, 1);
+					CraftItemUnits(jobItemName, 1);
 					SetCraftItemName(null, null, recipeLabel, craftButton);
 				}
 
-				if (jobCounter == craftUnits2) {
+				if (jobCounter == jobUnits) {
 					jobDelta = 0f;
 					jobCounter = 0;
 					activeJob = false;
@@ -2030,7 +2030,7 @@ public class ValmerexInventory : MonoBehaviour {
 									index++;
 								}
 							   
-								tempBool = false;
+								weaponDrawn = false;
 								foreach (vp_ItemIdentifier weaponItem in m_WeaponItems) {
 									vp_ItemType weaponType = weaponItem.GetItemType();
 									if (weaponType == null)
@@ -2041,14 +2041,14 @@ public class ValmerexInventory : MonoBehaviour {
 									// Otherwise no weapon is wielded.
 									if (m_Inventory.HaveItem(weaponType) && currentItem.name.Equals(weaponType.name)) {
 										m_Player.SetWeaponByName.Try(weaponItem.name);
-										tempBool = true;
+										weaponDrawn = true;
 										break;
 									}
 								}
-								if (!tempBool) {
+								if (!weaponDrawn) {
 									m_Player.SetWeapon.TryStart(0);
 								} else {
-									tempBool = false;
+									weaponDrawn = false;
 								}
 							}
 						}
@@ -2186,19 +2186,19 @@ public class ValmerexInventory : MonoBehaviour {
 
 					// Only the visible tab's rows (1-5, 6-10 or 11-15) and the hotbar are drop
 					// targets from the bag pane.
-					int div1, div2;
-					div1 = 0; div2 = 0;
+					int firstTabRow, lastTabRow;
+					firstTabRow = 0; lastTabRow = 0;
 					if (category == 1) {
-						div1 = 1;
-						div2 = 5;
+						firstTabRow = 1;
+						lastTabRow = 5;
 					}
 					if (category == 2) {
-						div1 = 6;
-						div2 = 10;
+						firstTabRow = 6;
+						lastTabRow = 10;
 					}
 					if (category == 3) {
-						div1 = 11;
-						div2 = 15;
+						firstTabRow = 11;
+						lastTabRow = 15;
 					}
 
 					for (int j = 0; j < inventoryList.GetLength(1); j++) {
@@ -2214,7 +2214,7 @@ public class ValmerexInventory : MonoBehaviour {
 						}
 					}
 
-					for (int k = div1; k <= div2; k++) {
+					for (int k = firstTabRow; k <= lastTabRow; k++) {
 						for (int j = 0; j < inventoryList.GetLength(1); j++) {
 							tempVector = new Vector3(-222.5f * rootScale + 89f * rootScale * j,
 													 178f * rootScale - 89f * rootScale * (k - 1), 0f);
@@ -2267,15 +2267,15 @@ public class ValmerexInventory : MonoBehaviour {
 							thisItem.units = 0;
 							thisItem.uiLabel.text = "0";	
 							thisItem.condition = 1f;
-							tempTransform = inventory.transform.Find("Items/" + currentDrag.name);
-							if (tempTransform != null) {
+							iconTransform = inventory.transform.Find("Items/" + currentDrag.name);
+							if (iconTransform != null) {
 								thisItem.uiLabel = null;
-								Destroy(tempTransform.gameObject);
+								Destroy(iconTransform.gameObject);
 							} else {
-								tempTransform = inventoryWindow.transform.Find("InventoryPane/Background/" + currentDrag.name);
-								if (tempTransform != null) {
+								iconTransform = inventoryWindow.transform.Find("InventoryPane/Background/" + currentDrag.name);
+								if (iconTransform != null) {
 									thisItem.uiLabel = null;
-									Destroy(tempTransform.gameObject);
+									Destroy(iconTransform.gameObject);
 								}
 							}
 								
@@ -2382,11 +2382,11 @@ public class ValmerexInventory : MonoBehaviour {
 	/// saved as 10, and Load applies the same rule.
 	/// </summary>
 	public void Save() {
-		string tempString = string.Empty;
+		string saveString = string.Empty;
 		for (int i = 0; i < inventoryList.GetLength(0); i++) {
 			for (int j = 0; j < inventoryList.GetLength(1); j++) {
 				if (inventoryList[i, j] != null) {
-					tempString += i + ";" + j + ";" + inventoryList[i, j] + ";" +
+					saveString += i + ";" + j + ";" + inventoryList[i, j] + ";" +
 						((int)items[inventoryList[i, j]].units <= 999 ?
 						 	items[inventoryList[i, j]].units + string.Empty : "10") +
 						";" + items[inventoryList[i, j]].condition + "|";
@@ -2394,8 +2394,8 @@ public class ValmerexInventory : MonoBehaviour {
 			}
 		}
 		// This strips the trailing "|".
-		tempString = tempString.Remove(tempString.Length - 1);
-		CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString("Inventory", tempString);
+		saveString = saveString.Remove(saveString.Length - 1);
+		CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString("Inventory", saveString);
 		CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.Save();
 	}
 
@@ -2433,13 +2433,13 @@ public class ValmerexInventory : MonoBehaviour {
 				GameObject item = Instantiate(itemPrefab, Vector3.zero, Quaternion.Euler(Vector3.zero)) as GameObject;
 				item.name = detail[2];
 				item.transform.GetComponent<UISprite>().spriteName = detail[2];
-				tempUiLabel = item.transform.GetChild(0).GetComponent<UILabel>();
-				tempUiLabel.text = detail[3];
-				items[detail[2]].uiLabel = tempUiLabel;
+				itemLabel = item.transform.GetChild(0).GetComponent<UILabel>();
+				itemLabel.text = detail[3];
+				items[detail[2]].uiLabel = itemLabel;
 				items[detail[2]].uiSprite = item.transform.GetChild(1).GetComponent<UISprite>();
 
 				if (items[detail[2]].capacity == 1) {
-					tempUiLabel.gameObject.SetActive(false);
+					itemLabel.gameObject.SetActive(false);
 				}
 
 				item.transform.GetChild(1).GetComponent<UISprite>().fillAmount = float.Parse(detail[4]);
@@ -2449,7 +2449,7 @@ public class ValmerexInventory : MonoBehaviour {
 					item.transform.position = new Vector3(-128f * rootScale + 51f * rootScale * j,
 						31f * rootScale - 1f, 0f);
 					item.transform.localScale = Vector3.one;						
-					tempUiLabel.name = i + ";" + j;
+					itemLabel.name = i + ";" + j;
 				}
 				
 				if (i > 0 && i <= 15) {						
@@ -2457,7 +2457,7 @@ public class ValmerexInventory : MonoBehaviour {
 					item.transform.position = new Vector3(-222.5f * rootScale + 89f * rootScale * j,
 						178f * rootScale - 89f * rootScale * (i - 1), 0f);
 					item.transform.localScale = new Vector3(1.8f, 1.8f, 1f);
-					tempUiLabel.name = i + ";" + j;
+					itemLabel.name = i + ";" + j;
 
 					if (i <= 5) {
 						item.transform.position = new Vector3(-222.5f * rootScale + 89f * rootScale * j,
@@ -2486,7 +2486,7 @@ public class ValmerexInventory : MonoBehaviour {
 				if (i == 16) {
 					item.transform.parent = inventoryWindow.transform.Find("ProtectionPane/Background");
 					item.transform.localScale = new Vector3(1.8f, 1.8f, 1f);
-					tempUiLabel.name = i + ";" + j;
+					itemLabel.name = i + ";" + j;
 
 					if (j == 0) {
 						item.transform.position = new Vector3(-130.5f * rootScale, 177.5f * rootScale, 0f);
@@ -2536,7 +2536,7 @@ public class ValmerexInventory : MonoBehaviour {
 		m_Player.Protection.Get()[2] = 0;
 		m_Player.Protection.Get()[3] = 0;
 		m_Player.Protection.Get()[4] = 0;
-		float tempFloat = 0f;
+		float conditionSum = 0f;
 		for (int j = 0; j < inventoryList.GetLength(1); j++) {
 			if (inventoryList[16, j] != null) {
 				Item thisItem = items[inventoryList[16, j]];
@@ -2546,7 +2546,7 @@ public class ValmerexInventory : MonoBehaviour {
 				m_Player.Protection.Get()[2] += int.Parse(splittedProtection[3]);
 				m_Player.Protection.Get()[3] += int.Parse(splittedProtection[4]);
 				m_Player.Protection.Get()[4] += int.Parse(splittedProtection[5]);
-				tempFloat += thisItem.condition;
+				conditionSum += thisItem.condition;
 			}
 		}
 		
@@ -2569,7 +2569,7 @@ public class ValmerexInventory : MonoBehaviour {
 			
 		// Armour is the average condition of four slots as a percentage: four full pieces give
 		// 4·100/4 = 100, and a single full helmet gives 25.
-		m_Player.Armor.Set(tempFloat * 100f / 4f);
+		m_Player.Armor.Set(conditionSum * 100f / 4f);
 	}
 
 	/// <summary>
@@ -2591,12 +2591,12 @@ public class ValmerexInventory : MonoBehaviour {
 					tempVector = FindStringInArray(inventoryList, "Raw Meat");		
 					inventoryList[(int)tempVector.x, (int)tempVector.y] = null;
 					
-					tempTransform = inventory.transform.Find("Items/Raw Meat");
-					if (tempTransform == null)
-						tempTransform = inventoryWindow.transform.Find("InventoryPane/Background/Raw Meat");
-					if (tempTransform != null) {
+					iconTransform = inventory.transform.Find("Items/Raw Meat");
+					if (iconTransform == null)
+						iconTransform = inventoryWindow.transform.Find("InventoryPane/Background/Raw Meat");
+					if (iconTransform != null) {
 						thisItem.uiLabel = null;
-						Destroy(tempTransform.gameObject);
+						Destroy(iconTransform.gameObject);
 					}
 					
 					if (currentItem && currentItem.name.Equals("Raw Meat")) {
@@ -2622,12 +2622,12 @@ public class ValmerexInventory : MonoBehaviour {
 					tempVector = FindStringInArray(inventoryList, "Cooked Meat");		
 					inventoryList[(int)tempVector.x, (int)tempVector.y] = null;
 					
-					tempTransform = inventory.transform.Find("Items/Cooked Meat");
-					if (tempTransform == null)
-						tempTransform = inventoryWindow.transform.Find("InventoryPane/Background/Cooked Meat");
-					if (tempTransform != null) {
+					iconTransform = inventory.transform.Find("Items/Cooked Meat");
+					if (iconTransform == null)
+						iconTransform = inventoryWindow.transform.Find("InventoryPane/Background/Cooked Meat");
+					if (iconTransform != null) {
 						thisItem.uiLabel = null;
-						Destroy(tempTransform.gameObject);
+						Destroy(iconTransform.gameObject);
 					}
 					
 					if (currentItem && currentItem.name.Equals("Cooked Meat")) {
@@ -2660,10 +2660,10 @@ public class ValmerexInventory : MonoBehaviour {
 					tempVector = FindStringInArray(inventoryList, currentItem.name);		
 					inventoryList[(int)tempVector.x, (int)tempVector.y] = null;
 				
-					tempTransform = inventory.transform.Find("Items/" + currentItem.name);
-					if (tempTransform != null) {
+					iconTransform = inventory.transform.Find("Items/" + currentItem.name);
+					if (iconTransform != null) {
 						thisItem.uiLabel = null;
-						Destroy(tempTransform.gameObject);
+						Destroy(iconTransform.gameObject);
 					}
 					
 					if (m_Player.CurrentWeaponName.Get().Equals(currentItem.name.Replace(" ", string.Empty))) {
@@ -2699,8 +2699,8 @@ public class ValmerexInventory : MonoBehaviour {
 				if (inventoryList[16, j] != null) {
 					Item thisItem = items[inventoryList[16, j]];
 					if (v.x == 0f) {
-						float tempFloat = v.y * int.Parse(thisItem.applicable.Split(' ')[1]) / 100f;
-						thisItem.condition -= tempFloat / 100f;
+						float wearPercent = v.y * int.Parse(thisItem.applicable.Split(' ')[1]) / 100f;
+						thisItem.condition -= wearPercent / 100f;
 					} else {
 						thisItem.condition -= 0.005f;
 					}
@@ -2712,10 +2712,10 @@ public class ValmerexInventory : MonoBehaviour {
 						thisItem.uiLabel.text = thisItem.units.ToString();
 
 						if ((int)thisItem.units == 0) {																		
-							tempTransform = inventoryWindow.transform.Find("ProtectionPane/Background/" + inventoryList[16, j]);
-							if (tempTransform != null) {
+							iconTransform = inventoryWindow.transform.Find("ProtectionPane/Background/" + inventoryList[16, j]);
+							if (iconTransform != null) {
 								thisItem.uiLabel = null;
-								Destroy(tempTransform.gameObject);
+								Destroy(iconTransform.gameObject);
 							}
 					
 							inventoryList[16, j] = null;
@@ -2733,9 +2733,9 @@ public class ValmerexInventory : MonoBehaviour {
 	/// player is set 0.1 above the hit so they do not start inside the ground.
 	/// </summary>
 	public void ZRestore() {
-		Vector3 raycastP = m_Player.Position.Get();
-		raycastP.y = 100f;		
-		if (Physics.Raycast(raycastP, Vector3.down, out hit, 250f, 1 << LayerMask.NameToLayer("Terrain"))) {
+		Vector3 raypos = m_Player.Position.Get();
+		raypos.y = 100f;		
+		if (Physics.Raycast(raypos, Vector3.down, out hit, 250f, 1 << LayerMask.NameToLayer("Terrain"))) {
 			m_Player.Position.Set(new Vector3(hit.point.x,
 			                                  hit.point.y + 0.1f,
 			                                  hit.point.z));
@@ -2756,16 +2756,16 @@ public class ValmerexInventory : MonoBehaviour {
 		// copies don't pile up.
 		if (currentPlaceableTransform.renderer) {
 			Material ownMaterial = currentPlaceableTransform.renderer.material;
-			tempTexture = currentPlaceableTransform.renderer.material.GetTexture(0);
+			ghostTexture = currentPlaceableTransform.renderer.material.GetTexture(0);
 			currentPlaceableTransform.renderer.material = BuildGhostGreen;
-			currentPlaceableTransform.renderer.material.SetTexture(0, tempTexture);
+			currentPlaceableTransform.renderer.material.SetTexture(0, ghostTexture);
 			Destroy(ownMaterial);
 		} else {
 			for (int i = 0; i < currentPlaceableTransform.childCount; i++) {
 				Material ownMaterial = currentPlaceableTransform.GetChild(i).renderer.material;
-				tempTexture = currentPlaceableTransform.GetChild(i).renderer.material.GetTexture(0);
+				ghostTexture = currentPlaceableTransform.GetChild(i).renderer.material.GetTexture(0);
 				currentPlaceableTransform.GetChild(i).renderer.material = BuildGhostGreen;
-				currentPlaceableTransform.GetChild(i).renderer.material.SetTexture(0, tempTexture);
+				currentPlaceableTransform.GetChild(i).renderer.material.SetTexture(0, ghostTexture);
 				Destroy(ownMaterial);
 			}
 		}
@@ -2782,12 +2782,12 @@ public class ValmerexInventory : MonoBehaviour {
 			// Every hit along the centre-screen ray is collected, not just the first. RaycastAll
 			// returns its hits in no set order, so the next line sorts them nearest first. That
 			// way the closest valid snap target wins and the loop can break on it.
-			hits = Physics.RaycastAll(Camera.main.ScreenPointToRay(new Vector3(Screen.width / 2, Screen.height / 2, 0)), 16).ToArray();
+			hits = Physics.RaycastAll(Camera.main.ScreenPointToRay(new Vector3(Screen.width / 2, Screen.height / 2, 0)), 16);
 			// Sorts by RaycastHit.distance through RaycastSorter. Without the sort, a farther wall
 			// could be chosen over a nearer floor.
 			System.Array.Sort (hits, new RaycastSorter ());
 			if (hits.Length > 0) {
-				bool isRight = false;
+				bool ghostPlaced = false;
 				foreach (RaycastHit raycastHit in hits) {
 					// Untagged hits are skipped and never clear the ghost; only tagged surfaces
 					// can host a placement.
@@ -2795,9 +2795,9 @@ public class ValmerexInventory : MonoBehaviour {
 						continue;
 					}
 
-					// isRight is reset for each hit, so only the hit that produced a placement
+					// ghostPlaced is reset for each hit, so only the hit that produced a placement
 					// leaves it true when the loop breaks.
-					isRight = false;
+					ghostPlaced = false;
 			
 					// Standing objects (tag PlaceableObject) go on top of floors or foundations,
 					// at the hit point. They face away from the player by taking the player's yaw
@@ -2820,8 +2820,8 @@ public class ValmerexInventory : MonoBehaviour {
 								ShowGhost();
 								currentPlaceableTransform.position = new Vector3(raycastHit.point.x, raycastHit.point.y, raycastHit.point.z);
 								currentPlaceableTransform.rotation = Quaternion.Euler(0f,
-									transform.root.transform.rotation.eulerAngles.y - 180f, 0f);
-								isRight = true;
+									transform.root.rotation.eulerAngles.y - 180f, 0f);
+								ghostPlaced = true;
 								break;
 							}
 						}
@@ -2871,9 +2871,9 @@ public class ValmerexInventory : MonoBehaviour {
 							}
 							if (currentPlaceableTransform.tag.Equals("Wall") ||
 								currentPlaceableTransform.tag.Equals("Stair")) {
-								Vector3 tempVector1 = (raycastHit.collider as BoxCollider).size;
-								Vector3 tempVector2 = raycastHit.collider.bounds.center;
-								currentPlaceableTransform.position = tempVector2;
+								Vector3 edgeSize = (raycastHit.collider as BoxCollider).size;
+								Vector3 edgeCenter = raycastHit.collider.bounds.center;
+								currentPlaceableTransform.position = edgeCenter;
 								// v is the flat vector from the player to the host piece, with the
 								// player's y replaced by the host's y. a is its signed angle to
 								// the host's forward, and the sign comes from the cross product's
@@ -2888,10 +2888,10 @@ public class ValmerexInventory : MonoBehaviour {
 								// Edge colliders wider in x than in z run along the host's x axis.
 								// The wall turns 180 degrees when the player is on the forward
 								// side (a in (-90, 90]) and 0 otherwise, so it faces the player.
-								if (tempVector1.z < tempVector1.x && a > -90f && a <= 90f) {
+								if (edgeSize.z < edgeSize.x && a > -90f && a <= 90f) {
 									offset = 180f;
 								}
-								if (tempVector1.z < tempVector1.x) {
+								if (edgeSize.z < edgeSize.x) {
 									if (a <= -90f || a > 90f) {
 										offset = 0f;
 									}
@@ -2899,16 +2899,16 @@ public class ValmerexInventory : MonoBehaviour {
 								// Edge colliders longer in z run along the host's z axis. The wall
 								// is turned +90 or -90 degrees depending on which side of forward
 								// the player stands.
-								if (tempVector1.z > tempVector1.x && a > 0f && a <= 180f) {
+								if (edgeSize.z > edgeSize.x && a > 0f && a <= 180f) {
 									offset = 90f;
 								}
-								if (tempVector1.z > tempVector1.x && a <= 0f && a > -180f) {
+								if (edgeSize.z > edgeSize.x && a <= 0f && a > -180f) {
 									offset = -90f;
 								}
 								currentPlaceableTransform.rotation =
 									Quaternion.Euler(0f, TerrainRoot.rotation.eulerAngles.y + offset, 0f);
 							}
-							isRight = true;
+							ghostPlaced = true;
 							break;
 						}
 					}
@@ -2949,13 +2949,13 @@ public class ValmerexInventory : MonoBehaviour {
 							}
 							if (currentPlaceableTransform.tag.Equals("Wall") ||
 								currentPlaceableTransform.tag.Equals("Stair")) {
-								Vector3 tempVector1 = (raycastHit.collider as BoxCollider).size;
-								Vector3 tempVector2 = raycastHit.collider.bounds.center;
+								Vector3 edgeSize = (raycastHit.collider as BoxCollider).size;
+								Vector3 edgeCenter = raycastHit.collider.bounds.center;
 								// Walls on a foundation are lifted 0.27 so they stand on its top
 								// surface rather than at the edge collider's centre. The player
 								// vector uses the same lift.
-								tempVector2.y += 0.27f;
-								currentPlaceableTransform.position = tempVector2;
+								edgeCenter.y += 0.27f;
+								currentPlaceableTransform.position = edgeCenter;
 								Vector3 v = TerrainRoot.position - new Vector3(m_Player.transform.position.x,
 									TerrainRoot.position.y + 0.27f, m_Player.transform.position.z);
 								float a = Vector3.Angle(v, TerrainRoot.forward);
@@ -2963,24 +2963,24 @@ public class ValmerexInventory : MonoBehaviour {
 									a = -a;
 								}
 								float offset = 0f;
-								if (tempVector1.z < tempVector1.x && a > -90f && a <= 90f) {
+								if (edgeSize.z < edgeSize.x && a > -90f && a <= 90f) {
 									offset = 180f;
 								}
-								if (tempVector1.z < tempVector1.x) {
+								if (edgeSize.z < edgeSize.x) {
 									if (a <= -90f || a > 90f) {
 										offset = 0f;
 									}
 								}
-								if (tempVector1.z > tempVector1.x && a > 0f && a <= 180f) {
+								if (edgeSize.z > edgeSize.x && a > 0f && a <= 180f) {
 									offset = 90f;
 								}
-								if (tempVector1.z > tempVector1.x && a <= 0f && a > -180f) {
+								if (edgeSize.z > edgeSize.x && a <= 0f && a > -180f) {
 									offset = -90f;
 								}
 								currentPlaceableTransform.rotation =
 									Quaternion.Euler(0f, TerrainRoot.rotation.eulerAngles.y + offset, 0f);
 							}
-							isRight = true;
+							ghostPlaced = true;
 							break;
 						}
 					}
@@ -3006,7 +3006,7 @@ public class ValmerexInventory : MonoBehaviour {
 							currentPlaceableTransform.position = new Vector3(TerrainRoot.position.x, TerrainRoot.position.y + 4.5f, TerrainRoot.position.z);
 							currentPlaceableTransform.rotation = TerrainRoot.rotation;
 						}
-						isRight = true;
+						ghostPlaced = true;
 						break;
 					}
 					
@@ -3023,11 +3023,11 @@ public class ValmerexInventory : MonoBehaviour {
 							ShowGhost();
 							currentPlaceableTransform.position = new Vector3(raycastHit.point.x, raycastHit.point.y, raycastHit.point.z);
 							if (currentPlaceableTransform.tag.Equals("Wall")) {
-								Vector3 tempVector1 = (raycastHit.collider as BoxCollider).size;
+								Vector3 edgeSize = (raycastHit.collider as BoxCollider).size;
 								currentPlaceableTransform.position = raycastHit.collider.bounds.center;
 								// A wall edge that is longer in z is turned 90 degrees from the
 								// host so it follows the same line.
-								if (tempVector1.z > tempVector1.x) {
+								if (edgeSize.z > edgeSize.x) {
 									currentPlaceableTransform.rotation =
 										Quaternion.Euler(0f, TerrainRoot.rotation.eulerAngles.y + 90f, 0f);
 								} else {
@@ -3036,23 +3036,23 @@ public class ValmerexInventory : MonoBehaviour {
 							}
 							if (currentPlaceableTransform.tag.Equals("Floor")) {
 								Vector3 v = TerrainRoot.forward;
-								Vector3 vector1 = new Vector3(TerrainRoot.position.x, TerrainRoot.position.y + 4.5f,
+								Vector3 storeyPoint = new Vector3(TerrainRoot.position.x, TerrainRoot.position.y + 4.5f,
 									TerrainRoot.position.z);
-								Vector3 vector2 = vector1 - new Vector3(m_Player.transform.position.x,
+								Vector3 playerToStorey = storeyPoint - new Vector3(m_Player.transform.position.x,
 									TerrainRoot.position.y + 4.5f, m_Player.transform.position.z);
 								// The floor is put half a cell on the side away from the player.
 								// If the player is on the host's forward side, the floor goes
 								// toward -forward.
-								if (Vector3.Angle(vector2, TerrainRoot.forward) <= 90f) {
+								if (Vector3.Angle(playerToStorey, TerrainRoot.forward) <= 90f) {
 									v = -TerrainRoot.forward;
 								}
-								if (Vector3.Angle(vector2, TerrainRoot.forward) > 90f) {
+								if (Vector3.Angle(playerToStorey, TerrainRoot.forward) > 90f) {
 									v = TerrainRoot.forward;
 								}
-								currentPlaceableTransform.position = vector1 + v * 2.25f;
+								currentPlaceableTransform.position = storeyPoint + v * 2.25f;
 								currentPlaceableTransform.rotation = TerrainRoot.rotation;
 							}
-							isRight = true;
+							ghostPlaced = true;
 							break;
 						}
 					}		
@@ -3071,19 +3071,19 @@ public class ValmerexInventory : MonoBehaviour {
 						// objects are also tilted to the ground normal.
 						if (currentPlaceableTransform.tag.Equals("Foundation")) {
 							currentPlaceableTransform.rotation = Quaternion.Euler(0f,
-								transform.root.transform.rotation.eulerAngles.y - 180f, 0f);
+								transform.root.rotation.eulerAngles.y - 180f, 0f);
 						} else {
 							currentPlaceableTransform.rotation = Quaternion.FromToRotation(Vector3.up, raycastHit.normal) *
-								Quaternion.Euler(0f, transform.root.transform.rotation.eulerAngles.y - 180f, 0f);
+								Quaternion.Euler(0f, transform.root.rotation.eulerAngles.y - 180f, 0f);
 						}
-						isRight = true;
+						ghostPlaced = true;
 						break;
 					}
 				}				
 				
 				// If no hit produced a placement, the ghost is hidden and parked at the origin,
 				// and BuildItem's position would be that origin.
-				if (!isRight) {
+				if (!ghostPlaced) {
 					buildHelper.SetActive(false);
 					currentPlaceableTransform.gameObject.SetActive(false);
 					currentPlaceableTransform.position = Vector3.zero;
@@ -3172,16 +3172,16 @@ public class ValmerexInventory : MonoBehaviour {
 					currentPlaceableTransform = null;
 					currentPlaceableTransformIndex = -1;
 				}
-				int index2 = 0;
+				int prefabIndex = 0;
 				foreach (GameObject g in placeablePrefabs) {
 					if (g.name.Equals(currentItem.name)) {													
 						currentPlaceableTransform = (Instantiate(g, Vector3.zero, Quaternion.identity) as GameObject).transform;
-						currentPlaceableTransformIndex = index2;
+						currentPlaceableTransformIndex = prefabIndex;
 						break;
 					}
-					index2++;
+					prefabIndex++;
 				}
-				tempBool = false;
+				weaponDrawn = false;
 				foreach (vp_ItemIdentifier weaponItem in m_WeaponItems) {
 					vp_ItemType weaponType = weaponItem.GetItemType();
 					if (weaponType == null)
@@ -3190,14 +3190,14 @@ public class ValmerexInventory : MonoBehaviour {
 						continue;
 					if (m_Inventory.HaveItem(weaponType) && currentItem.name.Equals(weaponType.name)) {
 						m_Player.SetWeaponByName.Try(weaponItem.name);
-						tempBool = true;
+						weaponDrawn = true;
 						break;
 					}
 				}
-				if (!tempBool) {
+				if (!weaponDrawn) {
 					m_Player.SetWeapon.TryStart(0);
 				} else {
-					tempBool = false;
+					weaponDrawn = false;
 				}
 				currentItemIndex = index;
 				return true;

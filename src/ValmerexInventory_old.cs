@@ -104,9 +104,9 @@ public class ValmerexInventory_old : MonoBehaviour
 
     private string lang = "";
     private string craftItemName = "";
-    private string craftItemName2 = "";
+    private string jobItemName = "";
     private int craftUnits = 1;
-    private int craftUnits2 = 1;
+    private int jobUnits = 1;
     private bool canCraftItem = true;
     private float timeNeeded = 10;
     private float rootScale = 1;
@@ -508,19 +508,19 @@ public class ValmerexInventory_old : MonoBehaviour
                     }
                 }
 
-                Item item1 = items[valmerexPickupName];
+                Item thisItem = items[valmerexPickupName];
                 GameObject itemVisual = Instantiate(itemPrefab, Vector3.zero, Quaternion.Euler(Vector3.zero)) as GameObject;
                 itemVisual.name = valmerexPickupName;
                 itemVisual.transform.GetComponent<UISprite>().spriteName = valmerexPickupName;
 
                 UILabel itemLabel = itemVisual.transform.GetChild(0).GetComponent<UILabel>();
 
-                itemLabel.text = item1.units.ToString();
-                item1.uiLabel = itemLabel;
-                item1.uiSprite = itemVisual.transform.GetChild(1).GetComponent<UISprite>();
-                if (item1.capacity == 1)
+                itemLabel.text = thisItem.units.ToString();
+                thisItem.uiLabel = itemLabel;
+                thisItem.uiSprite = itemVisual.transform.GetChild(1).GetComponent<UISprite>();
+                if (thisItem.capacity == 1)
                 {
-                    item1.uiLabel.gameObject.SetActive(false);
+                    thisItem.uiLabel.gameObject.SetActive(false);
                 }
                 
                 // Every occupied slot is laid out again so that the new icon gets a position. A
@@ -675,19 +675,19 @@ public class ValmerexInventory_old : MonoBehaviour
                     }
                 }
 
-                Item item1 = items[valmerexPickupName];
+                Item thisItem = items[valmerexPickupName];
                 GameObject itemVisual = Instantiate(itemPrefab, Vector3.zero, Quaternion.Euler(Vector3.zero)) as GameObject;
                 itemVisual.name = valmerexPickupName;
                 itemVisual.transform.GetComponent<UISprite>().spriteName = valmerexPickupName;
 
                 UILabel itemLabel = itemVisual.transform.GetChild(0).GetComponent<UILabel>();
 
-                itemLabel.text = item1.units.ToString();
-                item1.uiLabel = itemLabel;
-                item1.uiSprite = itemVisual.transform.GetChild(1).GetComponent<UISprite>();
-                if (item1.capacity == 1)
+                itemLabel.text = thisItem.units.ToString();
+                thisItem.uiLabel = itemLabel;
+                thisItem.uiSprite = itemVisual.transform.GetChild(1).GetComponent<UISprite>();
+                if (thisItem.capacity == 1)
                 {
-                    item1.uiLabel.gameObject.SetActive(false);
+                    thisItem.uiLabel.gameObject.SetActive(false);
                 }
                 
                 for (int x = 0; x < inventoryList.GetLength(0); x++)
@@ -812,32 +812,32 @@ public class ValmerexInventory_old : MonoBehaviour
     /// <summary>
     /// Sets an absolute count. At zero the slot, the icon and the selection are removed.
     /// </summary>
-    public void UpdateItem2(string valmerexPickupName, int valmerexPickupUnits)
+    public void UpdateItem2(string itemName, int units)
     {
-        Item item1 = items[valmerexPickupName];
-        item1.units = valmerexPickupUnits;
-        item1.uiLabel.text = item1.units.ToString();
+        Item thisItem = items[itemName];
+        thisItem.units = units;
+        thisItem.uiLabel.text = thisItem.units.ToString();
         
-        if (item1.units == 0)
+        if (thisItem.units == 0)
         {
-            tempVector = FindStringInArray(inventoryList, valmerexPickupName);
+            tempVector = FindStringInArray(inventoryList, itemName);
             inventoryList[(int)tempVector.x, (int)tempVector.y] = null;
             
-            if (inventory.transform.Find("Items/" + valmerexPickupName))
+            if (inventory.transform.Find("Items/" + itemName))
             {
-                item1.uiLabel = null;
-                Destroy(inventory.transform.Find("Items/" + valmerexPickupName).gameObject);
+                thisItem.uiLabel = null;
+                Destroy(inventory.transform.Find("Items/" + itemName).gameObject);
             }
             else
             {
-                if (inventoryWindow.transform.Find("InventoryPane/Background/" + valmerexPickupName))
+                if (inventoryWindow.transform.Find("InventoryPane/Background/" + itemName))
                 {
-                    item1.uiLabel = null;
-                    Destroy(inventoryWindow.transform.Find("InventoryPane/Background/" + valmerexPickupName).gameObject);
+                    thisItem.uiLabel = null;
+                    Destroy(inventoryWindow.transform.Find("InventoryPane/Background/" + itemName).gameObject);
                 }
             }
             
-            if (currentItem && currentItem.name.Equals(valmerexPickupName))
+            if (currentItem && currentItem.name.Equals(itemName))
             {
                 currentItem = null;
                 cursor.SetActive(false);
@@ -879,23 +879,22 @@ public class ValmerexInventory_old : MonoBehaviour
 
     public void ToggleCraftingCategory(UIToggle uiToggle)
     {
-        // This local value hides the backpack category field. It holds the recipe category: 0 for
-        // miscellaneous, 1 for tools and weapons, 2 for buildings.
-        int category = 0;
+        // The recipe category: 0 for miscellaneous, 1 for tools and weapons, 2 for buildings.
+        int craftingCategory = 0;
 
         if (uiToggle.value)
         {
             if (uiToggle.name.Equals("Miscellaneous"))
             {
-                category = 0;
+                craftingCategory = 0;
             }
             if (uiToggle.name.Equals("ToolsWeapons"))
             {
-                category = 1;
+                craftingCategory = 1;
             }
             if (uiToggle.name.Equals("Buildings"))
             {
-                category = 2;
+                craftingCategory = 2;
             }
 
             int uiStartCounter = 0;
@@ -919,7 +918,7 @@ public class ValmerexInventory_old : MonoBehaviour
                     // Only entries with a recipe (itemsNeeded set) appear in the crafting grid.
                     if (items.ContainsKey(entry.Key) && items[entry.Key].itemsNeeded != null)
                     {
-                        if (items[entry.Key].category == category)
+                        if (items[entry.Key].category == craftingCategory)
                         {
                             GameObject itemVisual = Instantiate(craftingGridItemPrefab, Vector3.zero, Quaternion.Euler(Vector3.zero)) as GameObject;
                             itemVisual.name = entry.Key;
@@ -944,7 +943,7 @@ public class ValmerexInventory_old : MonoBehaviour
                 {
                     if (entry.Value.itemsNeeded != null)
                     {
-                        if (entry.Value.category == category)
+                        if (entry.Value.category == craftingCategory)
                         {
                             GameObject itemVisual = Instantiate(craftingGridItemPrefab, Vector3.zero, Quaternion.Euler(Vector3.zero)) as GameObject;
                             itemVisual.name = entry.Key;
@@ -1271,9 +1270,9 @@ public class ValmerexInventory_old : MonoBehaviour
     {
         // The item name and count are copied here so that browsing other recipes or changing the
         // count during the job does not change what is being made.
-        craftItemName2 = craftItemName;
-        craftUnits2 = craftUnits;
-        timeNeeded = items[craftItemName2].timeNeeded;
+        jobItemName = craftItemName;
+        jobUnits = craftUnits;
+        timeNeeded = items[jobItemName].timeNeeded;
         
         this.recipeLabel = recipeLabel;
         this.craftButton = craftButton;
@@ -1290,11 +1289,11 @@ public class ValmerexInventory_old : MonoBehaviour
         
         if (lang.Equals("Russian"))
         {
-            jobGroupProgress.transform.GetChild(2).GetComponent<UILabel>().text = craftUnits2 + "*" + itemsRu[craftItemName][0];
+            jobGroupProgress.transform.GetChild(2).GetComponent<UILabel>().text = jobUnits + "*" + itemsRu[craftItemName][0];
         }
         else
         {
-            jobGroupProgress.transform.GetChild(2).GetComponent<UILabel>().text = craftUnits2 + "*" + craftItemName;
+            jobGroupProgress.transform.GetChild(2).GetComponent<UILabel>().text = jobUnits + "*" + craftItemName;
         }
         
         craftButton.isEnabled = false;
@@ -1333,19 +1332,19 @@ public class ValmerexInventory_old : MonoBehaviour
             if (GetFreeSpaceInArray(inventoryList) > 0)
             {
                 PutStringInArray(inventoryList, itemName);
-                Item item1 = items[itemName];
+                Item thisItem = items[itemName];
                 GameObject itemVisual = Instantiate(itemPrefab, Vector3.zero, Quaternion.Euler(Vector3.zero)) as GameObject;
                 itemVisual.name = itemName;
                 itemVisual.transform.GetComponent<UISprite>().spriteName = itemName;
 
                 UILabel itemLabel = itemVisual.transform.GetChild(0).GetComponent<UILabel>();
 
-                itemLabel.text = item1.units.ToString();
-                item1.uiLabel = itemLabel;
-                item1.uiSprite = itemVisual.transform.GetChild(1).GetComponent<UISprite>();
-                if (item1.capacity == 1)
+                itemLabel.text = thisItem.units.ToString();
+                thisItem.uiLabel = itemLabel;
+                thisItem.uiSprite = itemVisual.transform.GetChild(1).GetComponent<UISprite>();
+                if (thisItem.capacity == 1)
                 {
-                    item1.uiLabel.gameObject.SetActive(false);
+                    thisItem.uiLabel.gameObject.SetActive(false);
                 }
                 
                 for (int x = 0; x < inventoryList.GetLength(0); x++)
@@ -1477,7 +1476,7 @@ public class ValmerexInventory_old : MonoBehaviour
 
     private void BuildItem()
     {
-        int count = 0;
+        int index = 0;
         foreach (GameObject prefab in placeablePrefabs)
         {
             if (prefab.name.Equals(currentPlaceableTransform.name.Replace("(Clone)",string.Empty)))
@@ -1514,7 +1513,7 @@ public class ValmerexInventory_old : MonoBehaviour
 
                 GameObject obj = Instantiate(prefab,currentPlaceableTransform.position,currentPlaceableTransform.rotation) as GameObject;
                 // The new object is named after its index in placeablePrefabs.
-                obj.name = "" + count;
+                obj.name = "" + index;
                 if (TerrainRoot.GetComponent<ObstaclePlacer>())
                 {
                     obj.transform.parent = TerrainRoot;
@@ -1541,9 +1540,9 @@ public class ValmerexInventory_old : MonoBehaviour
                     col.enabled = true;
                     bounds.Encapsulate(col.bounds);
                 }
-                foreach (vp_Switch switches in obj.GetComponentsInChildren<vp_Switch>())
+                foreach (vp_Switch buildingSwitch in obj.GetComponentsInChildren<vp_Switch>())
                 {
-                    switches.enabled = true;
+                    buildingSwitch.enabled = true;
                 }
 
                 Item item = items[currentItem.name];
@@ -1577,7 +1576,7 @@ public class ValmerexInventory_old : MonoBehaviour
                 }
                 break;
             }
-            count++;
+            index++;
         }
     }
 
@@ -1671,26 +1670,26 @@ public class ValmerexInventory_old : MonoBehaviour
         if (currentItem && currentPlaceableTransform)
         {
             //Build positioning
-            hits = Physics.RaycastAll(Camera.main.ScreenPointToRay(new Vector3(Screen.width / 2, Screen.height / 2, 0)), 16f).ToArray();
+            hits = Physics.RaycastAll(Camera.main.ScreenPointToRay(new Vector3(Screen.width / 2, Screen.height / 2, 0)), 16f);
             // Physics.RaycastAll does not return hits in distance order, so they are sorted
             // nearest first. The first hit that matches decides where the ghost snaps.
             Array.Sort(hits, new RaycastSorter());
 
             if (hits.Length > 0)
             {
-                bool stopRaycast = false;
-                foreach (RaycastHit hit in hits)
+                bool ghostPlaced = false;
+                foreach (RaycastHit raycastHit in hits)
                 {
                     // Untagged colliders are ignored, so only tagged building parts and terrain
                     // can hold a ghost.
-                    if (hit.transform.tag.Equals("Untagged")) {
+                    if (raycastHit.transform.tag.Equals("Untagged")) {
                         continue;
                     }
 
-                    stopRaycast = false;
+                    ghostPlaced = false;
 
                     //Foundation|placeable
-                    if (hit.transform.tag.Equals("Floor") || hit.transform.tag.Equals("Foundation"))
+                    if (raycastHit.transform.tag.Equals("Floor") || raycastHit.transform.tag.Equals("Foundation"))
                     {
                         if (currentPlaceableTransform.tag.Equals("PlaceableObject") && !currentPlaceableTransform.tag.Equals("Untagged"))
                         {
@@ -1699,30 +1698,30 @@ public class ValmerexInventory_old : MonoBehaviour
                             // for floor and wall edges, and 0.6 for foundation edges. Changing
                             // these sizes in the prefabs breaks the snapping, because the tests
                             // use exact equality.
-                            if ((hit.collider as BoxCollider).size.y == 0.04f) {
-                                TerrainRoot = hit.transform;
+                            if ((raycastHit.collider as BoxCollider).size.y == 0.04f) {
+                                TerrainRoot = raycastHit.transform;
                                 
                                 buildHelper.SetActive(true);
                                 ShowGhost();
-                                currentPlaceableTransform.position = new Vector3(hit.point.x, hit.point.y, hit.point.z);
+                                currentPlaceableTransform.position = new Vector3(raycastHit.point.x, raycastHit.point.y, raycastHit.point.z);
                                 // Subtracting 180 degrees from the player's yaw turns the ghost to
                                 // face the player.
-                                currentPlaceableTransform.rotation = Quaternion.Euler(0, transform.root.transform.rotation.eulerAngles.y - 180, 0);
-                                stopRaycast = true;
+                                currentPlaceableTransform.rotation = Quaternion.Euler(0, transform.root.rotation.eulerAngles.y - 180, 0);
+                                ghostPlaced = true;
                                 break;
                             }
                         }
                     }
 
                     //Floor
-                    if (hit.transform.tag.Equals("Floor") && (!currentPlaceableTransform.tag.Equals("Foundation")) && !currentPlaceableTransform.tag.Equals("PlaceableObject") && !currentPlaceableTransform.tag.Equals("Untagged"))
+                    if (raycastHit.transform.tag.Equals("Floor") && (!currentPlaceableTransform.tag.Equals("Foundation")) && !currentPlaceableTransform.tag.Equals("PlaceableObject") && !currentPlaceableTransform.tag.Equals("Untagged"))
                     {
-                        if ((hit.collider as BoxCollider).size.y == 0.2f) {
-                            TerrainRoot = hit.transform;
+                        if ((raycastHit.collider as BoxCollider).size.y == 0.2f) {
+                            TerrainRoot = raycastHit.transform;
 
                             buildHelper.SetActive(true);
                             ShowGhost();
-                            currentPlaceableTransform.position = new Vector3(hit.point.x, hit.point.y, hit.point.z);
+                            currentPlaceableTransform.position = new Vector3(raycastHit.point.x, raycastHit.point.y, raycastHit.point.z);
 
                             if (currentPlaceableTransform.tag.Equals("Floor"))
                             {
@@ -1732,41 +1731,40 @@ public class ValmerexInventory_old : MonoBehaviour
                                 // 4.5 units out along that axis, which places it next to the hit
                                 // tile.
                                 float angle = 999;
-                                Vector3 vector1 = TerrainRoot.forward;
+                                Vector3 dir = TerrainRoot.forward;
 
-                                Vector3 vectorHit = hit.collider.bounds.center - TerrainRoot.position;
+                                Vector3 vectorHit = raycastHit.collider.bounds.center - TerrainRoot.position;
 
                                 if (Vector3.Angle(vectorHit, TerrainRoot.forward) < angle)
                                 {
                                     angle = Vector3.Angle(vectorHit, TerrainRoot.forward);
-                                    vector1 = TerrainRoot.forward;
+                                    dir = TerrainRoot.forward;
                                 }
                                 if (Vector3.Angle(vectorHit, -TerrainRoot.forward) < angle)
                                 {
                                     angle = Vector3.Angle(vectorHit, -TerrainRoot.forward);
-                                    vector1 = -TerrainRoot.forward;
+                                    dir = -TerrainRoot.forward;
                                 }
                                 if (Vector3.Angle(vectorHit, TerrainRoot.right) < angle)
                                 {
                                     angle = Vector3.Angle(vectorHit, TerrainRoot.right);
-                                    vector1 = TerrainRoot.right;
+                                    dir = TerrainRoot.right;
                                 }
                                 if (Vector3.Angle(vectorHit, -TerrainRoot.right) < angle)
                                 {
                                     angle = Vector3.Angle(vectorHit, -TerrainRoot.right);
-                                    vector1 = -TerrainRoot.right;
+                                    dir = -TerrainRoot.right;
                                 }
 
                                 // With the hit tile at (0,0,0) and the right-hand edge hit, the
                                 // new floor lands at (4.5,0,0) with the same rotation.
-                                currentPlaceableTransform.position = TerrainRoot.position + vector1 * 4.5f;
+                                currentPlaceableTransform.position = TerrainRoot.position + dir * 4.5f;
                                 currentPlaceableTransform.rotation = TerrainRoot.rotation;
                             }
                             if (currentPlaceableTransform.tag.Equals("Wall") || currentPlaceableTransform.tag.Equals("Stair"))
                             {
-                                Vector3 cornerRelated = (hit.collider as BoxCollider).size;
-                                Vector3 center = hit.collider.bounds.center;
-                                currentPlaceableTransform.position = center;
+                                Vector3 edgeSize = (raycastHit.collider as BoxCollider).size;
+                                currentPlaceableTransform.position = raycastHit.collider.bounds.center;
 
                                 Vector3 vectorHit = TerrainRoot.position - new Vector3(transform.position.x, TerrainRoot.position.y, transform.position.z);
                                 float angle = Vector3.Angle(vectorHit, TerrainRoot.forward);
@@ -1783,78 +1781,78 @@ public class ValmerexInventory_old : MonoBehaviour
                                 // turned 0 or 180 degrees so that it faces away from the player.
                                 // On an edge that runs along z, it is turned +90 or -90 degrees.
                                 float extraAngle = 0f;
-                                if ((cornerRelated.z < cornerRelated.x) && ((angle > -90) && (angle <= 90)))
+                                if ((edgeSize.z < edgeSize.x) && ((angle > -90) && (angle <= 90)))
                                 {
                                     extraAngle = 180f;
                                 }
-                                if (cornerRelated.z < cornerRelated.x)
+                                if (edgeSize.z < edgeSize.x)
                                 {
                                     if ((angle <= -90) || (angle > 90))
                                     {
                                         extraAngle = 0f;
                                     }
                                 }
-                                if ((cornerRelated.z > cornerRelated.x) && ((angle > 0) && (angle <= 180)))
+                                if ((edgeSize.z > edgeSize.x) && ((angle > 0) && (angle <= 180)))
                                 {
                                     extraAngle = 90f;
                                 }
-                                if ((cornerRelated.z > cornerRelated.x) && ((angle <= 0) && (angle > -180)))
+                                if ((edgeSize.z > edgeSize.x) && ((angle <= 0) && (angle > -180)))
                                 {
                                     extraAngle = -90f;
                                 }
 
                                 currentPlaceableTransform.rotation = Quaternion.Euler(0, TerrainRoot.rotation.eulerAngles.y + extraAngle, 0);
                             }
-                            stopRaycast = true;
+                            ghostPlaced = true;
                             break;
                         }
                     }
 
                     //Foundation
-                    if (hit.transform.tag.Equals("Foundation") && (!currentPlaceableTransform.tag.Equals("Floor")) && !currentPlaceableTransform.tag.Equals("PlaceableObject") && !currentPlaceableTransform.tag.Equals("Untagged"))
+                    if (raycastHit.transform.tag.Equals("Foundation") && (!currentPlaceableTransform.tag.Equals("Floor")) && !currentPlaceableTransform.tag.Equals("PlaceableObject") && !currentPlaceableTransform.tag.Equals("Untagged"))
                     {
-                        if ((hit.collider as BoxCollider).size.y == 0.6f) {
-                            TerrainRoot = hit.transform;
+                        if ((raycastHit.collider as BoxCollider).size.y == 0.6f) {
+                            TerrainRoot = raycastHit.transform;
 
                             buildHelper.SetActive(true);
                             ShowGhost();
-                            currentPlaceableTransform.position = new Vector3(hit.point.x, hit.point.y, hit.point.z);
+                            currentPlaceableTransform.position = new Vector3(raycastHit.point.x, raycastHit.point.y, raycastHit.point.z);
 
                             if (currentPlaceableTransform.tag.Equals("Foundation"))
                             {
                                 float angle = 999;
-                                Vector3 vector1 = TerrainRoot.forward;
+                                Vector3 dir = TerrainRoot.forward;
 
-                                Vector3 vectorHit = hit.collider.bounds.center - TerrainRoot.position;
+                                Vector3 vectorHit = raycastHit.collider.bounds.center - TerrainRoot.position;
 
                                 if (Vector3.Angle(vectorHit, TerrainRoot.forward) < angle)
                                 {
                                     angle = Vector3.Angle(vectorHit, TerrainRoot.forward);
-                                    vector1 = TerrainRoot.forward;
+                                    dir = TerrainRoot.forward;
                                 }
                                 if (Vector3.Angle(vectorHit, -TerrainRoot.forward) < angle)
                                 {
                                     angle = Vector3.Angle(vectorHit, -TerrainRoot.forward);
-                                    vector1 = -TerrainRoot.forward;
+                                    dir = -TerrainRoot.forward;
                                 }
                                 if (Vector3.Angle(vectorHit, TerrainRoot.right) < angle)
                                 {
                                     angle = Vector3.Angle(vectorHit, TerrainRoot.right);
-                                    vector1 = TerrainRoot.right;
+                                    dir = TerrainRoot.right;
                                 }
                                 if (Vector3.Angle(vectorHit, -TerrainRoot.right) < angle)
                                 {
                                     angle = Vector3.Angle(vectorHit, -TerrainRoot.right);
-                                    vector1 = -TerrainRoot.right;
+                                    dir = -TerrainRoot.right;
                                 }
 
-                                currentPlaceableTransform.position = TerrainRoot.position + vector1 * 4.5f;
+                                currentPlaceableTransform.position = TerrainRoot.position + dir * 4.5f;
                                 currentPlaceableTransform.rotation = TerrainRoot.rotation;
                             }
                             if (currentPlaceableTransform.tag.Equals("Wall") || currentPlaceableTransform.tag.Equals("Stair"))
                             {
-                                Vector3 cornerRelated = (hit.collider as BoxCollider).size;
-                                Vector3 center = hit.collider.bounds.center;
+                                Vector3 edgeSize = (raycastHit.collider as BoxCollider).size;
+                                Vector3 center = raycastHit.collider.bounds.center;
                                 // Foundation snap colliders sit lower than floor ones, so walls on
                                 // a foundation are raised by 0.27. The same offset is used for the
                                 // player's direction vector so that the angle is still measured
@@ -1871,41 +1869,41 @@ public class ValmerexInventory_old : MonoBehaviour
                                 }
 
                                 float extraAngle = 0f;
-                                if ((cornerRelated.z < cornerRelated.x) && ((angle > -90) && (angle <= 90)))
+                                if ((edgeSize.z < edgeSize.x) && ((angle > -90) && (angle <= 90)))
                                 {
                                     extraAngle = 180f;
                                 }
-                                if (cornerRelated.z < cornerRelated.x)
+                                if (edgeSize.z < edgeSize.x)
                                 {
                                     if ((angle <= -90) || (angle > 90))
                                     {
                                         extraAngle = 0f;
                                     }
                                 }
-                                if ((cornerRelated.z > cornerRelated.x) && ((angle > 0) && (angle <= 180)))
+                                if ((edgeSize.z > edgeSize.x) && ((angle > 0) && (angle <= 180)))
                                 {
                                     extraAngle = 90f;
                                 }
-                                if ((cornerRelated.z > cornerRelated.x) && ((angle <= 0) && (angle > -180)))
+                                if ((edgeSize.z > edgeSize.x) && ((angle <= 0) && (angle > -180)))
                                 {
                                     extraAngle = -90f;
                                 }
 
                                 currentPlaceableTransform.rotation = Quaternion.Euler(0, TerrainRoot.rotation.eulerAngles.y + extraAngle, 0);
                             }
-                            stopRaycast = true;
+                            ghostPlaced = true;
                             break;
                         }
                     }
 
                     //Stair
-                    if (hit.transform.tag.Equals("Stair") && (!currentPlaceableTransform.tag.Equals("Foundation")) && !currentPlaceableTransform.tag.Equals("Wall") && !currentPlaceableTransform.tag.Equals("PlaceableObject") && !currentPlaceableTransform.tag.Equals("Untagged"))
+                    if (raycastHit.transform.tag.Equals("Stair") && (!currentPlaceableTransform.tag.Equals("Foundation")) && !currentPlaceableTransform.tag.Equals("Wall") && !currentPlaceableTransform.tag.Equals("PlaceableObject") && !currentPlaceableTransform.tag.Equals("Untagged"))
                     {
-                        TerrainRoot = hit.transform;
+                        TerrainRoot = raycastHit.transform;
 
                         buildHelper.SetActive(true);
                         ShowGhost();
-                        currentPlaceableTransform.position = new Vector3(hit.point.x, hit.point.y, hit.point.z);
+                        currentPlaceableTransform.position = new Vector3(raycastHit.point.x, raycastHit.point.y, raycastHit.point.z);
 
                         if (currentPlaceableTransform.tag.Equals("Floor"))
                         {
@@ -1920,26 +1918,26 @@ public class ValmerexInventory_old : MonoBehaviour
                             currentPlaceableTransform.position = new Vector3(TerrainRoot.position.x, TerrainRoot.position.y + 4.5f, TerrainRoot.position.z);
                             currentPlaceableTransform.rotation = TerrainRoot.rotation;
                         }
-                        stopRaycast = true;
+                        ghostPlaced = true;
                         break;
                     }
 
                     //Wall|Doorway|Window
-                    if (hit.transform.tag.Equals("Wall") && (!currentPlaceableTransform.tag.Equals("Foundation")) && !currentPlaceableTransform.tag.Equals("Stair") && !currentPlaceableTransform.tag.Equals("PlaceableObject") && !currentPlaceableTransform.tag.Equals("Untagged"))
+                    if (raycastHit.transform.tag.Equals("Wall") && (!currentPlaceableTransform.tag.Equals("Foundation")) && !currentPlaceableTransform.tag.Equals("Stair") && !currentPlaceableTransform.tag.Equals("PlaceableObject") && !currentPlaceableTransform.tag.Equals("Untagged"))
                     {
-                        if ((hit.collider as BoxCollider).size.y == 0.2f) {
+                        if ((raycastHit.collider as BoxCollider).size.y == 0.2f) {
 
-                            TerrainRoot = hit.transform;
+                            TerrainRoot = raycastHit.transform;
 
                             buildHelper.SetActive(true);
                             ShowGhost();
-                            currentPlaceableTransform.position = new Vector3(hit.point.x, hit.point.y, hit.point.z);
+                            currentPlaceableTransform.position = new Vector3(raycastHit.point.x, raycastHit.point.y, raycastHit.point.z);
 
                             if (currentPlaceableTransform.tag.Equals("Wall"))
                             {
-                                Vector3 cornerRelated = (hit.collider as BoxCollider).size;
-                                currentPlaceableTransform.position = hit.collider.bounds.center;
-                                if (cornerRelated.z > cornerRelated.x)
+                                Vector3 edgeSize = (raycastHit.collider as BoxCollider).size;
+                                currentPlaceableTransform.position = raycastHit.collider.bounds.center;
+                                if (edgeSize.z > edgeSize.x)
                                 {
                                     currentPlaceableTransform.rotation = Quaternion.Euler(0, TerrainRoot.rotation.eulerAngles.y + 90, 0);
                                 }
@@ -1950,7 +1948,7 @@ public class ValmerexInventory_old : MonoBehaviour
                             }
                             if (currentPlaceableTransform.tag.Equals("Floor"))
                             {
-                                Vector3 vector1 = TerrainRoot.forward;
+                                Vector3 dir = TerrainRoot.forward;
                                 
                                 // A floor hung from a wall goes at the wall top (4.5 up), half a
                                 // tile out, on the side away from the player.
@@ -1960,47 +1958,47 @@ public class ValmerexInventory_old : MonoBehaviour
 
                                 if (Vector3.Angle(vectorHit, TerrainRoot.forward) <= 90)
                                 {
-                                    vector1 = -TerrainRoot.forward;
+                                    dir = -TerrainRoot.forward;
                                 }
                                 if (Vector3.Angle(vectorHit, TerrainRoot.forward) > 90)
                                 {
-                                    vector1 = TerrainRoot.forward;
+                                    dir = TerrainRoot.forward;
                                 }
 
-                                currentPlaceableTransform.position = pointCenter + vector1 * (4.5f / 2);
+                                currentPlaceableTransform.position = pointCenter + dir * (4.5f / 2);
                                 currentPlaceableTransform.rotation = TerrainRoot.rotation;
                             }
-                            stopRaycast = true;
+                            ghostPlaced = true;
                             break;
                         }
                     }
 
                     //Terrain
-                    if (hit.transform.tag.Equals("Terrain") && (!currentPlaceableTransform.tag.Equals("Wall")) && (!currentPlaceableTransform.tag.Equals("Floor")) && (!currentPlaceableTransform.tag.Equals("Stair")))
+                    if (raycastHit.transform.tag.Equals("Terrain") && (!currentPlaceableTransform.tag.Equals("Wall")) && (!currentPlaceableTransform.tag.Equals("Floor")) && (!currentPlaceableTransform.tag.Equals("Stair")))
                     {
-                        TerrainRoot = hit.transform;
+                        TerrainRoot = raycastHit.transform;
 
                         buildHelper.SetActive(true);
                         ShowGhost();
-                        currentPlaceableTransform.position = new Vector3(hit.point.x, hit.point.y, hit.point.z);
+                        currentPlaceableTransform.position = new Vector3(raycastHit.point.x, raycastHit.point.y, raycastHit.point.z);
 
                         // Foundations stay level on terrain. Other objects are tilted to match the
                         // ground normal and then turned to face the player.
                         if (currentPlaceableTransform.tag.Equals("Foundation"))
                         {
-                            currentPlaceableTransform.rotation = Quaternion.Euler(0, transform.root.transform.rotation.eulerAngles.y - 180, 0);
+                            currentPlaceableTransform.rotation = Quaternion.Euler(0, transform.root.rotation.eulerAngles.y - 180, 0);
                         }
                         else
                         {
-                            currentPlaceableTransform.rotation = Quaternion.FromToRotation(Vector3.up, hit.normal) * Quaternion.Euler(0, transform.root.transform.rotation.eulerAngles.y - 180, 0);
+                            currentPlaceableTransform.rotation = Quaternion.FromToRotation(Vector3.up, raycastHit.normal) * Quaternion.Euler(0, transform.root.rotation.eulerAngles.y - 180, 0);
                         }
-                        stopRaycast = true;
+                        ghostPlaced = true;
                         break;
                     }
                 }
                 // When none of the hits can hold the ghost, the ghost is hidden and moved to the
                 // origin. It is hidden in the same way when the ray hits nothing at all.
-                if (!stopRaycast)
+                if (!ghostPlaced)
                 {
                     buildHelper.SetActive(false);
                     currentPlaceableTransform.gameObject.SetActive(false);
@@ -2045,7 +2043,7 @@ public class ValmerexInventory_old : MonoBehaviour
             // Creative mode finishes the whole batch in one frame without waiting.
             if (creativeMode)
             {
-                CraftItemUnits(craftItemName2, craftUnits2);
+                CraftItemUnits(jobItemName, jobUnits);
                 jobDelta = 0;
                 jobCounter = 0;
                 activeJob = false;
@@ -2070,10 +2068,10 @@ public class ValmerexInventory_old : MonoBehaviour
                 jobGroupSprite2.fillAmount = jobDelta / timeNeeded;
                 // Progress over the whole batch. With 3 units at 10 seconds each, after 1 finished
                 // unit and 5 more seconds the value is 1/3 + 5/30 = 0.5.
-                jobGroupProgress.value = (float)jobCounter / (float)craftUnits2 + jobDelta / (timeNeeded * (float)craftUnits2);
+                jobGroupProgress.value = (float)jobCounter / jobUnits + jobDelta / (timeNeeded * jobUnits);
                 
                 // One unit is produced each time timeNeeded passes, and the recipe is then rebuilt
-                // to show the new counts. The job ends when jobCounter reaches craftUnits2.
+                // to show the new counts. The job ends when jobCounter reaches jobUnits.
                 if (jobDelta >= timeNeeded)
                 {
                     jobGroupSprite.fillAmount = 0;
@@ -2081,11 +2079,11 @@ public class ValmerexInventory_old : MonoBehaviour
                     jobDelta = 0;
                     jobCounter++;
 
-                    CraftItemUnits(craftItemName2, 1);
+                    CraftItemUnits(jobItemName, 1);
                     
                     SetCraftItemName(null, null, recipeLabel, craftButton);
                 }
-                if (jobCounter == craftUnits2)
+                if (jobCounter == jobUnits)
                 {
                     jobDelta = 0;
                     jobCounter = 0;
@@ -2121,7 +2119,7 @@ public class ValmerexInventory_old : MonoBehaviour
                         // means the item is in row 0.
                         if (FindStringInArray(inventoryList, hit.collider.name).x == 0)
                         {
-                            tempVector = new Vector3(hit.collider.transform.position.x,hit.collider.transform.position.y, -0);
+                            tempVector = new Vector3(hit.collider.transform.position.x,hit.collider.transform.position.y, 0);
                             cursor.transform.position = tempVector;
 
                             // Tapping the selected item again deselects it. This also removes the
@@ -2183,19 +2181,19 @@ public class ValmerexInventory_old : MonoBehaviour
                                 
                                 // A placeable item creates its ghost from the prefab with the same
                                 // name. The ghost is kept at its index in placeablePrefabs.
-                                int count = 0;
+                                int index = 0;
                                 foreach (GameObject prefab in placeablePrefabs)
                                 {
                                     if (prefab.name.Equals(currentItem.name))
                                     {
                                         currentPlaceableTransform = (Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject).transform;
-                                        currentPlaceableTransformIndex = count;
+                                        currentPlaceableTransformIndex = index;
                                         break;
                                     }
-                                    count++;
+                                    index++;
                                 }
                                 
-                                bool hasAmmo = false;
+                                bool weaponDrawn = false;
                                 foreach (vp_ItemIdentifier weapon in m_WeaponItems)
                                 {
                                     vp_ItemType weaponType = weapon.GetItemType();
@@ -2208,17 +2206,17 @@ public class ValmerexInventory_old : MonoBehaviour
                                     if (m_Inventory.HaveItem(weaponType, -1) && currentItem.name.Equals(weaponType.name))
                                     {
                                         m_Player.SetWeaponByName.Try(weapon.name);
-                                        hasAmmo = true;
+                                        weaponDrawn = true;
                                         break;
                                     }
                                 }
-                                if (!hasAmmo)
+                                if (!weaponDrawn)
                                 {
                                     m_Player.SetWeapon.TryStart(0);
                                 }
                                 else
                                 {
-                                    hasAmmo = false;
+                                    weaponDrawn = false;
                                 }
                             }
                         }
@@ -2259,8 +2257,8 @@ public class ValmerexInventory_old : MonoBehaviour
                         string[,] array = null;
                         // The first child of the dragged icon is its count label, whose name holds
                         // "row;column".
-                        string[] str = currentDrag.transform.GetChild(0).name.Split(';');
-                        oldIJ = new Vector2(int.Parse(str[0]), int.Parse(str[1]));
+                        string[] splittedOldIJ = currentDrag.transform.GetChild(0).name.Split(';');
+                        oldIJ = new Vector2(int.Parse(splittedOldIJ[0]), int.Parse(splittedOldIJ[1]));
                         bestIJ = oldIJ;
                         
                         if (inventoryPane.activeSelf || storagePane.activeSelf)
@@ -2268,23 +2266,23 @@ public class ValmerexInventory_old : MonoBehaviour
                             array = inventoryList;
                         }
                         
-                        int startIJskip = 0;
-                        int endIJskip = 0;
+                        int firstTabRow = 0;
+                        int lastTabRow = 0;
                         
                         if (category == 1)
                         {
-                            startIJskip = 1;
-                            endIJskip = 5;
+                            firstTabRow = 1;
+                            lastTabRow = 5;
                         }
                         if (category == 2)
                         {
-                            startIJskip = 6;
-                            endIJskip = 10;
+                            firstTabRow = 6;
+                            lastTabRow = 10;
                         }
                         if (category == 3)
                         {
-                            startIJskip = 11;
-                            endIJskip = 15;
+                            firstTabRow = 11;
+                            lastTabRow = 15;
                         }
                         
                         // The drop goes to the nearest empty cell, either on the hotbar or in the
@@ -2303,7 +2301,7 @@ public class ValmerexInventory_old : MonoBehaviour
                                 currentDrag.transform.GetChild(0).name = 0 + ";" + j;
                             }
                         }
-                        for (int i = startIJskip; i <= endIJskip; i++)
+                        for (int i = firstTabRow; i <= lastTabRow; i++)
                         {
                             for (int j = 0; j < array.GetLength(1); j++)
                             {
@@ -2469,7 +2467,7 @@ public class ValmerexInventory_old : MonoBehaviour
                         }
                         if (currentDrag.Equals(currentItem) && (int)bestIJ.x == 0 && (int)oldIJ.x == 0)
                         {
-                            tempVector = new Vector3(currentDrag.transform.position.x,currentDrag.transform.position.y, -0);
+                            tempVector = new Vector3(currentDrag.transform.position.x,currentDrag.transform.position.y, 0);
                             cursor.transform.position = tempVector;
                         }
                     }
@@ -2485,7 +2483,7 @@ public class ValmerexInventory_old : MonoBehaviour
                 tempVector = m_Camera.ScreenToWorldPoint(Input.GetTouch(0).position);
                 if (currentDrag)
                 {
-                    currentDrag.transform.position = new Vector3(tempVector.x - dragPoint.x, tempVector.y - dragPoint.y, -0);
+                    currentDrag.transform.position = new Vector3(tempVector.x - dragPoint.x, tempVector.y - dragPoint.y, 0);
                     // A dragged icon is enlarged to 1.4 while it moves. It gets scale 1 or 1.8
                     // again when it is dropped.
                     if (currentDrag.transform.localScale.x != 1.4f)
@@ -2499,7 +2497,7 @@ public class ValmerexInventory_old : MonoBehaviour
 
     public void Save()
     {
-        string str = string.Empty;
+        string saveString = string.Empty;
 
         for (int x = 0; x < inventoryList.GetLength(0); x++)
         {
@@ -2510,15 +2508,15 @@ public class ValmerexInventory_old : MonoBehaviour
                     // Each occupied cell is saved as "row;column;name;units;condition", and
                     // entries are separated by '|'. A unit count above 999 is written as 10. Load
                     // applies the same rule, so a stored count never goes past 999.
-                    str += x + ";" + y + ";" + inventoryList[x, y] + ";" + ((int)items[inventoryList[x, y]].units <= 999 ? "" + items[inventoryList[x, y]].units : "10") + ";" + items[inventoryList[x, y]].condition + "|";
+                    saveString += x + ";" + y + ";" + inventoryList[x, y] + ";" + ((int)items[inventoryList[x, y]].units <= 999 ? "" + items[inventoryList[x, y]].units : "10") + ";" + items[inventoryList[x, y]].condition + "|";
                 }
             }
         }
         // Drops the '|' after the last entry, so splitting on '|' in Load gives no empty trailing
         // entry.
-        str = str.Remove(str.Length - 1);
+        saveString = saveString.Remove(saveString.Length - 1);
         
-        ObscuredPrefs.SetString("Inventory", str);
+        ObscuredPrefs.SetString("Inventory", saveString);
         ObscuredPrefs.Save();
     }
 
@@ -2539,41 +2537,41 @@ public class ValmerexInventory_old : MonoBehaviour
             string[] lines = ObscuredPrefs.GetString("Inventory").Split('|');
             foreach (string line in lines)
             {
-                string[] lineTmp = line.Split(';');
+                string[] detail = line.Split(';');
                 // A stored "Wooden Stair" entry is read as "Wooden Stairway", because only the
                 // second name is a key in items. Without this mapping the items lookup below would
                 // throw.
-                if (lineTmp[2].Equals("Wooden Stair"))
+                if (detail[2].Equals("Wooden Stair"))
                 {
-                    lineTmp[2] = "Wooden Stairway";
+                    detail[2] = "Wooden Stairway";
                 }
-                if (int.Parse(lineTmp[3]) > 999)
+                if (int.Parse(detail[3]) > 999)
                 {
-                    lineTmp[3] = "10";
+                    detail[3] = "10";
                 }
-                int x = int.Parse(lineTmp[0]);
-                int y = int.Parse(lineTmp[1]);
-                inventoryList[x, y] = lineTmp[2];
+                int x = int.Parse(detail[0]);
+                int y = int.Parse(detail[1]);
+                inventoryList[x, y] = detail[2];
                 
-                items[lineTmp[2]].units = int.Parse(lineTmp[3]);
+                items[detail[2]].units = int.Parse(detail[3]);
                 // A stored condition of 0 is treated as full condition 1. The sprite fill further
                 // down still uses the raw stored value.
-                items[lineTmp[2]].condition = float.Parse(lineTmp[4]) == 0 ? 1 : float.Parse(lineTmp[4]);
+                items[detail[2]].condition = float.Parse(detail[4]) == 0 ? 1 : float.Parse(detail[4]);
 
                 GameObject itemVisual = Instantiate(itemPrefab, Vector3.zero, Quaternion.Euler(Vector3.zero)) as GameObject;
-                itemVisual.name = lineTmp[2];
-                itemVisual.transform.GetComponent<UISprite>().spriteName = lineTmp[2];
+                itemVisual.name = detail[2];
+                itemVisual.transform.GetComponent<UISprite>().spriteName = detail[2];
 
                 UILabel itemLabel = itemVisual.transform.GetChild(0).GetComponent<UILabel>();
 
-                itemLabel.text = lineTmp[3];
-                items[lineTmp[2]].uiLabel = itemLabel;
-                items[lineTmp[2]].uiSprite = itemVisual.transform.GetChild(1).GetComponent<UISprite>();
-                if (items[lineTmp[2]].capacity == 1)
+                itemLabel.text = detail[3];
+                items[detail[2]].uiLabel = itemLabel;
+                items[detail[2]].uiSprite = itemVisual.transform.GetChild(1).GetComponent<UISprite>();
+                if (items[detail[2]].capacity == 1)
                 {
                     itemLabel.gameObject.SetActive(false);
                 }
-                itemVisual.transform.GetChild(1).GetComponent<UISprite>().fillAmount = float.Parse(lineTmp[4]);
+                itemVisual.transform.GetChild(1).GetComponent<UISprite>().fillAmount = float.Parse(detail[4]);
 
                 if (x == 0)
                 {
@@ -2615,9 +2613,9 @@ public class ValmerexInventory_old : MonoBehaviour
 
                 // Revolver ammo is counted twice: in this dictionary and in the UFPS unit bank.
                 // Every place that changes one of them also updates the other.
-                if (lineTmp[2].Equals("Revolver Ammo"))
+                if (detail[2].Equals("Revolver Ammo"))
                 {
-                    m_Inventory.TryGiveUnits(revolverAmmo, int.Parse(lineTmp[3]));
+                    m_Inventory.TryGiveUnits(revolverAmmo, int.Parse(detail[3]));
 
                 }
                 foreach (vp_ItemIdentifier weapon in m_WeaponItems)
@@ -2629,7 +2627,7 @@ public class ValmerexInventory_old : MonoBehaviour
                         continue;
                     // Giving a weapon item with zero units registers it with UFPS so that
                     // SetWeaponByName can equip it later.
-                    if (lineTmp[2].Equals(weaponType.name))
+                    if (detail[2].Equals(weaponType.name))
                     {
                         m_Inventory.TryGiveItem(weaponType, 0);
                         break;
@@ -2794,9 +2792,9 @@ public class ValmerexInventory_old : MonoBehaviour
     {
         public int Compare(System.Object a, System.Object b)
         {
-            RaycastHit c = (RaycastHit)a;
-            RaycastHit d = (RaycastHit)b;
-            return c.distance.CompareTo(d.distance);
+            RaycastHit rayHitA = (RaycastHit)a;
+            RaycastHit rayHitB = (RaycastHit)b;
+            return rayHitA.distance.CompareTo(rayHitB.distance);
         }
     }
 }
