@@ -1,4 +1,4 @@
-// Jobs J15-J26: the play screen, inventory, crafting, building, trees and rocks; then the rules they rest on.
+// The play screen, inventory, crafting, building, trees and rocks; then the rules they rest on.
 using System.Linq;
 using System.Text.RegularExpressions;
 using CodeStage.AntiCheat.ObscuredTypes;
@@ -37,7 +37,7 @@ public class PlayerTests : GameTest
 	}
 
 	[Fact]
-	public void J15_PauseMenuHelpPagesAndMap()
+	public void PauseMenuHelpPagesAndMap()
 	{
 		StartGame();
 		GameObject map = Find("UI Root/MapCamera");
@@ -74,7 +74,7 @@ public class PlayerTests : GameTest
 	}
 
 	[Fact]
-	public void J16_SaveAndContinueRestoreInventoryWorldAndCar()
+	public void SaveAndContinueRestoreInventoryWorldAndCar()
 	{
 		StartGame();
 		Do("go 40 1 56", "go 64 1 56", "use Car", "send " + Tile + "Rocks/0 DamageStonePickaxe 1");
@@ -96,7 +96,7 @@ public class PlayerTests : GameTest
 	}
 
 	[Fact]
-	public void J17_InventoryWindowTabsAndBagTabs()
+	public void InventoryWindowTabsAndBagTabs()
 	{
 		StartGame();
 		Do("go 40 1 56", "click " + MainPanel + "/InventoryButton");
@@ -127,7 +127,7 @@ public class PlayerTests : GameTest
 	}
 
 	[Fact]
-	public void J18_WalkingOntoAPickupTakesIt()
+	public void WalkingOntoAPickupTakesIt()
 	{
 		StartGame();
 		Do("go 40 1 56");
@@ -138,7 +138,7 @@ public class PlayerTests : GameTest
 	}
 
 	[Fact]
-	public void J19_HotbarDragArmourSlotsDiscardAndProtection()
+	public void HotbarDragArmourSlotsDiscardAndProtection()
 	{
 		StartGame();
 		Do("go 73 1 56", "go 82 1 56");		// a Cloth Helmet and a Stone Hatchet, drawn at once
@@ -165,7 +165,7 @@ public class PlayerTests : GameTest
 	}
 
 	[Fact]
-	public void J20_CraftingListsRecipeUnitsTimedJobAndCancel()
+	public void CraftingListsRecipeUnitsTimedJobAndCancel()
 	{
 		StartGame();
 		Do("go 40 1 56", "go 46 1 56", "click " + MainPanel + "/InventoryButton", "click " + Window + "/Crafting");
@@ -199,7 +199,7 @@ public class PlayerTests : GameTest
 	}
 
 	[Fact]
-	public void J21_EatBandageAntiRadAndDrink()
+	public void EatBandageAntiRadAndDrink()
 	{
 		StartGame();
 		Do("go 52 1 56", "go 55 1 56", "go 58 1 56");
@@ -229,7 +229,7 @@ public class PlayerTests : GameTest
 	}
 
 	[Fact]
-	public void J22_BuildWhereTheGhostLands()
+	public void BuildWhereTheGhostLands()
 	{
 		StartGame();
 		Do("go 40 1 56", "go 43 1 56", "click " + MainPanel + "/InventoryButton", "click " + Window + "/Crafting");
@@ -258,7 +258,7 @@ public class PlayerTests : GameTest
 	}
 
 	[Fact]
-	public void J23_CampfireFurnaceAndWorkbenchOpenCrafting()
+	public void CampfireFurnaceAndWorkbenchOpenCrafting()
 	{
 		StartGame();
 		Give("Campfire", 1);
@@ -288,7 +288,7 @@ public class PlayerTests : GameTest
 	}
 
 	[Fact]
-	public void J24_HatchetHitsDestroyABuildingAndRefundIt()
+	public void HatchetHitsDestroyABuildingAndRefundIt()
 	{
 		StartGame();
 		Give("Sleeping Bag", 1);
@@ -305,7 +305,7 @@ public class PlayerTests : GameTest
 	}
 
 	[Fact]
-	public void J25_PickaxeHitsARockForStoneOrOre()
+	public void PickaxeHitsARockForStoneOrOre()
 	{
 		StartGame();
 		Do("send " + Tile + "Rocks/0 DamageStonePickaxe 1");
@@ -316,7 +316,7 @@ public class PlayerTests : GameTest
 	}
 
 	[Fact]
-	public void J26_TreeBendsFallsDropsWoodAndRespawns()
+	public void TreeBendsFallsDropsWoodAndRespawns()
 	{
 		StartGame();
 		string path = Tile + "Trees/0";

@@ -1,4 +1,4 @@
-// Jobs J27-J38: the world of the game level (tiles, car, sleeping bag, mobs, ambience, map, graphics settings,
+// The world of the game level (tiles, car, sleeping bag, mobs, ambience, map, graphics settings,
 // wear, reload, loot, cloud), then the rules they rest on.
 using System;
 using System.Collections.Generic;
@@ -24,7 +24,7 @@ public class WorldTests : GameTest
 	// ---------- the jobs ----------
 
 	[Fact]
-	public void J27_TilesAreGeneratedSavedAndReadBack()
+	public void TilesAreGeneratedSavedAndReadBack()
 	{
 		StartGame();
 		string trees = PlayerPrefs.GetString("Terrain_028_Trees");
@@ -41,7 +41,7 @@ public class WorldTests : GameTest
 	}
 
 	[Fact]
-	public void J28_TilesFollowThePlayerAndTheGraphIsRecentred()
+	public void TilesFollowThePlayerAndTheGraphIsRecentred()
 	{
 		StartGame();
 		Assert.Equal(new[] { "019", "020", "021", "027", "028", "029", "035", "036", "037" }, TileNumbers());
@@ -54,7 +54,7 @@ public class WorldTests : GameTest
 	}
 
 	[Fact]
-	public void J29_CarIsRepairedDrivenLeftAndSaved()
+	public void CarIsRepairedDrivenLeftAndSaved()
 	{
 		StartGame();
 		Take("14' Wheel", "Steering Wheel", "Car Battery", "Petrol");
@@ -82,7 +82,7 @@ public class WorldTests : GameTest
 	}
 
 	[Fact]
-	public void J30_SleepingBagIsBuiltButRefusedUnactivated()
+	public void SleepingBagIsBuiltButRefusedUnactivated()
 	{
 		ObscuredPrefs.SetString("Inventory", "0;0;Rock;1;1|0;1;Sleeping Bag;1;1");
 		StartGame();
@@ -98,7 +98,7 @@ public class WorldTests : GameTest
 	}
 
 	[Fact]
-	public void J31_MobsByDayAndNight()
+	public void MobsByDayAndNight()
 	{
 		StartGame();
 		Assert.Equal(new[] { 3, 1, 1, 1, 0 }, MobCounts());
@@ -108,7 +108,7 @@ public class WorldTests : GameTest
 	}
 
 	[Fact]
-	public void J32_AmbienceSwitchesBetweenDayAndNight()
+	public void AmbienceSwitchesBetweenDayAndNight()
 	{
 		StartGame();
 		AudioSource ambience = Get<AudioSource>("Ambience");
@@ -119,7 +119,7 @@ public class WorldTests : GameTest
 	}
 
 	[Fact]
-	public void J33_MapCameraAndMarkersFollowThePlayer()
+	public void MapCameraAndMarkersFollowThePlayer()
 	{
 		PlayerPrefs.SetInt("ShowMap", 0);
 		StartGame();
@@ -140,7 +140,7 @@ public class WorldTests : GameTest
 	}
 
 	[Fact]
-	public void J34_SettingsPickMaterialsFogAndFlares()
+	public void SettingsPickMaterialsFogAndFlares()
 	{
 		PlayerPrefs.SetInt("ShowLensFlares", 0);
 		StartGame();
@@ -153,7 +153,7 @@ public class WorldTests : GameTest
 	}
 
 	[Fact]
-	public void J34_PlainMaterialsNoFogNoShadowsWhenOff()
+	public void PlainMaterialsNoFogNoShadowsWhenOff()
 	{
 		PlayerPrefs.SetInt("UseMaterialsWithDetailMap", 0);
 		PlayerPrefs.SetInt("UseMaterialsWithNormalMap", 0);
@@ -168,7 +168,7 @@ public class WorldTests : GameTest
 	}
 
 	[Fact]
-	public void J34_FarHouseHidesItsRenderers()
+	public void FarHouseHidesItsRenderers()
 	{
 		StartGame();
 		Transform house = Find(Tile + "/Buildings/0").transform;
@@ -182,7 +182,7 @@ public class WorldTests : GameTest
 	}
 
 	[Fact]
-	public void J35_FoodSpoilsFasterInTheCold()
+	public void FoodSpoilsFasterInTheCold()
 	{
 		StartGame();
 		Take("Raw Meat");
@@ -208,7 +208,7 @@ public class WorldTests : GameTest
 	}
 
 	[Fact]
-	public void J35_HeldTorchAndWornArmourWear()
+	public void HeldTorchAndWornArmourWear()
 	{
 		StartGame();
 		Take("Torch");
@@ -223,7 +223,7 @@ public class WorldTests : GameTest
 	}
 
 	[Fact]
-	public void J36_AutoReloadLoadsTheRevolver()
+	public void AutoReloadLoadsTheRevolver()
 	{
 		StartGame();
 		Take("Revolver", "Revolver Ammo");
@@ -240,7 +240,7 @@ public class WorldTests : GameTest
 	}
 
 	[Fact]
-	public void J37_HouseLootAndPropsRestOnTheGround()
+	public void HouseLootAndPropsRestOnTheGround()
 	{
 		StartGame();
 		Transform house = Find(Tile + "/Buildings/0").transform;
@@ -254,7 +254,7 @@ public class WorldTests : GameTest
 	}
 
 	[Fact]
-	public void J37_RadiationSoundReachesTheZoneRadius()
+	public void RadiationSoundReachesTheZoneRadius()
 	{
 		PlayerPrefs.SetInt("Terrain_028_RadiationArea", 1);
 		StartGame();
@@ -264,7 +264,7 @@ public class WorldTests : GameTest
 	}
 
 	[Fact]
-	public void J37_TreesPoolReusesFreedTrees()
+	public void TreesPoolReusesFreedTrees()
 	{
 		StartGame();
 		TreesPool pool = Get<TreesPool>("SERVICE/TreesPool");
@@ -279,7 +279,7 @@ public class WorldTests : GameTest
 	}
 
 	[Fact]
-	public void J38_CloudSaveAndLoadAreRefusedUnactivated()
+	public void CloudSaveAndLoadAreRefusedUnactivated()
 	{
 		StartGame();
 		Do("click UI Root/Controls/MainPanel/PauseButton", "click UI Root/Controls/PauseMenu/SaveToCloud");
